@@ -1,0 +1,13 @@
+/*
+ * Event with the closed board's id, or 0 when no board was chosen.
+ */
+using BubbleAirship.Core;
+
+
+public class NoticeBoardClosed : BaseGameEvent 
+{
+	public NoticeBoardClosed (int profileId = 0) : base(profileId)
+	{
+
+	}
+}

@@ -1,0 +1,34 @@
+/*
+ * Makes a customer a drop target for orders. Pointer enter and exit call IncreaseCustomer and
+ * DecreaseCustomer, and a drop undoes the enter with DecreaseCustomer before finishing the serve
+ * and reporting the tutorial event.
+ */
+using HedgehogTeam.EasyTouch;
+using UnityEngine.EventSystems;
+
+public class OrderDropHandler : BaseDropHandler, IPointerEnterHandler, IPointerExitHandler {
+    CustomerController _customer;
+    Log _logger = Log.GetLogger("OrderDropHandler", UnityEngine.Color.magenta);
+    /// <summary>
+    /// Must be called before any pointer event, since every handler uses _customer.
+    /// </summary>
+    public void Init(CustomerController customer) {
+        _customer = customer;
+    }
+
+    public override void OnDrop(PointerEventData eventData) {
+        _customer.DecreaseCustomer();
+        _logger.D("OnDrop:");
+        base.OnDrop(eventData);
+        _customer.FinishServing(null);
+        TutorialController.Instance.UpdateEvent(TutorialEventType.TutorialCustomerOrderDragged);
+    }
+
+    public override void OnPointerEnter(PointerEventData eventData) {
+        _customer.IncreaseCustomer();
+    }
+
+    public override void OnPointerExit(PointerEventData eventData) {
+        _customer.DecreaseCustomer();
+    }
+}

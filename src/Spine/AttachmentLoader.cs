@@ -1,0 +1,18 @@
+/*
+ * Creates Spine skin attachments by kind; region and mesh creators receive an image path, bounding
+ * box and path creators only a name.
+ */
+using System;
+
+namespace Spine {
+	public interface AttachmentLoader {
+
+        RegionAttachment NewRegionAttachment(Skin skin, String name, String path);
+
+        MeshAttachment NewMeshAttachment(Skin skin, String name, String path);
+
+        BoundingBoxAttachment NewBoundingBoxAttachment(Skin skin, String name);
+
+        PathAttachment NewPathAttachment(Skin skin, String name);
+    }
+}

@@ -1,0 +1,8 @@
+/*
+ * Spine's common contract for objects that recompute state in an Update call.
+ */
+namespace Spine {
+	public interface IUpdatable {
+		void Update ();
+	}
+}

@@ -9,7 +9,6 @@ using System.Linq;
 using Cheftown2;
 using ELVIVEX;
 using UnityEngine;
-using ELVIVEX.ServerModules;
 using UnityEngine.UI;
 
 /// <summary>

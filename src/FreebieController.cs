@@ -10,7 +10,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TouchScript.Gestures;
 using UnityEngine;
 using ELVIVEX;
 using Cheftown2;

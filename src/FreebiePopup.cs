@@ -3,7 +3,6 @@
  * FreebieController when Init runs. CollectReward is public so a button can call it: it plays a
  * sound, claims the rewards, closes the collect button's animator and closes the menu.
  */
-using MellaTec.MapDash.Common.CMS;
 using UnityEngine;
 using UnityEngine.UI;
 

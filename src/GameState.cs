@@ -17,7 +17,7 @@ using Cheftown2;
 /// Owns the map, player, limited-asset and new-item state objects that the properties at the bottom
 /// expose; Instance reaches this object through GameController rather than creating one.
 /// </summary>
-public class GameState : ELVIVEX.ISaveGame {
+public partial class GameState : ELVIVEX.ISaveGame {
 
 	private static readonly Log log = Log.GetLogger("GS");
 

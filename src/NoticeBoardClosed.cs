@@ -1,7 +1,6 @@
 /*
  * Event with the closed board's id, or 0 when no board was chosen.
  */
-using BubbleAirship.Core;
 
 
 public class NoticeBoardClosed : BaseGameEvent 

@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 
-using EventManager = BubbleAirship.Core.EventManager;
 
 [Serializable]
 public class NoticeBoardController : SubscribingBehaviour

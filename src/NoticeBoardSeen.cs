@@ -1,7 +1,6 @@
 /*
  * Event carrying the accepted board's id, StartVersion and start timestamp.
  */
-using BubbleAirship.Core;
 
 
 public class NoticeBoardSeen : BaseGameEvent 

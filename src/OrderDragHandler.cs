@@ -5,7 +5,6 @@
  * tweens and restores the positions, alpha, size and child visibility saved earlier. If the order
  * was dropped, the references are cleared so nothing is restored.
  */
-using HedgehogTeam.EasyTouch;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;

@@ -3,7 +3,6 @@
  * DecreaseCustomer, and a drop undoes the enter with DecreaseCustomer before finishing the serve
  * and reporting the tutorial event.
  */
-using HedgehogTeam.EasyTouch;
 using UnityEngine.EventSystems;
 
 public class OrderDropHandler : BaseDropHandler, IPointerEnterHandler, IPointerExitHandler {

@@ -4,7 +4,6 @@
  */
 using System.Collections;
 using System.Collections.Generic;
-using Fabric;
 
 public class PleaseWaitPopup : BaseMenu
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Clocker;
 using DG.Tweening;
 using ELVIVEX;
 using Garvolix;

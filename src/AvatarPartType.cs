@@ -17,5 +17,9 @@ public enum AvatarPartType
 	/// DyeUsageLocation.Hair is 0, so casting that enum's Hair to this type gives Body, not Hair.
 	/// </summary>
 	Hair = 2,
-	Eyes = 3
+	Eyes = 3,
+	/// <summary>
+	/// The count of the part types above, for arrays indexed by part type.
+	/// </summary>
+	NumPartTypes = 4
 }

@@ -12,6 +12,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
+using Cheftown2;
 using System;
 using System.Collections.Generic;
 using System.Linq;

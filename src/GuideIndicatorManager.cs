@@ -8,7 +8,7 @@
  * re-checked so their markers are created or destroyed.
  */
 using Cheftown2;
-using EventManager;
+using static EventManager;
 using MsgPack.Serialization.CollectionSerializers;
 using System;
 using System.Collections.Generic;

@@ -7,6 +7,7 @@
  * element before the popup closes.
  */
 using UnityEngine;
+using Cheftown2;
 using System.Collections.Generic;
 using UnityEngine.UI;
 

@@ -189,7 +189,7 @@ public class OrderMenu : BaseMenu
 
         if (isActive)
         {
-            var profile = bot.GetProfile<CharacterProfile>(activeOrder.CustomerId);
+            var profile = ApplicationController.Instance.GameProfile.GetProfile<CharacterProfile>(activeOrder.CustomerId);
 
             // Fires the refresh animation only when the sidebar is not already playing it, so
             // quickly switching orders does not restart it.

@@ -7,7 +7,7 @@
  * limit is reached. GetGuideDataForObjective can also be called directly to query an objective.
  */
 using Cheftown2;
-using EventManager;
+using static EventManager;
 using MsgPack.Serialization.CollectionSerializers;
 using System;
 using System.Collections.Generic;

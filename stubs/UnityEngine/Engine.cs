@@ -13,6 +13,8 @@ namespace UnityEngine
     {
         public const float FrameStep = 1f / 30f;
         internal static readonly List<GameObject> Roots = new List<GameObject>();
+        /// <summary>The scene's root objects, in the order they were made.</summary>
+        public static IReadOnlyList<GameObject> RootObjects => Roots;
         static readonly List<MonoBehaviour> toStart = new List<MonoBehaviour>();
         static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -43,7 +45,7 @@ namespace UnityEngine
             foreach (var inv in invokes.Where(i => i.at <= Time.time).ToList())
             {
                 if (inv.repeat < 0) invokes.Remove(inv); else inv.at += Math.Max(inv.repeat, FrameStep);
-                if (inv.target != null && inv.target.isActiveAndEnabled) inv.target.CallByName(inv.method);
+                if (inv.target != null) inv.target.CallByName(inv.method);
             }
             foreach (var h in FrameHooks.ToList()) h();
             foreach (var mb in Live().ToList()) if (mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");

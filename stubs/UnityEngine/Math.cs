@@ -169,9 +169,16 @@ namespace UnityEngine
         public float yMin => y;
         public float xMax => x + width;
         public float yMax => y + height;
-        public Vector2 center => new Vector2(x + width / 2, y + height / 2);
-        public Vector2 size => new Vector2(width, height);
+        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
+        /// <summary>Moves the rect so that it is centred on the value, keeping its size.</summary>
+        public Vector2 center { get => new Vector2(x + width / 2, y + height / 2); set { x = value.x - width / 2; y = value.y - height / 2; } }
+        public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
+        /// <summary>The lower corner; setting it keeps max where it was.</summary>
+        public Vector2 min { get => new Vector2(xMin, yMin); set { var m = max; x = value.x; y = value.y; width = m.x - x; height = m.y - y; } }
+        /// <summary>The upper corner; setting it keeps min where it was.</summary>
+        public Vector2 max { get => new Vector2(xMax, yMax); set { width = value.x - x; height = value.y - y; } }
         public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
+        public bool Overlaps(Rect other) => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
     }
 
     public static class Mathf

@@ -1,0 +1,53 @@
+/*
+ * The start. The host adds this component to a new object and nothing else. Awake loads the game
+ * profiles and the parameters from Resources/Config, then makes the game from the Scene view: the
+ * camera rig, the two directional lights, the UI canvas with its MenuController, and the object
+ * holding GameController, which makes and starts the managers. ResetApp throws that game away and
+ * makes it again, as reloading the scene would.
+ */
+using UnityEngine;
+
+public class ApplicationController : MonoBehaviour
+{
+	private static readonly Log log = Log.GetLogger("AC");
+
+	private const string SCENE_VIEW = "Scene";
+
+	public static ApplicationController Instance { get; private set; }
+
+	public GameProfile GameProfile { get; private set; }
+
+	public Parameters Parameters { get; private set; }
+
+	public IAPController IAPController { get; private set; }
+
+	private GameObject _game;
+
+	void Awake()
+	{
+		Instance = this;
+		GameProfile = new GameProfile();
+		GameProfile.Load(NanoResources.Load<TextAsset>("Config/GameProfile"));
+		Parameters = new Parameters();
+		Parameters.Load(NanoResources.Load<TextAsset>("Config/Parameters"));
+		IAPController = new IAPController();
+		StartGame();
+	}
+
+	private void StartGame()
+	{
+		_game = Instantiate(NanoResources.Load<GameObject>(SCENE_VIEW));
+		_game.name = SCENE_VIEW;
+		log.D("Game started.");
+	}
+
+	/// <summary>
+	/// Destroys the game at once and makes it again; the profiles and parameters are kept.
+	/// </summary>
+	public void ResetApp()
+	{
+		log.D("Resetting the app.");
+		DestroyImmediate(_game);
+		StartGame();
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+/// <summary>
+/// A chair that joins the table it faces.
+/// </summary>
+[Serializable]
+public class ChairProfile : MapObjectProfile
+{
+}

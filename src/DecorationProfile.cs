@@ -1,0 +1,9 @@
+using System;
+
+/// <summary>
+/// A floor or wall decoration.
+/// </summary>
+[Serializable]
+public class DecorationProfile : MapObjectProfile
+{
+}

@@ -1,0 +1,9 @@
+using System;
+
+/// <summary>
+/// A room divider.
+/// </summary>
+[Serializable]
+public class DividerProfile : MapObjectProfile
+{
+}

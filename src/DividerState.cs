@@ -1,0 +1,9 @@
+/// <summary>
+/// State of a room divider.
+/// </summary>
+public class DividerState : MapObjectState
+{
+	public DividerState(int profileId) : base(profileId)
+	{
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// A factory making ingredients for the stash. A locked factory must be activated first; a tap on
+/// an open one collects the first finished ingredient, or opens production when none waits.
+/// </summary>
+public class FactoryController : IngredientProductionBuildingController {
+
+	public override void OnTap(PointerEventData data, GameObject exactObjectTapped = null) {
+		base.OnTap(data, exactObjectTapped);
+		if (State.IsUnpacking) {
+			return;
+		}
+		if (!IsOpen) {
+			ShowMessage(LocalizationController.GetText("Activate the building first!"));
+		}
+		else if (finishedProducts.Count > 0) {
+			CollectIngredient(0);
+		}
+		else {
+			FocusToProduction();
+		}
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Currency an in-app pack gives.
+/// </summary>
+public enum InAppType
+{
+	Hard,
+	Soft
+}

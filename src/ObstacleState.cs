@@ -1,0 +1,9 @@
+/// <summary>
+/// State of an obstacle on the map.
+/// </summary>
+public class ObstacleState : MapObjectState
+{
+	public ObstacleState(int profileId) : base(profileId)
+	{
+	}
+}

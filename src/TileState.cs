@@ -1,0 +1,9 @@
+/// <summary>
+/// State of a floor tile.
+/// </summary>
+public class TileState : MapObjectState
+{
+	public TileState(int profileId) : base(profileId)
+	{
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Published when the initial tutorial has finished.
+/// </summary>
+public class TutorialDone : BaseGameEvent
+{
+}

@@ -1,0 +1,75 @@
+// Stand-ins for Unity's Animator (keeps its parameters and the state it was told to play; no clips
+// run), AnimatorStateInfo, AnimatorControllerParameter, RuntimeAnimatorController and
+// StateMachineBehaviour.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
+
+    public class AnimatorControllerParameter
+    {
+        public string name;
+        public AnimatorControllerParameterType type;
+        public float defaultFloat;
+        public int defaultInt;
+        public bool defaultBool;
+    }
+
+    public class RuntimeAnimatorController : Object { }
+
+    public struct AnimatorStateInfo
+    {
+        internal string stateName;
+        /// <summary>True for the state's name or its "Layer.State" path.</summary>
+        public bool IsName(string name) =>
+            stateName != null && (name == stateName || name.EndsWith("." + stateName));
+    }
+
+    public sealed class Animator : Behaviour
+    {
+        readonly Dictionary<string, AnimatorControllerParameter> parameterTable = new Dictionary<string, AnimatorControllerParameter>();
+        readonly Dictionary<int, string> states = new Dictionary<int, string>();
+
+        [SerializeField] RuntimeAnimatorController m_Controller;
+        public RuntimeAnimatorController runtimeAnimatorController { get => m_Controller; set => m_Controller = value; }
+
+        /// <summary>The parameters set so far, in the order they were first set.</summary>
+        public AnimatorControllerParameter[] parameters => parameterTable.Values.ToArray();
+
+        AnimatorControllerParameter Parameter(string name, AnimatorControllerParameterType type)
+        {
+            if (!parameterTable.TryGetValue(name, out var p))
+                parameterTable[name] = p = new AnimatorControllerParameter { name = name, type = type };
+            return p;
+        }
+
+        public void SetBool(string name, bool value) => Parameter(name, AnimatorControllerParameterType.Bool).defaultBool = value;
+        public bool GetBool(string name) => parameterTable.TryGetValue(name, out var p) && p.defaultBool;
+        public void SetInteger(string name, int value) => Parameter(name, AnimatorControllerParameterType.Int).defaultInt = value;
+        public int GetInteger(string name) => parameterTable.TryGetValue(name, out var p) ? p.defaultInt : 0;
+        public void SetFloat(string name, float value) => Parameter(name, AnimatorControllerParameterType.Float).defaultFloat = value;
+        public float GetFloat(string name) => parameterTable.TryGetValue(name, out var p) ? p.defaultFloat : 0f;
+        /// <summary>Sets the trigger; with no transitions to use it up, it stays set until ResetTrigger.</summary>
+        public void SetTrigger(string name) => Parameter(name, AnimatorControllerParameterType.Trigger).defaultBool = true;
+        public void ResetTrigger(string name) => Parameter(name, AnimatorControllerParameterType.Trigger).defaultBool = false;
+
+        /// <summary>Makes the named state the layer's current state (layer 0 when not given).</summary>
+        public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
+        {
+            states[layer < 0 ? 0 : layer] = stateName;
+        }
+
+        /// <summary>The state last played on the layer; a layer never played is in no named state.</summary>
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
+            new AnimatorStateInfo { stateName = states.TryGetValue(layerIndex, out var s) ? s : null };
+    }
+
+    public abstract class StateMachineBehaviour : ScriptableObject
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+    }
+}

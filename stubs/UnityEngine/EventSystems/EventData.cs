@@ -1,0 +1,84 @@
+// Stand-in for Unity's UnityEngine.EventSystems event data: BaseEventData (used flag, selected
+// object), PointerEventData (where the pointer is and which objects it pressed, dragged or entered)
+// and RaycastResult (what the pointer is over).
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class AbstractEventData
+    {
+        protected bool m_Used;
+        public virtual bool used => m_Used;
+        public virtual void Reset() => m_Used = false;
+        public virtual void Use() => m_Used = true;
+    }
+
+    public class BaseEventData : AbstractEventData
+    {
+        readonly EventSystem eventSystem;
+        public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
+        public GameObject selectedObject
+        {
+            get => eventSystem != null ? eventSystem.currentSelectedGameObject : null;
+            set { if (eventSystem != null) eventSystem.SetSelectedGameObject(value, this); }
+        }
+    }
+
+    public struct RaycastResult
+    {
+        public GameObject gameObject;
+        public float distance;
+        public int depth;
+        public Vector3 worldPosition;
+        public Vector3 worldNormal;
+        public Vector2 screenPosition;
+        public bool isValid => gameObject != null;
+        public void Clear() => this = default;
+        public override string ToString() => isValid ? "Name: " + gameObject.name : "";
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+        public GameObject pointerEnter { get; set; }
+        public GameObject lastPress { get; private set; }
+        public GameObject rawPointerPress { get; set; }
+        public GameObject pointerDrag { get; set; }
+        public RaycastResult pointerCurrentRaycast { get; set; }
+        public RaycastResult pointerPressRaycast { get; set; }
+        public List<GameObject> hovered = new List<GameObject>();
+        public bool eligibleForClick { get; set; }
+        public int pointerId { get; set; } = -1;
+        public Vector2 position { get; set; }
+        public Vector2 delta { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public float clickTime { get; set; }
+        public int clickCount { get; set; }
+        public Vector2 scrollDelta { get; set; }
+        public bool useDragThreshold { get; set; } = true;
+        public bool dragging { get; set; }
+        public InputButton button { get; set; }
+
+        GameObject press;
+        /// <summary>The object that received the press; setting a new one remembers the old as lastPress.</summary>
+        public GameObject pointerPress
+        {
+            get => press;
+            set
+            {
+                if (press == value) return;
+                lastPress = press;
+                press = value;
+            }
+        }
+
+        public bool IsPointerMoving() => delta.x * delta.x + delta.y * delta.y > 0;
+        public bool IsScrolling() => scrollDelta.x * scrollDelta.x + scrollDelta.y * scrollDelta.y > 0;
+
+        public override string ToString() =>
+            "position " + position + ", delta " + delta + ", enter " + pointerEnter + ", press " + pointerPress + ", drag " + pointerDrag;
+    }
+}

@@ -1,6 +1,7 @@
 /*
  * Owns the game's managers and starts them. It sits on the Game object of the Scene view, whose
- * ObjectMap holds the objects other code looks up. Awake makes the managers that the files reach
+ * ObjectMap holds the objects other code looks up and whose AvatarManager, GuideIndicatorManager and
+ * QuestController carry the prefab fields the view sets. Awake makes the managers that the files reach
  * through GameController.Instance; Start inits them in the order their callers need, asks the
  * server for the save through OnlineGameBridge and hands it to GameState, or loads the offline
  * layout for a new player, and opens the HUD.
@@ -51,9 +52,8 @@ public class GameController : MonoBehaviour
 		NoticeBoardController = new NoticeBoardController();
 		FreebieController = new FreebieController();
 		DevConsoleController = new DevConsoleController();
-		AvatarManager = gameObject.AddComponent<AvatarManager>();
-		GuideIndicators = gameObject.AddComponent<GuideIndicatorManager>();
-		gameObject.AddComponent<QuestController>();
+		AvatarManager = GetComponent<AvatarManager>();
+		GuideIndicators = GetComponent<GuideIndicatorManager>();
 	}
 
 	void Start()

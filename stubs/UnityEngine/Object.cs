@@ -64,8 +64,9 @@ namespace UnityEngine
             foreach (var pair in map.ToList())
                 if (pair.Key is Component from && !(from is Transform))
                     CopySerializedFields(from, (Component)pair.Value, map);
-            copy.isAsset = false;
-            copy.transform.SetParent(parent, worldPositionStays);
+            foreach (var t in copy.transform.SelfAndDescendants()) t.gameObject.isAsset = false;
+            if (parent == null) Engine.Roots.Add(copy);
+            else copy.transform.SetParent(parent, worldPositionStays);
             Engine.AfterLoad(copy);
             Engine.Activate(copy);
             return original is GameObject ? copy : map[original];
@@ -131,7 +132,8 @@ namespace UnityEngine
             }
             if (t.IsSerializable || v is Events.UnityEventBase)
             {
-                var n = Activator.CreateInstance(t, true);
+                var n = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                    ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
                 for (var bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
                     foreach (var f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (!f.IsNotSerialized) f.SetValue(n, CopyValue(f.GetValue(v), map));

@@ -109,6 +109,7 @@ namespace UnityEngine
                 if (name.Contains("/"))
                 {
                     var parts = name.TrimStart('/').Split(new[] { '/' }, 2);
+                    if (root.name == parts[0] && parts.Length == 1) return root;
                     if (root.name == parts[0])
                     {
                         var found = root.transform.Find(parts[1]);

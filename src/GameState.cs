@@ -465,8 +465,8 @@ public partial class GameState : ELVIVEX.ISaveGame {
 		LoadInitialTiles(save ["tiles"]);
 		LoadInitialWalls(save ["wallX"], 1);
 		LoadInitialWalls(save ["wallZ"], 0);
-        LoadInitialWalls(save["wallDecorationX"], 1);
-        LoadInitialWalls(save["wallDecorationZ"], 0);
+        LoadInitialWallDecorations(save["wallDecorationX"], 1);
+        LoadInitialWallDecorations(save["wallDecorationZ"], 0);
        	this.LimitedAssetState.Setup();
        	this.newItemsState = new NewUnlockedItemsState();
        	this.newItemsState.Init();

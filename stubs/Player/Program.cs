@@ -124,6 +124,7 @@ namespace Player
                     case Toggle x: text.Write(" isOn=" + x.isOn); break;
                     case Button x: text.Write(" interactable=" + x.interactable); break;
                     case InputField x: text.Write(" input=\"" + x.text + "\""); break;
+                    case MapObjectController x: text.Write(" at=" + x.transform.localPosition); break;
                 }
             }
             text.WriteLine();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -9,14 +10,21 @@ namespace Game.Tests
     /// <summary>Starts the game as the host does, on a fresh engine, with the given save on the server.</summary>
     public static class TestGame
     {
-        public static string DataFile(string name) => Path.Combine(System.AppContext.BaseDirectory, "Data", name);
+        /// <summary>Warnings, errors and exceptions the game logged since the start.</summary>
+        public static readonly List<string> Problems = new List<string>();
+
+        public static string Save(string name) => Path.Combine(System.AppContext.BaseDirectory, "GameServer", "Saves", name);
 
         public static void Start(string saveFile = null)
         {
             Engine.Reset();
+            Problems.Clear();
+            Debug.Sink = (type, text) => { if (type != LogType.Log) Problems.Add(type + ": " + text); };
             PlayerPrefs.FilePath = null;
             GameServer.Server.Instance = new GameServer.Server { SaveFilePath = saveFile };
             Player.Program.Start();
         }
+
+        public static MapObjectController MapObject(string uid) => TileMapController.Instance.Map.GetMapObjectForUid(uid);
     }
 }

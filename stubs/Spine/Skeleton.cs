@@ -41,7 +41,6 @@ namespace Spine
         public Slot(SlotData data, Skeleton skeleton) { this.data = data; Skeleton = skeleton; SetToSetupPose(); }
 
         public void SetColor(Color color) { r = color.r; g = color.g; b = color.b; a = color.a; }
-        public Color GetColor() => new Color(r, g, b, a);
 
         /// <summary>Back to the setup colour and the setup attachment looked up in the skeleton's skins.</summary>
         public void SetToSetupPose()

@@ -122,7 +122,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             Engine.Roots.ToList().SelectMany(r => r.transform.SelfAndDescendants())
                 .Where(t => t.gameObject.activeInHierarchy && t.gameObject.tag == tag).Select(t => t.gameObject).ToArray();

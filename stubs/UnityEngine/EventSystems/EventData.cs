@@ -30,7 +30,6 @@ namespace UnityEngine.EventSystems
         public float distance;
         public int depth;
         public Vector3 worldPosition;
-        public Vector3 worldNormal;
         public Vector2 screenPosition;
         public bool isValid => gameObject != null;
         public void Clear() => this = default;
@@ -49,7 +48,6 @@ namespace UnityEngine.EventSystems
         public GameObject pointerDrag { get; set; }
         public RaycastResult pointerCurrentRaycast { get; set; }
         public RaycastResult pointerPressRaycast { get; set; }
-        public List<GameObject> hovered = new List<GameObject>();
         public bool eligibleForClick { get; set; }
         public int pointerId { get; set; } = -1;
         public Vector2 position { get; set; }
@@ -57,7 +55,6 @@ namespace UnityEngine.EventSystems
         public Vector2 pressPosition { get; set; }
         public float clickTime { get; set; }
         public int clickCount { get; set; }
-        public Vector2 scrollDelta { get; set; }
         public bool useDragThreshold { get; set; } = true;
         public bool dragging { get; set; }
         public InputButton button { get; set; }
@@ -75,8 +72,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public bool IsPointerMoving() => delta.x * delta.x + delta.y * delta.y > 0;
-        public bool IsScrolling() => scrollDelta.x * scrollDelta.x + scrollDelta.y * scrollDelta.y > 0;
 
         public override string ToString() =>
             "position " + position + ", delta " + delta + ", enter " + pointerEnter + ", press " + pointerPress + ", drag " + pointerDrag;

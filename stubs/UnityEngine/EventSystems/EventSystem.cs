@@ -21,7 +21,6 @@ namespace UnityEngine.EventSystems
             set => currentField = value;
         }
 
-        public int pixelDragThreshold = 10;
         public GameObject currentSelectedGameObject { get; private set; }
         public bool alreadySelecting { get; private set; }
 

@@ -11,6 +11,5 @@ namespace UnityEngine.EventSystems
         protected virtual void OnDestroy() { }
         /// <summary>Active and enabled in the scene; a prefab asset is not.</summary>
         public virtual bool IsActive() => isActiveAndEnabled && !gameObject.isAsset;
-        public bool IsDestroyed() => this == null;
     }
 }

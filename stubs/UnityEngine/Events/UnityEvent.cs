@@ -28,8 +28,6 @@ namespace UnityEngine.Events
         /// <summary>Wires a listener as the editor would: the named method on the target, called with the event's arguments when it takes them.</summary>
         public void AddPersistentListener(Object target, string methodName) =>
             persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
-        public int GetPersistentEventCount() => persistentCalls.Count;
-        public string GetPersistentMethodName(int index) => persistentCalls[index].methodName;
         public void RemoveAllListeners() => (listeners ??= new List<Delegate>()).Clear();
 
         protected void Add(Delegate d) => (listeners ??= new List<Delegate>()).Add(d);

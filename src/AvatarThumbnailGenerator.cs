@@ -18,8 +18,6 @@ public class AvatarThumbnailGenerator : MonoBehaviour
     [SerializeField]
     private int _thumbnailSize = 128;
 
-    public int ThumbnailSize { get { return _thumbnailSize; } }
-
     /// <summary>
     /// A thumbnail of the part tinted with tint.
     /// </summary>

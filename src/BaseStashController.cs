@@ -47,10 +47,6 @@ public abstract class BaseStashController {
 		get { return AmountFilled + AmountReserved >= Capacity; }
 	}
 
-	public int FreeSpace {
-		get { return Mathf.Max(0, Capacity - AmountFilled - AmountReserved); }
-	}
-
 	protected void TriggerStashChanged(bool amountChanged, bool capacityChanged) {
 		if (StashChanged != null) {
 			StashChanged(this, amountChanged, capacityChanged);

@@ -31,13 +31,6 @@ public class DownloadProgressController : MonoBehaviour
         }
     }
 
-    public void HideProgress()
-    {
-        IsDisplaying = false;
-        SetPartActive(OMK_PROGRESS, false);
-        Unsubscribe();
-    }
-
     private void HandleBundleLoaded()
     {
         BundlesLoaded++;

@@ -85,12 +85,6 @@ public class HudMenu : BaseMenu
         }
     }
 
-    public bool IsElementHidden(HudElement element)
-    {
-        int count;
-        return _hideCounts.TryGetValue(element, out count) && count > 0;
-    }
-
     private void SetElementVisible(HudElement element, bool visible)
     {
         GameObject part = ObjectMap != null ? ObjectMap.Get(element.ToString()) : null;

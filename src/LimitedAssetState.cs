@@ -60,14 +60,6 @@ public class LimitedAssetState
 		return _owned.TryGetValue(profileId, out amount) ? amount : 0;
 	}
 
-	/// <summary>
-	/// True when the player owns as many as the profile's Limit allows.
-	/// </summary>
-	public bool IsLimitReached(MapObjectProfile profile)
-	{
-		return profile.IsLimitedAsset() && GetOwnedAmount(profile.ProfileId) >= profile.Limit;
-	}
-
 	private void Count(MapObjectState asset, int delta)
 	{
 		if (asset == null || asset.Profile == null || !asset.IsLimitedAsset())

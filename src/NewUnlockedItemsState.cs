@@ -42,21 +42,4 @@ public class NewUnlockedItemsState
 		get { return _newItems; }
 	}
 
-	public bool IsNew(int profileId)
-	{
-		return _newItems.Contains(profileId);
-	}
-
-	/// <summary>
-	/// The item is no longer new, now and in later sessions.
-	/// </summary>
-	public void MarkSeen(int profileId)
-	{
-		_newItems.Remove(profileId);
-		if (_seen.Add(profileId))
-		{
-			PlayerPrefs.SetString(PP_SEEN_KEY, string.Join(",", _seen.Select(id => id.ToString()).ToArray()));
-			PlayerPrefs.Save();
-		}
-	}
 }

@@ -16,11 +16,6 @@ public class PositionCollectible : MonoBehaviour
         IsLocked = true;
     }
 
-    public void LockPosition()
-    {
-        IsLocked = true;
-    }
-
     public void UnLockPosition()
     {
         IsLocked = false;

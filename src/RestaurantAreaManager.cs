@@ -26,10 +26,6 @@ public class RestaurantAreaManager {
 	private readonly List<int> unlockedExpands = new List<int>();
 	private readonly List<DividerController> dividers = new List<DividerController>();
 
-	public List<int> UnlockedExpands {
-		get { return new List<int>(unlockedExpands); }
-	}
-
 	public void AddUnlockedExpand(int areaId) {
 		if (!unlockedExpands.Contains(areaId)) {
 			unlockedExpands.Add(areaId);

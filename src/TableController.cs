@@ -18,18 +18,4 @@ public class TableController : MapObjectController {
 	/// </summary>
 	public TableSetController TableSet { get; set; }
 
-	/// <summary>
-	/// Attached chairs without a customer.
-	/// </summary>
-	public int FreeSeats {
-		get {
-			int free = 0;
-			foreach (ChairController chair in State.AttachedChairs) {
-				if (!chair.State.customerSeated) {
-					free++;
-				}
-			}
-			return free;
-		}
-	}
 }

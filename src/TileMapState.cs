@@ -36,14 +36,6 @@ public class TileMapState
 	}
 
 	/// <summary>
-	/// The placed object with the uid, or null.
-	/// </summary>
-	public MapObjectState GetMapObject(string uid)
-	{
-		return _mapObjects.FirstOrDefault(s => s.Uid == uid);
-	}
-
-	/// <summary>
 	/// Adds a placed object; a state already present is not added twice.
 	/// </summary>
 	public void AddMapObject(MapObjectState state)

@@ -21,7 +21,6 @@ public class Tooltip : MonoBehaviour
     private ObjectMap _objectMap;
 
     public TooltipAnchor Anchor { get; private set; }
-    public bool IsShown { get { return gameObject.activeSelf; } }
 
     /// <summary>
     /// Shows the tooltip with its anchor side at position, in the canvas layer's space.

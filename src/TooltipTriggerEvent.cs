@@ -29,8 +29,6 @@ public class TooltipTriggerEvent : MonoBehaviour, IPointerDownHandler, IPointerU
     /// </summary>
     private bool _releasedFromLongPress;
 
-    public bool IsTooltipOpen { get { return _tooltipOpen; } }
-
     public void OnPointerDown(PointerEventData eventData)
     {
         _pressed = true;

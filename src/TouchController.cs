@@ -48,10 +48,6 @@ public class TouchController {
 		}
 	}
 
-	public bool IsInNormalMode {
-		get { return tapHandler == null; }
-	}
-
 	/// <summary>
 	/// Drops the current mode's handler and announces normal mode.
 	/// </summary>

@@ -54,8 +54,6 @@ public class TutorialController
     /// </summary>
     public int CurrentStep { get; private set; }
 
-    public int StepCount { get { return _steps.Count; } }
-
     /// <summary>
     /// The event the current step waits for, or NoEvent when not running.
     /// </summary>
@@ -135,18 +133,6 @@ public class TutorialController
         _stickyEvents[eventType] = data;
         LastEventData = data;
         UpdateEvent(eventType);
-    }
-
-    public bool HasStickyEvent(TutorialEventType eventType)
-    {
-        return _stickyEvents.ContainsKey(eventType);
-    }
-
-    public object GetStickyEventData(TutorialEventType eventType)
-    {
-        object data;
-        _stickyEvents.TryGetValue(eventType, out data);
-        return data;
     }
 
     /// <summary>

@@ -35,8 +35,6 @@ public class TutorialPointerManager : MonoBehaviour
     /// </summary>
     public GameObject Target { get; private set; }
 
-    public bool IsPointing { get { return _pointer != null && _pointer.activeSelf; } }
-
     /// <summary>
     /// Points at a map object, offset in screen units, until HidePointer is called.
     /// </summary>

@@ -19,7 +19,4 @@ public class WallpaperController : MapObjectController {
 		get { return state is WallpaperState; }
 	}
 
-	public bool IsDoor {
-		get { return WallpaperState != null && WallpaperState.IsWallpaperDoor; }
-	}
 }

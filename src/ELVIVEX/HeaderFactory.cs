@@ -20,11 +20,6 @@ namespace ELVIVEX
 
 		public string SessionId { get; private set; }
 
-		/// <summary>
-		/// The number given to the latest header; 0 before the first.
-		/// </summary>
-		public int LastMessageId { get { return lastMessageId; } }
-
 		public Header CreateHeader(MessageType type)
 		{
 			int id = System.Threading.Interlocked.Increment(ref lastMessageId);

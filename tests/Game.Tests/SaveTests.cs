@@ -56,6 +56,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SaveLevelIsTheHighestUnlockLevelOfItsContents()
+        {
+            var save = new JSONObject(File.ReadAllText(TestGame.Save("Sample.json")));
+            save["user"].SetField("level", new JSONObject("1"));
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, save.ToString());
+            TestGame.Start(file);
+            File.Delete(file);
+            Assert.Equal(3, AssetBundlesController.Instance.UserLevel);
+        }
+
+        [Fact]
         public void NewPlayerGetsTheOfflineLayoutAndInitialCurrencies()
         {
             TestGame.Start();

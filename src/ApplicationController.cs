@@ -21,8 +21,6 @@ public class ApplicationController : MonoBehaviour
 
 	public IAPController IAPController { get; private set; }
 
-	private GameObject _game;
-
 	void Awake()
 	{
 		Instance = this;
@@ -36,18 +34,24 @@ public class ApplicationController : MonoBehaviour
 
 	private void StartGame()
 	{
-		_game = Instantiate(NanoResources.Load<GameObject>(SCENE_VIEW));
-		_game.name = SCENE_VIEW;
+		Instantiate(NanoResources.Load<GameObject>(SCENE_VIEW)).name = SCENE_VIEW;
 		log.D("Game started.");
 	}
 
 	/// <summary>
-	/// Destroys the game at once and makes it again; the profiles and parameters are kept.
+	/// Destroys every object of the game at once, as leaving the scene would, and makes the game
+	/// again; this object, the profiles and the parameters are kept.
 	/// </summary>
 	public void ResetApp()
 	{
 		log.D("Resetting the app.");
-		DestroyImmediate(_game);
+		foreach (Transform t in FindObjectsOfType<Transform>())
+		{
+			if (t != null && t.parent == null && t != transform)
+			{
+				DestroyImmediate(t.gameObject);
+			}
+		}
 		StartGame();
 	}
 }

@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -15,6 +16,21 @@ namespace Game.Tests
             Assert.Contains("  MenuCanvas", shown);
             Assert.Contains("      HUD", shown);
             Assert.Contains("  Game", shown);
+        }
+
+        [Fact]
+        public void ResetAppMakesTheGameAgain()
+        {
+            TestGame.Start(TestGame.Save("Sample.json"));
+            var before = GameController.Instance;
+            ApplicationController.Instance.ResetApp();
+            Engine.Run(1f);
+            Assert.NotSame(before, GameController.Instance);
+            Assert.Single(Engine.RootObjects, g => g.name == "Scene");
+            Assert.Single(Engine.RootObjects, g => g.name == "TileMap");
+            Assert.True(GameController.Instance.IsSavegameLoaded);
+            Assert.NotNull(TestGame.MapObject("oven_1"));
+            Assert.Empty(TestGame.Problems);
         }
     }
 }

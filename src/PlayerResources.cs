@@ -26,10 +26,7 @@ public class PlayerResources : ResourceDictionary
 		{
 			return;
 		}
-		soft += other.soft;
-		hard += other.hard;
-		xp += other.xp;
-		stylePoints += other.stylePoints;
+		AddAmounts(other, 1);
 		foreach (int id in other.GetAvatarParts())
 		{
 			AddAvatarPart(id);
@@ -57,10 +54,7 @@ public class PlayerResources : ResourceDictionary
 		{
 			return;
 		}
-		soft -= cost.soft;
-		hard -= cost.hard;
-		xp -= cost.xp;
-		stylePoints -= cost.stylePoints;
+		AddAmounts(cost, -1);
 
 		Dictionary<int, int> cols = ToDict(cost.GetCollectibles());
 		if (cols.Count > 0)

@@ -193,10 +193,7 @@ public class ResourceDictionary
 		{
 			return;
 		}
-		soft += other.soft;
-		hard += other.hard;
-		xp += other.xp;
-		stylePoints += other.stylePoints;
+		AddAmounts(other, 1);
 		AddTo(collectibles, other.collectibles, 1);
 		AddTo(food, other.food, 1);
 		foreach (int id in other.avatarParts)
@@ -214,12 +211,20 @@ public class ResourceDictionary
 		{
 			return;
 		}
-		soft -= other.soft;
-		hard -= other.hard;
-		xp -= other.xp;
-		stylePoints -= other.stylePoints;
+		AddAmounts(other, -1);
 		AddTo(collectibles, other.collectibles, -1);
 		AddTo(food, other.food, -1);
+	}
+
+	/// <summary>
+	/// Adds (sign 1) or takes (sign -1) the currencies, experience and style points of other.
+	/// </summary>
+	protected void AddAmounts(ResourceDictionary other, int sign)
+	{
+		soft += sign * other.soft;
+		hard += sign * other.hard;
+		xp += sign * other.xp;
+		stylePoints += sign * other.stylePoints;
 	}
 
 	/// <summary>

@@ -1,6 +1,6 @@
 /*
  * The download part of the splash screen. DisplayProgress shows it and counts the asset bundles
- * that arrive, showing the count in the "ProgressLabel" part.
+ * that arrive, showing the count in the "ProgressLabel" part, and starts the loading messages again.
  */
 using System;
 using UnityEngine;
@@ -23,6 +23,7 @@ public class DownloadProgressController : MonoBehaviour
         BundlesLoaded = 0;
         SetPartActive(OMK_PROGRESS, true);
         RefreshLabel();
+        GetComponent<LoadingProgressBar>().StartDisplayingLoadingMessage();
 
         if (_onBundleLoaded == null)
         {

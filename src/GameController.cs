@@ -75,6 +75,7 @@ public class GameController : MonoBehaviour
 			JSONObject offline = new JSONObject(NanoResources.Load<TextAsset>(OFFLINE_SAVE).text);
 			GameState.LoadOfflineSaveGame(offline);
 			GameState.LoadInitialCurrencies(offline.GetIntField("hard", 0), offline.GetIntField("soft", 0), offline.GetIntField("exp", 0));
+			MenuController.Instance.HideSplashScreen();
 		}
 		HudMenu.Create().Open();
 	}

@@ -28,8 +28,8 @@ public class GenericPopup : BaseMenu
 
     public void Initialize(GenericPopupData popupData)
     {
-        // Listeners on OK and cancel are removed first so that a reused popup does not also fire
-        // the callbacks from an earlier Initialize call.
+        // Listeners on OK, cancel and close are removed first so that a reused popup does not also
+        // fire the callbacks from an earlier Initialize call.
         ClearButtonCallbacks();
 
         _popupData = popupData;
@@ -136,6 +136,7 @@ public class GenericPopup : BaseMenu
     {
         _objectMap.Get<Button>("ButtonOK").onClick.RemoveAllListeners();
         _objectMap.Get<Button>("ButtonCancel").onClick.RemoveAllListeners();
+        _objectMap.Get<Button>("ButtonClose").onClick.RemoveAllListeners();
     }
 
     protected override void Init()

@@ -82,11 +82,11 @@ public class InterpolatedPoints : IJSONLoadable
         if (points.Count == 0)
             return 0;
 
-        // Below the first x or above the last, the nearest end value is returned unchanged.
+        // Below the first x or from the last on, the nearest end value is returned unchanged.
         if (input < points[0].x)
             return points[0].y;
 
-        if(input > points[points.Count-1].x)
+        if(input >= points[points.Count-1].x)
             return points[points.Count-1].y;
 
         for (int i = 0; i < points.Count-1; ++i)

@@ -2,10 +2,12 @@
  * Sits on the UI canvas and owns its layers and menus. Awake makes one child per CanvasLayer,
  * named after the layer, in the enum's back-to-front order. GetMenuObject makes a menu from its
  * view under Menus/ the first time it is asked for, keeps it, and hands back the same object
- * afterwards; a new menu starts closed (inactive) with its Init done.
+ * afterwards; a new menu starts closed (inactive) with its Init done. The splash screen shows
+ * from the start until the restaurant has loaded.
  */
 using System;
 using System.Collections.Generic;
+using UniRx;
 using UnityEngine;
 
 public class MenuController : MonoBehaviour
@@ -28,15 +30,19 @@ public class MenuController : MonoBehaviour
 
     private readonly Dictionary<CanvasLayer, Transform> _layers = new Dictionary<CanvasLayer, Transform>();
     private readonly Dictionary<string, GameObject> _menus = new Dictionary<string, GameObject>();
+    private IDisposable _savegameLoaded;
 
     private void Awake()
     {
         Instance = this;
         CreateLayers();
+        GetSplashScreen().SetActive(true);
+        _savegameLoaded = EventManager.EventBus.Receive<SavegameLoaded>().Subscribe(_ => HideSplashScreen());
     }
 
     private void OnDestroy()
     {
+        _savegameLoaded.Dispose();
         if (Instance == this)
         {
             Instance = null;
@@ -153,5 +159,10 @@ public class MenuController : MonoBehaviour
             _splashScreen = GetMenuObject(SPLASH_SCREEN_PATH, true);
         }
         return _splashScreen;
+    }
+
+    public void HideSplashScreen()
+    {
+        GetSplashScreen().SetActive(false);
     }
 }

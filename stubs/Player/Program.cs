@@ -125,6 +125,7 @@ namespace Player
                     case Button x: text.Write(" interactable=" + x.interactable); break;
                     case InputField x: text.Write(" input=\"" + x.text + "\""); break;
                     case MapObjectController x: text.Write(" at=" + x.transform.localPosition); break;
+                    case Light x: text.Write(" rotation=" + x.transform.localEulerAngles); break;
                 }
             }
             text.WriteLine();

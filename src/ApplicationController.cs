@@ -2,8 +2,9 @@
  * The start. The host adds this component to a new object and nothing else. Awake loads the game
  * profiles and the parameters from Resources/Config, then makes the game from the Scene view: the
  * camera rig, the two directional lights, the UI canvas with its MenuController, and the object
- * holding GameController, which makes and starts the managers. ResetApp throws that game away and
- * makes it again, as reloading the scene would.
+ * holding GameController, which makes and starts the managers; it then starts the Facebook SDK. The
+ * remote logging sits on this object, so it lasts for the whole run. ResetApp throws that game away
+ * and makes it again, as reloading the scene would.
  */
 using UnityEngine;
 
@@ -29,7 +30,9 @@ public class ApplicationController : MonoBehaviour
 		Parameters = new Parameters();
 		Parameters.Load(NanoResources.Load<TextAsset>("Config/Parameters"));
 		IAPController = new IAPController();
+		gameObject.AddComponent<BugfenderController>();
 		StartGame();
+		FacebookManager.Init();
 	}
 
 	private void StartGame()

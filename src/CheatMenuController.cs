@@ -236,6 +236,7 @@ public class CheatMenuController : MonoBehaviour
 	    var noticeBoardPath = BaseMenu.GetPrefabPath<NoticeBoardPopup>();
         GameObject menu = MenuController.Instance.GetMenuObject(noticeBoardPath);
         NoticeBoardPopup noticeBoard = menu.GetComponent<NoticeBoardPopup>();
+        noticeBoard.SetBoard(NoticeBoardController.Instance.CurrentNoticeBoard);
         noticeBoard.Open();
         ToggleCheatMenu();
     }
@@ -249,6 +250,7 @@ public class CheatMenuController : MonoBehaviour
 	    GameObject menu = MenuController.Instance.GetMenuObject(plotProductionMenuPath);
 	    PlotProductionMenu plotProductionMenu = menu.GetComponent<PlotProductionMenu>();
 	    IngredientPlotProfile ippf = ApplicationController.Instance.GameProfile.GetProfile<IngredientPlotProfile>(47001);
+	    plotProductionMenu.Open();
 
 		ToggleCheatMenu();
 	}

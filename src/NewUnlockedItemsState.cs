@@ -8,7 +8,7 @@ using UnityEngine;
 
 public class NewUnlockedItemsState
 {
-	private const string PP_SEEN_KEY = "NewItemsSeen";
+	private const string PP_SEEN_KEY = "newItemsPrefKey";
 
 	private readonly HashSet<int> _seen = new HashSet<int>();
 	private readonly List<int> _newItems = new List<int>();

@@ -132,6 +132,11 @@ public class NoticeBoardController : SubscribingBehaviour
 		_allNoticeBoards = noticeBoards.Where(nb => filteredProfiles.Contains(nb.ProfileId)).ToList();
 	}
 	
+	/// <summary>
+	/// The board ShowMenuIfRequired would show now, or null.
+	/// </summary>
+	public NoticeBoard CurrentNoticeBoard { get { GetCurrentNoticeBoard(); return _noticeBoard; } }
+
 	public void ShowMenuIfRequired()
 	{
 		logger.D("ShowMenuIfRequired:");

@@ -56,10 +56,12 @@ public class TileMapController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Puts the object on the map, records its state for saving and publishes TileMapObjectAdded.
+	/// Puts the object on the map at its state's tile, records its state for saving and publishes
+	/// TileMapObjectAdded.
 	/// </summary>
 	public void SaveMapObject(MapObjectController mapObject) {
 		AddMapObjectToMap(mapObject);
+		mapObject.transform.localPosition = mapObject.State.GetSnapPosition(mapObject.State.GetMapSnapPosition());
 		GameState.Instance.TileMapState.AddMapObject(mapObject.State);
 		EventManager.EventBus.Publish(new TileMapObjectAdded(mapObject.State));
 	}

@@ -12,7 +12,7 @@ namespace Player
 {
     public static class Program
     {
-        const string Usage = "usage: Player [--save FILE] [--prefs FILE]";
+        const string Usage = "usage: Player [--save FILE] [--prefs FILE] [--facebook FILE]";
 
         public static int Main(string[] args)
         {
@@ -20,6 +20,7 @@ namespace Player
             {
                 if (args[i] == "--save" && i + 1 < args.Length) GameServer.Server.Instance.SaveFilePath = args[++i];
                 else if (args[i] == "--prefs" && i + 1 < args.Length) PlayerPrefs.FilePath = args[++i];
+                else if (args[i] == "--facebook" && i + 1 < args.Length) Facebook.Unity.FB.SettingsPath = args[++i];
                 else { Console.Error.WriteLine(Usage); return 2; }
             }
             Start();

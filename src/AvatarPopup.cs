@@ -150,6 +150,7 @@ public class AvatarPopup : BaseMenu
         // Accepts 3 to 29 characters: "abc" passes and a 30-character name fails.
         var isValid = nickname.Length >= 3 && nickname.Length < 30;
         _nicknameValid = isValid;
+        RefreshUI();
     }
 
     public void Confirm()

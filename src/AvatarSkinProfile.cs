@@ -30,7 +30,7 @@ public class AvatarSkinProfile : AvatarProductProfile
     public override bool LoadFromJson(JSONObject rootNode)
     {
         Color color;
-        ColorUtility.TryParseHtmlString(rootNode.GetStringField("color", ColorUtility.ToHtmlStringRGBA(Color.white)),
+        ColorUtility.TryParseHtmlString(rootNode.GetStringField("color", "#" + ColorUtility.ToHtmlStringRGBA(Color.white)),
             out color);
         Color = color;
         return base.LoadFromJson(rootNode);

@@ -103,7 +103,7 @@ public class AvatarState
     /// Hair already owned, the array holds four entries: HairColor, Eyes, EyeColor, Outfit. Dyes
     /// are checked with HasAvatarPart like the other parts.
     /// </summary>
-    public ResourceDictionary[] CombinedCost(bool includeBought = true)
+    public ResourceDictionary[] CombinedCost(bool includeBought = false)
     {
         var costs = new List<ResourceDictionary>();
         var playerResources = PlayerState.Instance.Resources;

@@ -36,7 +36,7 @@ public class DyeProductProfile : AvatarProductProfile
     public override bool LoadFromJson(JSONObject rootNode)
     {
         Color out_color;
-        ColorUtility.TryParseHtmlString(rootNode.GetStringField("color", ColorUtility.ToHtmlStringRGBA(Color.white)), out out_color);
+        ColorUtility.TryParseHtmlString(rootNode.GetStringField("color", "#" + ColorUtility.ToHtmlStringRGBA(Color.white)), out out_color);
         this.Color = out_color;
         this.UsedIn = new List<DyeUsageLocation>();
         JSONObject obj = rootNode.GetObjectField("usedIn", JSONObject.Type.ARRAY);

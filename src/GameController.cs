@@ -6,6 +6,7 @@
  * server for the save through OnlineGameBridge and hands it to GameState, or loads the offline
  * layout for a new player, and opens the HUD.
  */
+using System;
 using ELVIVEX;
 using UnityEngine;
 
@@ -60,9 +61,11 @@ public class GameController : MonoBehaviour
 	{
 		AvatarManager.Init();
 		NoticeBoardController.Init();
+		EventManager.EventBus.Receive<SavegameLoaded>().Subscribe(_ => { if (Instance == this) NoticeBoardController.SaveGameLoaded(); });
 
 		JSONObject save = OnlineGameBridge.Instance.GetSave();
 		EventManager.EventBus.Publish(new OnlineSavegameReceived(save));
+		TutorialController.Instance.OldSaveGameExists = save.HasField("user");
 		if (save.HasField("user"))
 		{
 			log.D("Save received.");

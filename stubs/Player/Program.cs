@@ -97,9 +97,25 @@ namespace Player
 
         static GameObject Find(string path)
         {
-            var go = GameObject.Find("/" + path.Trim('/'));
+            var go = path.Contains("[") ? FindIndexed(path.Trim('/').Split('/')) : GameObject.Find("/" + path.Trim('/'));
             if (go == null) throw new ArgumentException("no active object at " + path);
             return go;
+        }
+
+        /// <summary>A path whose names may end in [N]: the N-th (from 0) active object of that name.</summary>
+        static GameObject FindIndexed(string[] names)
+        {
+            var level = Engine.RootObjects.Select(g => g.transform);
+            Transform found = null;
+            foreach (var name in names)
+            {
+                var open = name.EndsWith("]") ? name.LastIndexOf('[') : -1;
+                var index = open < 0 ? 0 : int.Parse(name.Substring(open + 1, name.Length - open - 2));
+                found = level.Where(t => t.name == (open < 0 ? name : name.Substring(0, open)) && t.gameObject.activeInHierarchy).Skip(index).FirstOrDefault();
+                if (found == null) return null;
+                level = Enumerable.Range(0, found.childCount).Select(found.GetChild);
+            }
+            return found.gameObject;
         }
 
         /// <summary>The active hierarchy under an object (or every root), one line an object.</summary>
@@ -122,9 +138,10 @@ namespace Player
                     case Text x: text.Write(" text=\"" + x.text + "\""); break;
                     case Image x: text.Write(" sprite=" + (x.sprite != null ? x.sprite.name : "none")); break;
                     case Toggle x: text.Write(" isOn=" + x.isOn); break;
-                    case Button x: text.Write(" interactable=" + x.interactable); break;
+                    case Button x: text.Write(" interactable=" + x.interactable + (x.enabled ? "" : " enabled=False")); break;
                     case InputField x: text.Write(" input=\"" + x.text + "\""); break;
                     case MapObjectController x: text.Write(" at=" + x.transform.localPosition); break;
+                    case Spine.Unity.SkeletonRenderer x: text.Write(" skin=" + string.Join(",", x.skeleton.Slots.Where(s => s.Attachment != null).Select(s => s.Attachment.Name))); break;
                 }
             }
             text.WriteLine();

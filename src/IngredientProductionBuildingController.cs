@@ -26,4 +26,10 @@ public abstract class IngredientProductionBuildingController : ProductionBuildin
         EventManager.EventBus.Publish(new BuildingActivated(State.Uid));
         IsOpen = true;
     }
+
+    protected override void InstantCollect(ProductController product, int index, int price, double timeLeft)
+    {
+        base.InstantCollect(product, index, price, timeLeft);
+        EventManager.EventBus.Publish(new CollectableSkipped(product.Profile.ProfileId, null, 1, State.Uid));
+    }
 }

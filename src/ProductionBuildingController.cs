@@ -123,7 +123,7 @@ public abstract class ProductionBuildingController : MapObjectController {
 			return false;
 		}
 		product.Collect();
-		EventManager.EventBus.Publish(new IngredientCollected(product.Profile.ProfileId, null, 1, State.Uid));
+		EventManager.EventBus.Publish(new CollectableCollected(product.Profile.ProfileId, null, 1, State.Uid));
 		finishedProducts.RemoveAt(idx);
 		State.ProductionQueue.Remove(product);
 		Destroy(collectibles[idx].gameObject);

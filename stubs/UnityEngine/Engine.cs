@@ -149,16 +149,15 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 bool wasActive = go.activeInHierarchy;
-                foreach (var t in go.transform.SelfAndDescendants().Reverse().ToList())
-                    foreach (var c in t.gameObject.components.ToList())
+                // Every OnDestroy runs before any component goes, so each still reaches the others.
+                var all = go.transform.SelfAndDescendants().Reverse().SelectMany(t => t.gameObject.components).ToList();
+                foreach (var c in all)
+                    if (c is MonoBehaviour mb && !go.isAsset)
                     {
-                        if (c is MonoBehaviour mb && !go.isAsset)
-                        {
-                            if (wasActive && mb.enabledField && mb.awoken) Call(mb, "OnDisable");
-                            if (mb.awoken) Call(mb, "OnDestroy");
-                        }
-                        Forget(c);
+                        if (wasActive && mb.enabledField && mb.awoken) Call(mb, "OnDisable");
+                        if (mb.awoken) Call(mb, "OnDestroy");
                     }
+                foreach (var c in all) Forget(c);
                 foreach (var t in go.transform.SelfAndDescendants().ToList()) t.gameObject.destroyed = true;
                 if (go.transform.parent != null) { go.transform.SetParent(null, false); Roots.Remove(go); }
                 else Roots.Remove(go);

@@ -31,6 +31,7 @@ namespace Game.Tests
             Player.Program.Run("tap TileMap/storage_AvatarItem_avatar_1");
             Assert.DoesNotContain("GuideIndicator", Markers());
             Assert.Equal(1, PlayerPrefs.GetInt("GIND_[MapObjectTapped|15001|]"));
+            Engine.Run(1f);
 
             Restart();
             Assert.DoesNotContain("GuideIndicator", Markers());

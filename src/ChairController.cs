@@ -295,9 +295,9 @@ public class ChairController : MapObjectController {
 		if (newPos.x >= 0 && newPos.y >= 0 && newPos.x < dimensions.x && newPos.y < dimensions.y) {
 
 			//forward
-			TableController t = tileMap.GetObjectOnMapPosition((int)newPos.x, (int)newPos.y) as TableController;
+			TableSetController t = tileMap.GetObjectOnMapPosition((int)newPos.x, (int)newPos.y) as TableSetController;
 			if (t != null) {
-				AttachToTable(t, State.Rotation); 
+				AttachToTable(t.table, State.Rotation); 
 			}
 
 		}
@@ -309,16 +309,17 @@ public class ChairController : MapObjectController {
 
 		// chair is not attached to a table, search for tables in nearby, starting from side positions 
 		for (int i = 0; i < directions.Count; i++) {
-			// The forward direction was already checked. Each side table found is attached with
-			// the rotation that faces it.
+			// The forward direction was already checked. The first side table found is attached
+			// with the rotation that faces it.
 			if (i == State.Rotation) {
 				continue;
 			}
 			newPos = position + directions[i];
 			if (newPos.x >= 0 && newPos.y >= 0 && newPos.x < dimensions.x && newPos.y < dimensions.y) {
-				TableController t = tileMap.GetObjectOnMapPosition((int)newPos.x, (int)newPos.y) as TableController;
+				TableSetController t = tileMap.GetObjectOnMapPosition((int)newPos.x, (int)newPos.y) as TableSetController;
 				if (t != null) {
-					AttachToTable(t, i);
+					AttachToTable(t.table, i);
+					break;
 				}
 			}
 		}

@@ -1,8 +1,9 @@
 /*
  * The stash screen with one tab each for storage items, food and ingredients. OpenWithTab opens it
  * on a tab; each tab has a toggle "Tab{name}" and a page "Page{name}" in the ObjectMap, and only the
- * selected tab's page is shown.
+ * selected tab's page is shown; the storage page lists the stored objects to take out.
  */
+using System.Collections.Generic;
 using UnityEngine.UI;
 
 [PrefabLocation("CombinedStashMenu")]
@@ -56,6 +57,43 @@ public class CombinedStashMenu : BaseMenu
             {
                 page.SetActive(selected);
             }
+        }
+
+        if (tab == Tabs.Storage)
+        {
+            FillStoragePage();
+        }
+    }
+
+    /// <summary>
+    /// One copy of the storage page's first (hidden) cell per stored profile, named after it and
+    /// showing the count; tapping it closes the menu and takes one out onto the map.
+    /// </summary>
+    private void FillStoragePage()
+    {
+        UnityEngine.GameObject page = _objectMap != null ? _objectMap.Get(string.Format(OMK_PAGE_FORMAT, Tabs.Storage)) : null;
+        if (page == null || page.transform.childCount == 0)
+        {
+            return;
+        }
+
+        UnityEngine.Transform template = page.transform.GetChild(0);
+        for (int i = page.transform.childCount - 1; i > 0; i--)
+        {
+            Destroy(page.transform.GetChild(i).gameObject);
+        }
+        foreach (KeyValuePair<int, int> item in StorageController.Instance.GetEnumerable())
+        {
+            UnityEngine.GameObject cell = Instantiate(template.gameObject, page.transform);
+            cell.name = item.Key.ToString();
+            cell.SetActive(true);
+            cell.GetComponentInChildren<Text>().text = item.Value.ToString();
+            int profileId = item.Key;
+            cell.GetComponent<Button>().onClick.AddListener(() =>
+            {
+                Close();
+                StorageController.Instance.OpenItem(profileId);
+            });
         }
     }
 

@@ -47,11 +47,19 @@ public class EditObjectController : MonoBehaviour {
 
 	public void ShowButtons(MapObjectState state) {
 		Target = state;
+		SetButtonsActive(true);
 	}
 
 	public void HideButtons() {
 		Target = null;
 		IsBlocked = false;
+		SetButtonsActive(false);
+	}
+
+	private void SetButtonsActive(bool active) {
+		foreach (Transform button in transform) {
+			button.gameObject.SetActive(active);
+		}
 	}
 
 	/// <summary>

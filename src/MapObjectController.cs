@@ -10,7 +10,8 @@ using DG.Tweening;
 /// answers taps, long taps (edit mode) and placement. CreateObject picks the controller and state
 /// class from the profile's asset name.
 /// </summary>
-public class MapObjectController : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler {
+public class MapObjectController : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler,
+	IBeginDragHandler, IDragHandler, IEndDragHandler {
 
 	/// <summary>
 	/// A press held at least this long (game seconds) is a long tap.
@@ -252,6 +253,27 @@ public class MapObjectController : MonoBehaviour, IPointerDownHandler, IPointerU
 	public void OnPointerClick(PointerEventData eventData) {
 		if (longTapFrame != Time.frameCount) {
 			TouchController.Instance.Tap(this, eventData);
+		}
+	}
+
+	/// <summary>
+	/// Drags go to the mode's handler (placing moves the object); in normal mode they do nothing here.
+	/// </summary>
+	public void OnBeginDrag(PointerEventData eventData) {
+		if (TouchController.Instance.TapHandler != null) {
+			TouchController.Instance.TapHandler.OnBeginDrag(eventData);
+		}
+	}
+
+	public void OnDrag(PointerEventData eventData) {
+		if (TouchController.Instance.TapHandler != null) {
+			TouchController.Instance.TapHandler.OnDrag(eventData);
+		}
+	}
+
+	public void OnEndDrag(PointerEventData eventData) {
+		if (TouchController.Instance.TapHandler != null) {
+			TouchController.Instance.TapHandler.OnEndDrag(eventData);
 		}
 	}
 

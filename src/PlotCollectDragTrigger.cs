@@ -93,7 +93,7 @@ public class PlotCollectDragTrigger : BaseDragHandler
         GetComponent<CanvasGroup>().alpha = 1f;
     }
 
-    public void OnPointerUp(PointerEventData eventData)
+    public override void OnPointerUp(PointerEventData eventData)
     {
         base.OnPointerUp(eventData);
         Reset();

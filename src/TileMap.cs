@@ -135,7 +135,8 @@ public class TileMap {
 
 	/// <summary>
 	/// The tile under a screen point: the middle of the screen is the tile under the camera pivot,
-	/// and the screen spans half the camera distance in tiles across its width.
+	/// and the screen spans half the camera distance in tiles across its width. A tile's position
+	/// is its centre.
 	/// </summary>
 	public Vector2 ScreenToTileCoordinates(Vector3 screenPosition) {
 		CameraController cameraController = CameraController.Instance;
@@ -143,8 +144,8 @@ public class TileMap {
 		float tilesAcross = cameraController.GetCameraDistance() * 0.5f;
 		float dx = (screenPosition.x / Mathf.Max(1, Screen.width) - 0.5f) * tilesAcross;
 		float dy = (screenPosition.y / Mathf.Max(1, Screen.height) - 0.5f) * tilesAcross * Screen.height / Mathf.Max(1, Screen.width);
-		int x = Mathf.Clamp((int)System.Math.Floor(pivot.x + dx), 0, width - 1);
-		int y = Mathf.Clamp((int)System.Math.Floor(pivot.z + dy), 0, height - 1);
+		int x = Mathf.Clamp(Mathf.RoundToInt(pivot.x + dx), 0, width - 1);
+		int y = Mathf.Clamp(Mathf.RoundToInt(pivot.z + dy), 0, height - 1);
 		return new Vector2(x, y);
 	}
 

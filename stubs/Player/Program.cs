@@ -69,12 +69,14 @@ namespace Player
                 case "drag":
                     var dragged = Find(words[1]);
                     var target = Find(words[2]);
-                    var data = new PointerEventData(EventSystem.current) { pointerDrag = dragged, position = target.transform.position };
+                    // A world object (no RectTransform) is hit at its screen point, as a physics raycaster gives it.
+                    var at = target.GetComponent<RectTransform>() != null ? target.transform.position : Camera.main.WorldToScreenPoint(target.transform.position);
+                    var data = new PointerEventData(EventSystem.current) { pointerDrag = dragged, position = at };
+                    Input.mousePosition = at;
                     ExecuteEvents.Execute(dragged, data, ExecuteEvents.pointerDownHandler);
                     ExecuteEvents.Execute(dragged, data, ExecuteEvents.beginDragHandler);
                     ExecuteEvents.Execute(dragged, data, ExecuteEvents.dragHandler);
                     data.pointerEnter = target;
-                    Input.mousePosition = target.transform.position;
                     ExecuteEvents.Execute(target, data, ExecuteEvents.pointerEnterHandler);
                     ExecuteEvents.Execute(target, data, ExecuteEvents.dropHandler);
                     ExecuteEvents.Execute(dragged, data, ExecuteEvents.endDragHandler);
@@ -125,6 +127,7 @@ namespace Player
                     case Toggle x: text.Write(" isOn=" + x.isOn); break;
                     case Button x: text.Write(" interactable=" + x.interactable); break;
                     case InputField x: text.Write(" input=\"" + x.text + "\""); break;
+                    case TableController x: text.Write(" at=" + x.transform.localPosition + " chairs=" + string.Join(",", x.State.AttachedChairs.Select(chair => chair.name))); break;
                     case MapObjectController x: text.Write(" at=" + x.transform.localPosition); break;
                     case Light x: text.Write(" rotation=" + x.transform.localEulerAngles); break;
                 }

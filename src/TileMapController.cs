@@ -1,11 +1,12 @@
+using Cheftown2;
 using UnityEngine;
 
 /// <summary>
 /// Owns the restaurant map: the root every map object is placed under and the TileMap that knows
 /// which object, floor tile or wall piece sits where. Saving an object also records its state in
-/// the game's TileMapState and announces it on the event bus.
+/// the game's TileMapState and announces it on the event bus. A visit starts on an empty map.
 /// </summary>
-public class TileMapController : MonoBehaviour {
+public class TileMapController : SubscribingMonoBehaviour {
 
 	private static readonly Log log = Log.GetLogger("TileMap");
 
@@ -52,6 +53,18 @@ public class TileMapController : MonoBehaviour {
 	void Awake() {
 		if (instance == null) {
 			instance = this;
+		}
+		subscribe<VisitStarting>(EventManager.EventBus.Receive<VisitStarting>(), _ => Clear());
+	}
+
+	/// <summary>
+	/// Takes the player's own restaurant off the map, with its customers, and empties its map state.
+	/// </summary>
+	private void Clear() {
+		GameState.Instance.TileMapState.load();
+		map = null;
+		for (int i = MapRoot.childCount - 1; i >= 0; i--) {
+			Destroy(MapRoot.GetChild(i).gameObject);
 		}
 	}
 

@@ -67,6 +67,20 @@ namespace ELVIVEX
 		}
 
 		/// <summary>
+		/// Asks for a friend's save, as GetSave does for the player's own.
+		/// </summary>
+		public JSONObject GetVisitSave(string userId)
+		{
+			Response response = SendOne(GameMessage.CreateVisit(userId));
+			object save;
+			if (response != null && response.Data.TryGetValue("save", out save) && save is string)
+			{
+				return new JSONObject((string)save);
+			}
+			return new JSONObject(JSONObject.Type.OBJECT);
+		}
+
+		/// <summary>
 		/// The machine's offset from UTC in minutes, as sent with GetSave.
 		/// </summary>
 		public static int TimezoneOffset()

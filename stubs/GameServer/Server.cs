@@ -3,8 +3,8 @@
 // logs every request through UnityEngine.Debug.Log, keeps it for tests to read, and answers each
 // request in order: GetSave with the save from the save file, FacebookConnect with "rewarded"
 // (true only on the first connect of a Facebook id), ResetSave by replacing the save file's
-// content with an empty new-player save, anything else with a plain OK. Its clock is the
-// machine's.
+// content with an empty new-player save, SocialGetVisitSaveGame with the friend's save from the
+// friends' folder, anything else with a plain OK. Its clock is the machine's.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -56,6 +56,11 @@ namespace GameServer
 		/// means a new player.
 		/// </summary>
 		public string SaveFilePath { get; set; }
+
+		/// <summary>
+		/// The folder of friends' saves, one file a user id ("ID.json"). Null means no friends.
+		/// </summary>
+		public string FriendsFolderPath { get; set; }
 
 		/// <summary>Every message received, unpacked, in arrival order.</summary>
 		public List<MessagePackObject> Messages { get; private set; }
@@ -127,11 +132,22 @@ namespace GameServer
 			switch (request.Type)
 			{
 				case "GetSave":
-					string save = ReadSave();
+					string save = ReadSave(SaveFilePath);
 					if (save == null)
 						return new Reply(request.Type, "SaveGameMissing", "OK", data, Now);
 					data["save"] = save;
 					return new Reply(request.Type, "SaveGame", "OK", data, Now);
+
+				// The client's enum gives this request two names; it may be packed under either.
+				case "SocialGetVisitSaveGame":
+				case "Visit":
+					MessagePackObject userId = request["userId"];
+					string friendSave = userId.IsNil || string.IsNullOrEmpty(FriendsFolderPath) ? null
+						: ReadSave(Path.Combine(FriendsFolderPath, userId.ToObject() + ".json"));
+					if (friendSave == null)
+						return new Reply(request.Type, "SaveGameMissing", "OK", data, Now);
+					data["save"] = friendSave;
+					return new Reply(request.Type, "VisitSaveGame", "OK", data, Now);
 
 				case "FacebookConnect":
 					MessagePackObject id = request["facebookId"];
@@ -150,13 +166,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// The save file's text, or null for a new player: no file set, no file there, or a file
+		/// A save file's text, or null for a new player: no file set, no file there, or a file
 		/// holding only the empty new-player save.
 		/// </summary>
-		private string ReadSave()
+		private static string ReadSave(string path)
 		{
-			if (string.IsNullOrEmpty(SaveFilePath) || !File.Exists(SaveFilePath)) return null;
-			string text = File.ReadAllText(SaveFilePath).Trim();
+			if (string.IsNullOrEmpty(path) || !File.Exists(path)) return null;
+			string text = File.ReadAllText(path).Trim();
 			if (text.Length == 0 || text == NewPlayerSave) return null;
 			return text;
 		}

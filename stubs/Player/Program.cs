@@ -12,17 +12,21 @@ namespace Player
 {
     public static class Program
     {
-        const string Usage = "usage: Player [--save FILE] [--prefs FILE]";
+        const string Usage = "usage: Player [--save FILE] [--prefs FILE] [--friends DIR] [--visit USERID]";
 
         public static int Main(string[] args)
         {
+            string visit = null;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--save" && i + 1 < args.Length) GameServer.Server.Instance.SaveFilePath = args[++i];
                 else if (args[i] == "--prefs" && i + 1 < args.Length) PlayerPrefs.FilePath = args[++i];
+                else if (args[i] == "--friends" && i + 1 < args.Length) GameServer.Server.Instance.FriendsFolderPath = args[++i];
+                else if (args[i] == "--visit" && i + 1 < args.Length) visit = args[++i];
                 else { Console.Error.WriteLine(Usage); return 2; }
             }
             Start();
+            if (visit != null) Visit(visit);
             string line;
             while ((line = Console.ReadLine()) != null)
             {
@@ -39,6 +43,13 @@ namespace Player
         {
             PlayerPrefs.Load();
             new GameObject("ApplicationController").AddComponent<ApplicationController>();
+            Engine.Run(1f);
+        }
+
+        /// <summary>Starts a visit to a friend's restaurant, as a tap on the friend would, and runs a second of frames.</summary>
+        public static void Visit(string userId)
+        {
+            VisitController.Instance.StartVisit(userId);
             Engine.Run(1f);
         }
 

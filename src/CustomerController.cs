@@ -77,6 +77,8 @@ public class CustomerController : CharacterController {
 			State.Order = OrdersController.Instance.CreateOrder(State.CustomerId, State.TableSet);
 		}
 		else {
+			// A restored waiting order was made without its table.
+			State.Order.Init(State.CustomerId, State.TableSet);
 			State.Order.IsActive = true;
 			OrdersController.Instance.AddOrder(State.Order);
 			OrdersController.Instance.Refresh();

@@ -46,6 +46,7 @@ public class OrderMenu : BaseMenu
             HudElement.RightSide
         });
         _colorMap = GetComponent<ColorMap>();
+        _objectMap.Get<Button>("ButtonClose").onClick.AddListener(Close);
     }
 
     public override void Open()
@@ -103,8 +104,6 @@ public class OrderMenu : BaseMenu
 
         _objectMap.Get<NanoText>("Title").localizedText = _lcstr_Headline;
         _objectMap.Get<NanoText>("TextGo").localizedText = _lcstr_GoLabel;
-
-        _objectMap.Get<Button>("ButtonClose").onClick.AddListener(Close);
 
         // The "no orders" text is visible only when the list has no real orders.
         _objectMap.Get<Text>("NoOrdersText").gameObject.SetActive(orderCount == 0);
@@ -304,6 +303,10 @@ public class OrderMenu : BaseMenu
     /// </summary>
     private void ClearContent()
     {
+        // The old slots go only at the end of the frame; out of the group, the new first slot
+        // switching on does not call their listeners with indexes of an older list.
+        foreach (Transform oldSlot in _objectMap.Get("OrdersList").transform)
+            oldSlot.GetComponent<Toggle>().group = null;
         _objectMap.Get("OrdersList").transform.RemoveAllChildren();
         SetCustomerImage();
 

@@ -62,9 +62,10 @@ namespace Player
                     var held = Find(words[1]);
                     Pointer(held, ExecuteEvents.pointerDownHandler);
                     Engine.Run(1f);
+                    var whileHeld = words.Length > 2 ? Show(Find(words[2]).transform) : "";
                     Pointer(held, ExecuteEvents.pointerUpHandler);
                     Engine.Step();
-                    return "";
+                    return whileHeld;
                 case "drag":
                     var dragged = Find(words[1]);
                     var target = Find(words[2]);
@@ -97,8 +98,21 @@ namespace Player
 
         static GameObject Find(string path)
         {
-            var go = GameObject.Find("/" + path.Trim('/'));
+            var go = path.Contains('#') ? FindNth(path.Trim('/').Split('/')) : GameObject.Find("/" + path.Trim('/'));
             if (go == null) throw new ArgumentException("no active object at " + path);
+            return go;
+        }
+
+        /// <summary>Path parts NAME#N pick the N-th active child of that name (from 1), as list items share one name.</summary>
+        static GameObject FindNth(string[] parts)
+        {
+            var go = GameObject.Find("/" + parts[0]);
+            for (int i = 1; i < parts.Length && go != null; i++)
+            {
+                var name = parts[i].Split('#');
+                int n = name.Length > 1 ? int.Parse(name[1]) : 1;
+                go = go.transform.Cast<Transform>().Where(t => t.name == name[0] && t.gameObject.activeInHierarchy).Skip(n - 1).FirstOrDefault()?.gameObject;
+            }
             return go;
         }
 
@@ -125,6 +139,8 @@ namespace Player
                     case Button x: text.Write(" interactable=" + x.interactable); break;
                     case InputField x: text.Write(" input=\"" + x.text + "\""); break;
                     case MapObjectController x: text.Write(" at=" + x.transform.localPosition); break;
+                    case CameraController x: text.Write(" at=" + x.transform.position); break;
+                    case CharacterController x: text.Write(" at=" + x.transform.localPosition); break;
                 }
             }
             text.WriteLine();

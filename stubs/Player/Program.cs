@@ -74,9 +74,10 @@ namespace Player
                     var held = Find(words[1]);
                     Pointer(held, ExecuteEvents.pointerDownHandler);
                     Engine.Run(1f);
+                    var whileHeld = words.Length > 2 ? Show(Find(words[2]).transform) : "";
                     Pointer(held, ExecuteEvents.pointerUpHandler);
                     Engine.Step();
-                    return "";
+                    return whileHeld;
                 case "drag":
                     var dragged = Find(words[1]);
                     var target = Find(words[2]);
@@ -158,6 +159,8 @@ namespace Player
                     case MapObjectController x: text.Write(" at=" + x.transform.localPosition); break;
                     case Light x: text.Write(" rotation=" + x.transform.localEulerAngles); break;
                     case Spine.Unity.SkeletonRenderer x: text.Write(" skin=" + string.Join(",", x.skeleton.Slots.Where(s => s.Attachment != null).Select(s => s.Attachment.Name))); break;
+                    case CameraController x: text.Write(" at=" + x.transform.position); break;
+                    case CharacterController x: text.Write(" at=" + x.transform.localPosition); break;
                 }
             }
             text.WriteLine();

@@ -31,7 +31,6 @@ public class ApplianceController : ProductionBuildingController {
 
 		if (!State.IsUnpacking) {
 			if (collectibles.Count > 0) {
-				base.OnTap (data, exactObjectTapped);
 				if (!MenuController.Instance.IsMenuActive("ProductionMenu") || ProductionMenu.Create().GetAppliance() != this) {
 					CollectFood(0);
 				}

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 /// <summary>
-/// A factory making ingredients for the stash. A locked factory must be activated first; a tap on
+/// A factory making ingredients for the stash. A tap on a locked factory activates it; a tap on
 /// an open one collects the first finished ingredient, or opens production when none waits.
 /// </summary>
 public class FactoryController : IngredientProductionBuildingController {
@@ -13,7 +13,7 @@ public class FactoryController : IngredientProductionBuildingController {
 			return;
 		}
 		if (!IsOpen) {
-			ShowMessage(LocalizationController.GetText("Activate the building first!"));
+			ActivateBuilding();
 		}
 		else if (finishedProducts.Count > 0) {
 			CollectIngredient(0);

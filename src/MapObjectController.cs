@@ -77,6 +77,8 @@ public class MapObjectController : MonoBehaviour, IPointerDownHandler, IPointerU
 
 	private Vector3 originalScale = Vector3.one;
 
+	private ProgressBar progressBar;
+
 	private float pointerDownTime = -1f;
 	private int longTapFrame = -1;
 
@@ -415,12 +417,41 @@ public class MapObjectController : MonoBehaviour, IPointerDownHandler, IPointerU
 		state.UnpackingEndTime = endTime;
 		if (state.IsUnpacking) {
 			Invoke("FinishUnpacking", (float)timeLeft);
+			ShowProgressBar(timeLeft, endTime);
 		}
 	}
 
 	private void FinishUnpacking() {
 		state.IsUnpacking = false;
 		state.UnpackingEndTime = double.PositiveInfinity;
+		if (progressBar != null) {
+			progressBar.FinishProgress();
+			progressBar.Close();
+			progressBar = null;
+		}
+	}
+
+	/// <summary>
+	/// A bar over the object counting down to endTime; a tap on it offers to skip for gems.
+	/// </summary>
+	private void ShowProgressBar(double timeLeft, double endTime) {
+		if (progressBar == null) {
+			progressBar = Instantiate(NanoResources.Load<GameObject>("Menus/ProgressBar")).GetComponent<ProgressBar>();
+			progressBar.name = "ProgressBar_" + state.Uid;
+		}
+		ProgressBar bar = progressBar;
+		bar.Init(gameObject, Vector2.zero, timeLeft, endTime, () =>
+			bar.OpenAdditional(SkipUnpacking, GameProfile.Instance.GetAllProfiles<SkipCostProfile>(), null, transform.position));
+		bar.CalculateRotationOffset(state.Rotation);
+	}
+
+	/// <summary>
+	/// The skip menu's purchase: the price in hard currency ends the unpacking now.
+	/// </summary>
+	private void SkipUnpacking(int price) {
+		PlayerState.Instance.Resources.Subtract(new ResourceDictionary(hard: price));
+		CancelInvoke("FinishUnpacking");
+		FinishUnpacking();
 	}
 
 	/// <summary>

@@ -69,6 +69,8 @@ public class ProgressBarAdditionalMenu : BaseMenu
         canvas.DOFade(0f, 0.3f);
 
         // The first update runs at once, so timeRemaining and the labels are set before any press.
+        // Cancelling first keeps a reopen from stacking another tick.
+        CancelInvoke("UpdateLabels");
         InvokeRepeating("UpdateLabels", 0, 1f);
 
         TutorialController.Instance.UpdateStickyEvent(TutorialEventType.ProgressBarAdditionalMenuOpened, _objectMap.Get<Button>("BuyBtn").gameObject);

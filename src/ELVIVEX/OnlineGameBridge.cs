@@ -17,6 +17,14 @@ namespace ELVIVEX
 		private readonly HeaderFactory headerFactory = new HeaderFactory();
 
 		/// <summary>
+		/// Game events the server is told of.
+		/// </summary>
+		private OnlineGameBridge()
+		{
+			EventManager.EventBus.Receive<global::BuildingActivated>().Subscribe(e => BuildingActivated(e.Uid));
+		}
+
+		/// <summary>
 		/// Made on first use and kept for the rest of the run.
 		/// </summary>
 		public static OnlineGameBridge Instance
@@ -202,6 +210,11 @@ namespace ELVIVEX
 		public void FoodStashUpgraded()
 		{
 			SendOne(GameMessage.CreateFoodStashUpgraded());
+		}
+
+		public void BuildingActivated(string uid)
+		{
+			SendOne(GameMessage.CreateBuildingActivated(uid));
 		}
 
 		public void ResourcesConverted(ResourceDictionary resources, ConversionReason reason, int targetProfileId)

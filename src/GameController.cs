@@ -6,7 +6,9 @@
  * server for the save through OnlineGameBridge and hands it to GameState, or loads the offline
  * layout for a new player, and opens the HUD.
  */
+using System;
 using ELVIVEX;
+using UniRx;
 using UnityEngine;
 
 public class GameController : MonoBehaviour
@@ -41,6 +43,8 @@ public class GameController : MonoBehaviour
 
 	public bool IsSavegameLoaded { get; set; }
 
+	private IDisposable _savegameLoaded;
+
 	void Awake()
 	{
 		Instance = this;
@@ -67,6 +71,11 @@ public class GameController : MonoBehaviour
 		{
 			log.D("Save received.");
 			NoticeBoardController.SaveGameReceived(save);
+			_savegameLoaded = EventManager.EventBus.Receive<SavegameLoaded>().Take(1).Subscribe(_ =>
+			{
+				NoticeBoardController.SaveGameLoaded();
+				StartFreebieEvent();
+			});
 			GameState.OnSaveGameReceived(save);
 		}
 		else
@@ -75,12 +84,28 @@ public class GameController : MonoBehaviour
 			JSONObject offline = new JSONObject(NanoResources.Load<TextAsset>(OFFLINE_SAVE).text);
 			GameState.LoadOfflineSaveGame(offline);
 			GameState.LoadInitialCurrencies(offline.GetIntField("hard", 0), offline.GetIntField("soft", 0), offline.GetIntField("exp", 0));
+			StartFreebieEvent();
 		}
 		HudMenu.Create().Open();
 	}
 
+	/// <summary>
+	/// Reads the free-gift profiles and starts the last one once the player's achievements are in.
+	/// </summary>
+	private void StartFreebieEvent()
+	{
+		if (FreebieController.FreebieEventsExist)
+		{
+			FreebieController.LoadState();
+		}
+	}
+
 	void OnDestroy()
 	{
+		if (_savegameLoaded != null)
+		{
+			_savegameLoaded.Dispose();
+		}
 		if (Instance == this)
 		{
 			Instance = null;

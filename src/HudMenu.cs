@@ -5,12 +5,15 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 [PrefabLocation("HUD")]
 public class HudMenu : BaseMenu
 {
     private const string OMK_FOOD_STASH_INDICATOR = "FoodStashIndicator";
     private const string OMK_STASH_INDICATOR = "StashIndicator";
+    private const string OMK_FREEBIE_BUTTON = "FreebieButton";
+    private const string OMK_FREEBIE_TIME = "FreebieTimeLabel";
 
     private readonly Dictionary<HudElement, int> _hideCounts = new Dictionary<HudElement, int>();
 
@@ -48,6 +51,35 @@ public class HudMenu : BaseMenu
     {
         base.Init();
         Instance = this;
+    }
+
+    protected override void OnEnable()
+    {
+        base.OnEnable();
+        subscribe(EventManager.EventBus.Receive<FreebieEventStarted>(), _ => ShowFreebieButton());
+        subscribe(EventManager.EventBus.Receive<FreebieEventExpired>(), _ => ObjectMap.Get(OMK_FREEBIE_BUTTON).SetActive(false));
+        ShowFreebieButton();
+    }
+
+    private void Update()
+    {
+        if (ObjectMap.Get(OMK_FREEBIE_BUTTON).activeSelf)
+        {
+            ObjectMap.Get<Text>(OMK_FREEBIE_TIME).text = FreebieController.Instance.RemainingTime.PrettyTimeInterval();
+        }
+    }
+
+    /// <summary>
+    /// The free-gift button shows from the event's start while it runs unclaimed, and goes when it ends.
+    /// </summary>
+    private void ShowFreebieButton()
+    {
+        ObjectMap.Get(OMK_FREEBIE_BUTTON).SetActive(FreebieController.Instance.ShouldDisplayHudButton);
+    }
+
+    public void OpenFreebiePopup()
+    {
+        MenuController.Instance.GetMenuObject<FreebiePopup>(GetPrefabPath<FreebiePopup>(), true).Open();
     }
 
     protected override void OnDestroy()

@@ -889,6 +889,23 @@ namespace ELVIVEX
 			return request;
 		}
 
+		public static Request CreateNoticeBoardSeen(int profileId, string version, double date)
+		{
+			Request request = Request.CreateMessageRequest(RequestType.NoticeBoardSeen);
+			request.Data["profileId"] = profileId;
+			request.Data["version"] = version;
+			request.Data["date"] = date;
+			return request;
+		}
+
+		public static Request CreateFreebieRewardCollected(int profileId, string[] rewards)
+		{
+			Request request = Request.CreateMessageRequest(RequestType.FreebieRewardCollected);
+			request.Data["profileId"] = profileId;
+			request.Data["rewards"] = rewards;
+			return request;
+		}
+
 		public static Request CreateAppRated()
 		{
 			Request request = Request.CreateMessageRequest(RequestType.AppRated);

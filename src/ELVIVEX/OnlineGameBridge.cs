@@ -29,6 +29,15 @@ namespace ELVIVEX
 		}
 
 		/// <summary>
+		/// Forwards the bus events that the server records.
+		/// </summary>
+		private OnlineGameBridge()
+		{
+			EventManager.EventBus.Receive<NoticeBoardSeen>().Subscribe(e => NoticeBoardSeen(e.ProfileId, e.Version, e.Date));
+			EventManager.EventBus.Receive<FreebieRewardCollected>().Subscribe(e => FreebieRewardCollected(e.ProfileId, e.Rewards));
+		}
+
+		/// <summary>
 		/// Makes the headers of this session's messages.
 		/// </summary>
 		public HeaderFactory HeaderFactory { get { return headerFactory; } }
@@ -207,6 +216,16 @@ namespace ELVIVEX
 		public void ResourcesConverted(ResourceDictionary resources, ConversionReason reason, int targetProfileId)
 		{
 			SendOne(GameMessage.ResourcesConverted(resources, reason, targetProfileId));
+		}
+
+		public void NoticeBoardSeen(int profileId, string version, double date)
+		{
+			SendOne(GameMessage.CreateNoticeBoardSeen(profileId, version, date));
+		}
+
+		public void FreebieRewardCollected(int profileId, string[] rewards)
+		{
+			SendOne(GameMessage.CreateFreebieRewardCollected(profileId, rewards));
 		}
 
 		/// <summary>

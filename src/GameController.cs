@@ -8,6 +8,7 @@
  */
 using System;
 using ELVIVEX;
+using UniRx;
 using UnityEngine;
 
 public class GameController : MonoBehaviour
@@ -42,6 +43,8 @@ public class GameController : MonoBehaviour
 
 	public bool IsSavegameLoaded { get; set; }
 
+	private IDisposable _savegameLoaded;
+
 	void Awake()
 	{
 		Instance = this;
@@ -61,7 +64,6 @@ public class GameController : MonoBehaviour
 	{
 		AvatarManager.Init();
 		NoticeBoardController.Init();
-		EventManager.EventBus.Receive<SavegameLoaded>().Subscribe(_ => { if (Instance == this) NoticeBoardController.SaveGameLoaded(); });
 
 		JSONObject save = OnlineGameBridge.Instance.GetSave();
 		EventManager.EventBus.Publish(new OnlineSavegameReceived(save));
@@ -70,6 +72,11 @@ public class GameController : MonoBehaviour
 		{
 			log.D("Save received.");
 			NoticeBoardController.SaveGameReceived(save);
+			_savegameLoaded = EventManager.EventBus.Receive<SavegameLoaded>().Take(1).Subscribe(_ =>
+			{
+				NoticeBoardController.SaveGameLoaded();
+				StartFreebieEvent();
+			});
 			GameState.OnSaveGameReceived(save);
 		}
 		else
@@ -79,12 +86,28 @@ public class GameController : MonoBehaviour
 			GameState.LoadOfflineSaveGame(offline);
 			GameState.LoadInitialCurrencies(offline.GetIntField("hard", 0), offline.GetIntField("soft", 0), offline.GetIntField("exp", 0));
 			MenuController.Instance.HideSplashScreen();
+			StartFreebieEvent();
 		}
 		HudMenu.Create().Open();
 	}
 
+	/// <summary>
+	/// Reads the free-gift profiles and starts the last one once the player's achievements are in.
+	/// </summary>
+	private void StartFreebieEvent()
+	{
+		if (FreebieController.FreebieEventsExist)
+		{
+			FreebieController.LoadState();
+		}
+	}
+
 	void OnDestroy()
 	{
+		if (_savegameLoaded != null)
+		{
+			_savegameLoaded.Dispose();
+		}
 		if (Instance == this)
 		{
 			Instance = null;

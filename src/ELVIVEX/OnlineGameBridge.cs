@@ -17,14 +17,6 @@ namespace ELVIVEX
 		private readonly HeaderFactory headerFactory = new HeaderFactory();
 
 		/// <summary>
-		/// Game events the server is told of.
-		/// </summary>
-		private OnlineGameBridge()
-		{
-			EventManager.EventBus.Receive<global::BuildingActivated>().Subscribe(e => BuildingActivated(e.Uid));
-		}
-
-		/// <summary>
 		/// Made on first use and kept for the rest of the run.
 		/// </summary>
 		public static OnlineGameBridge Instance
@@ -34,6 +26,16 @@ namespace ELVIVEX
 				if (instance == null) instance = new OnlineGameBridge();
 				return instance;
 			}
+		}
+
+		/// <summary>
+		/// Forwards the bus events that the server records.
+		/// </summary>
+		private OnlineGameBridge()
+		{
+			EventManager.EventBus.Receive<global::BuildingActivated>().Subscribe(e => BuildingActivated(e.Uid));
+			EventManager.EventBus.Receive<NoticeBoardSeen>().Subscribe(e => NoticeBoardSeen(e.ProfileId, e.Version, e.Date));
+			EventManager.EventBus.Receive<FreebieRewardCollected>().Subscribe(e => FreebieRewardCollected(e.ProfileId, e.Rewards));
 		}
 
 		/// <summary>
@@ -234,6 +236,16 @@ namespace ELVIVEX
 		public void ResourcesConverted(ResourceDictionary resources, ConversionReason reason, int targetProfileId)
 		{
 			SendOne(GameMessage.ResourcesConverted(resources, reason, targetProfileId));
+		}
+
+		public void NoticeBoardSeen(int profileId, string version, double date)
+		{
+			SendOne(GameMessage.CreateNoticeBoardSeen(profileId, version, date));
+		}
+
+		public void FreebieRewardCollected(int profileId, string[] rewards)
+		{
+			SendOne(GameMessage.CreateFreebieRewardCollected(profileId, rewards));
 		}
 
 		/// <summary>

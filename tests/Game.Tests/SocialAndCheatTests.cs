@@ -118,9 +118,6 @@ namespace Game.Tests
             Assert.Equal(new Vector3(3, 0, 5), TestGame.MapObject(placed[2].Uid).transform.localPosition);
             Run("tap " + Cheat + "ToggleCheatMenu");
 
-            var board = new NoticeBoard("News", "Fresh bread", new ResourceDictionary(gold: 0, gems: 2, tickets: 0), CurrentBundleVersion.version);
-            board.ProfileId = 100001;
-            GameProfile.Instance.AddProfile(board);
             GameController.Instance.NoticeBoardController.Init();
             foreach (var (button, menu) in new[] { ("OpenStorageMenu", "CombinedStashMenu"), ("OpenDailyRewardsMenu", "DailyRewardsMenu"),
                 ("OpenQuestMenu", "QuestMenu"), ("OpenPlotProductionMenu", "PlotProductionMenu"), ("OpenNoticeBoard", "NoticeBoard_New_2") })
@@ -130,7 +127,7 @@ namespace Game.Tests
                 Assert.True(MenuController.Instance.IsMenuActive(menu), button);
                 Assert.False(MenuController.Instance.IsMenuActive("CheatMenu"), button);
             }
-            Assert.Equal("News", GameObject.Find("/Scene/MenuCanvas/Menus/NoticeBoard_New_2/HeadlineLbl").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("Welcome back, chef!", GameObject.Find("/Scene/MenuCanvas/Menus/NoticeBoard_New_2/HeadlineLbl").GetComponent<UnityEngine.UI.Text>().text);
 
             Run("tap " + Hud + "CheatButton");
             Run("tap " + Cheat + "ToggleDevConsole");

@@ -1,7 +1,8 @@
 /*
  * The stash screen with one tab each for storage items, food and ingredients. OpenWithTab opens it
  * on a tab; each tab has a toggle "Tab{name}" and a page "Page{name}" in the ObjectMap, and only the
- * selected tab's page is shown; the storage page lists the stored objects to take out.
+ * selected tab's page is shown; the storage page lists the stored objects to take out, the
+ * ingredients page the ingredients to sell.
  */
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -61,17 +62,22 @@ public class CombinedStashMenu : BaseMenu
 
         if (tab == Tabs.Storage)
         {
-            FillStoragePage();
+            FillPage(tab, StorageController.Instance);
+        }
+        else if (tab == Tabs.Ingredients)
+        {
+            FillPage(tab, StashController.Instance);
         }
     }
 
     /// <summary>
-    /// One copy of the storage page's first (hidden) cell per stored profile, named after it and
-    /// showing the count; tapping it closes the menu and takes one out onto the map.
+    /// One copy of the page's first (hidden) cell per profile in the stash, named after it and
+    /// showing the count. Tapping a storage cell closes the menu and takes one out onto the map;
+    /// tapping an ingredient cell sells one.
     /// </summary>
-    private void FillStoragePage()
+    private void FillPage(Tabs tab, BaseStashController stash)
     {
-        UnityEngine.GameObject page = _objectMap != null ? _objectMap.Get(string.Format(OMK_PAGE_FORMAT, Tabs.Storage)) : null;
+        UnityEngine.GameObject page = _objectMap != null ? _objectMap.Get(string.Format(OMK_PAGE_FORMAT, tab)) : null;
         if (page == null || page.transform.childCount == 0)
         {
             return;
@@ -82,7 +88,7 @@ public class CombinedStashMenu : BaseMenu
         {
             Destroy(page.transform.GetChild(i).gameObject);
         }
-        foreach (KeyValuePair<int, int> item in StorageController.Instance.GetEnumerable())
+        foreach (KeyValuePair<int, int> item in new List<KeyValuePair<int, int>>(stash.GetEnumerable()))
         {
             UnityEngine.GameObject cell = Instantiate(template.gameObject, page.transform);
             cell.name = item.Key.ToString();
@@ -91,8 +97,16 @@ public class CombinedStashMenu : BaseMenu
             int profileId = item.Key;
             cell.GetComponent<Button>().onClick.AddListener(() =>
             {
-                Close();
-                StorageController.Instance.OpenItem(profileId);
+                if (tab == Tabs.Storage)
+                {
+                    Close();
+                    stash.OpenItem(profileId);
+                }
+                else
+                {
+                    stash.Sell(profileId);
+                    FillPage(tab, stash);
+                }
             });
         }
     }

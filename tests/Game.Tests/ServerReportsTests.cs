@@ -17,7 +17,12 @@ namespace Game.Tests
         public void SellMoveAndStoreReachTheServerWithTheirValues()
         {
             TestGame.Start(TestGame.Save("Sample.json"));
-            StashController.Instance.Sell(21001);
+            const string Stash = "Scene/MenuCanvas/Menus/CombinedStashMenu/";
+            Player.Program.Run("tap Scene/MenuCanvas/HUD/HUD/CheatButton");
+            Player.Program.Run("tap Scene/MenuCanvas/Popups/CheatMenu/OpenStorageMenu");
+            Player.Program.Run("tap " + Stash + "TabIngredients");
+            Player.Program.Run("tap " + Stash + "PageIngredients/21001");
+            Player.Program.Run("tap " + Stash + "CloseButton");
             Player.Program.Run("hold TileMap/appliance_oven_oven_1");
             Player.Program.Run("tap Scene/EditObject/Rotate");
             Player.Program.Run("tap Scene/EditObject/Confirm");

@@ -4,7 +4,8 @@
  * camera rig, the two directional lights, the UI canvas with its MenuController, and the object
  * holding GameController, which makes and starts the managers; it then starts the Facebook SDK. The
  * remote logging sits on this object, so it lasts for the whole run. ResetApp throws that game away
- * and makes it again, as reloading the scene would.
+ * and makes it again, as reloading the scene would. Coming back from the background is announced
+ * as GameResume.
  */
 using UnityEngine;
 
@@ -56,5 +57,16 @@ public class ApplicationController : MonoBehaviour
 			}
 		}
 		StartGame();
+	}
+
+	/// <summary>
+	/// Coming back from the background publishes GameResume.
+	/// </summary>
+	void OnApplicationPause(bool paused)
+	{
+		if (!paused)
+		{
+			EventManager.EventBus.Publish(new Cheftown2.GameResume());
+		}
 	}
 }

@@ -71,8 +71,9 @@ namespace Game.Tests
         public void VisitHidesEveryMarker()
         {
             TestGame.Start(TestGame.Save("GuideIndicators.json"));
-            EventManager.EventBus.Publish(new VisitStarting());
-            Engine.Step();
+            Assert.Contains("GuideIndicator", Markers());
+            GameServer.Server.Instance.FriendsFolderPath = TestGame.Save("Friends");
+            Player.Program.Visit("ana");
             Assert.DoesNotContain("GuideIndicator", Markers());
         }
 

@@ -124,6 +124,8 @@ namespace Game.Tests
                 Time.timeScale = 1000;
                 Engine.Run(93500f);
                 Assert.Empty(expired);
+                ApplicationController.Instance.gameObject.SendMessage("OnApplicationPause", false);
+                Assert.Empty(expired);
                 Engine.Run(200f);
                 Assert.Single(expired);
             }

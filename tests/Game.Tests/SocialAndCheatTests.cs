@@ -120,7 +120,7 @@ namespace Game.Tests
 
             GameController.Instance.NoticeBoardController.Init();
             foreach (var (button, menu) in new[] { ("OpenStorageMenu", "CombinedStashMenu"), ("OpenDailyRewardsMenu", "DailyRewardsMenu"),
-                ("OpenQuestMenu", "QuestMenu"), ("OpenPlotProductionMenu", "PlotProductionMenu"), ("OpenNoticeBoard", "NoticeBoard_New_2") })
+                ("OpenQuestMenu", "QuestMenu"), ("OpenPlotProductionMenu", "PlotProductionMenu"), ("OpenNoticeBoard", "NoticeBoard_New_2"), ("OpenOrderMenu", "OrderMenu") })
             {
                 Run("tap " + Hud + "CheatButton");
                 Run("tap " + Cheat + button);
@@ -130,6 +130,8 @@ namespace Game.Tests
             Assert.Equal("Welcome back, chef!", GameObject.Find("/Scene/MenuCanvas/Menus/NoticeBoard_New_2/HeadlineLbl").GetComponent<UnityEngine.UI.Text>().text);
 
             Run("tap " + Hud + "CheatButton");
+            Run("tap " + Cheat + "OpenAvatarMenu");
+            Assert.True(MenuController.Instance.IsMenuActive("AvatarMenu"));
             Run("tap " + Cheat + "ToggleDevConsole");
             Run("tap " + Cheat + "CompleteAllPendingPurchases");
             Run("tap " + Cheat + "CleanCache");

@@ -47,7 +47,7 @@ namespace Player
             Engine.Run(1f);
         }
 
-        /// <summary>Starts a visit to a friend's restaurant, as a tap on the friend would, and runs a second of frames.</summary>
+        /// <summary>Starts a visit to a friend's restaurant (VisitController.StartVisit) and runs a second of frames.</summary>
         public static void Visit(string userId)
         {
             VisitController.Instance.StartVisit(userId);
@@ -74,10 +74,8 @@ namespace Player
                     var held = Find(words[1]);
                     Pointer(held, ExecuteEvents.pointerDownHandler);
                     Engine.Run(1f);
-                    var whileHeld = words.Length > 2 ? Show(Find(words[2]).transform) : "";
-                    Pointer(held, ExecuteEvents.pointerUpHandler);
-                    Engine.Step();
-                    return whileHeld;
+                    try { return words.Length > 2 ? Show(Find(words[2]).transform) : ""; }
+                    finally { Pointer(held, ExecuteEvents.pointerUpHandler); Engine.Step(); }
                 case "drag":
                     var dragged = Find(words[1]);
                     var target = Find(words[2]);

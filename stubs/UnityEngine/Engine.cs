@@ -113,11 +113,15 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Runs OnDisable for every component under an object that became inactive, but for those already inactive below it.</summary>
         internal static void Deactivate(GameObject go)
         {
-            foreach (var mb in go.transform.SelfAndDescendants().SelectMany(t => t.gameObject.components.OfType<MonoBehaviour>()).ToList())
+            foreach (var mb in WasActive(go.transform).SelectMany(t => t.gameObject.components.OfType<MonoBehaviour>()).ToList())
                 if (mb.awoken && mb.enabledField) Disable(mb);
         }
+
+        static IEnumerable<Transform> WasActive(Transform t) =>
+            new[] { t }.Concat(Enumerable.Range(0, t.childCount).Select(t.GetChild).Where(c => c.gameObject.activeSelf).SelectMany(WasActive));
 
         internal static void Enable(Behaviour b)
         {
@@ -148,13 +152,13 @@ namespace UnityEngine
             if (obj == null) return;
             if (obj is GameObject go)
             {
-                bool wasActive = go.activeInHierarchy;
                 // Every OnDestroy runs before any component goes, so each still reaches the others.
                 var all = go.transform.SelfAndDescendants().Reverse().SelectMany(t => t.gameObject.components).ToList();
+                var enabled = all.OfType<MonoBehaviour>().Where(mb => mb.isActiveAndEnabled).ToList();
                 foreach (var c in all)
                     if (c is MonoBehaviour mb && !go.isAsset)
                     {
-                        if (wasActive && mb.enabledField && mb.awoken) Call(mb, "OnDisable");
+                        if (enabled.Contains(mb) && mb.awoken) Call(mb, "OnDisable");
                         if (mb.awoken) Call(mb, "OnDestroy");
                     }
                 foreach (var c in all) Forget(c);

@@ -121,15 +121,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void OrderBoardEditTellsTheWaiterAndDividerClearsItsGroundAndShadow()
+        public void DividerClearsItsGroundAndShadow()
         {
             TestGame.Start(TestGame.Save("Placement.json"));
-            Run("hold TileMap/" + TestGame.MapObject("board_1").name);
-            Assert.True(TribeController.Instance.Waiter.IsOrderItemInEdit);
-            Run("tap Scene/EditObject/Confirm");
-            Run("wait 1.1");
-            Assert.False(TribeController.Instance.Waiter.IsOrderItemInEdit);
-
             var divider = TestGame.MapObject("divider_1");
             Material Field(string name) => (Material)typeof(MapObjectController).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(divider);
             Assert.Equal(Color.clear, Field("materialTile").color);

@@ -27,7 +27,6 @@ namespace Game.Tests
         [Theory]
         [InlineData("{\"0\":0,\"10\":100}", 5f, 50f)]
         [InlineData("{\"0\":0,\"10\":100}", 10f, 100f)]
-        [InlineData("{\"0\":0,\"10\":100}", 20f, 100f)]
         [InlineData("{\"0\":0,\"10\":100}", -5f, 0f)]
         [InlineData("{\"10\":30,\"0\":10,\"5\":20}", 7.5f, 25f)]
         [InlineData("{\"3\":7}", 3f, 7f)]

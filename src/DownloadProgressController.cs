@@ -23,7 +23,9 @@ public class DownloadProgressController : MonoBehaviour
         BundlesLoaded = 0;
         SetPartActive(OMK_PROGRESS, true);
         RefreshLabel();
-        GetComponent<LoadingProgressBar>().StartDisplayingLoadingMessage();
+        LoadingProgressBar loading = GetComponent<LoadingProgressBar>();
+        loading.FinishLabelChange();
+        loading.StartDisplayingLoadingMessage();
 
         if (_onBundleLoaded == null)
         {

@@ -200,6 +200,15 @@ public class MapObjectController : MonoBehaviour, IPointerDownHandler, IPointerU
 
 	#region Unity
 
+	/// <summary>
+	/// An object that goes while under construction takes its bar with it.
+	/// </summary>
+	protected virtual void OnDestroy() {
+		if (progressBar != null) {
+			progressBar.Close();
+		}
+	}
+
 	void Awake() {
 		IsOpen = true;
 		originalScale = transform.localScale;

@@ -41,7 +41,8 @@ public class StorageElementController : MapObjectController {
 		UpdateFillStage();
 	}
 
-	void OnDestroy() {
+	protected override void OnDestroy() {
+		base.OnDestroy();
 		if (_stashController != null) {
 			_stashController.StashChanged -= OnStashChanged;
 		}

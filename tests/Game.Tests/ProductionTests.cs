@@ -221,5 +221,16 @@ namespace Game.Tests
             Assert.Empty(MenuController.Instance.GetCanvasLayer(CanvasLayer.WorldCollectibles).GetComponentsInChildren<PositionCollectible>());
             Assert.Empty(TestGame.Problems);
         }
+
+        [Fact]
+        public void AnObjectLeavingTheMapTakesItsConstructionBar()
+        {
+            TestGame.Start(TestGame.Save("Construction.json"));
+            Assert.NotNull(GameObject.Find("/" + Bars + "ProgressBar_oven_1"));
+            GameServer.Server.Instance.FriendsFolderPath = TestGame.Save("Friends");
+            Player.Program.Visit("ana");
+            Player.Program.Run("wait 1");
+            Assert.Null(GameObject.Find("/" + Bars + "ProgressBar_oven_1"));
+        }
     }
 }

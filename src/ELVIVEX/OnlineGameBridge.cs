@@ -67,13 +67,7 @@ namespace ELVIVEX
 		/// </summary>
 		public JSONObject GetSave()
 		{
-			Response response = SendOne(GameMessage.CreateGetSave(TimezoneOffset()));
-			object save;
-			if (response != null && response.Data.TryGetValue("save", out save) && save is string)
-			{
-				return new JSONObject((string)save);
-			}
-			return new JSONObject(JSONObject.Type.OBJECT);
+			return SaveIn(SendOne(GameMessage.CreateGetSave(TimezoneOffset())));
 		}
 
 		/// <summary>
@@ -81,7 +75,14 @@ namespace ELVIVEX
 		/// </summary>
 		public JSONObject GetVisitSave(string userId)
 		{
-			Response response = SendOne(GameMessage.CreateVisit(userId));
+			return SaveIn(SendOne(GameMessage.CreateVisit(userId)));
+		}
+
+		/// <summary>
+		/// The save an answer carries, or an empty object when it has none.
+		/// </summary>
+		private static JSONObject SaveIn(Response response)
+		{
 			object save;
 			if (response != null && response.Data.TryGetValue("save", out save) && save is string)
 			{

@@ -154,7 +154,7 @@ namespace UnityEngine
             {
                 // Every OnDestroy runs before any component goes, so each still reaches the others.
                 var all = go.transform.SelfAndDescendants().Reverse().SelectMany(t => t.gameObject.components).ToList();
-                var enabled = all.OfType<MonoBehaviour>().Where(mb => mb.isActiveAndEnabled).ToList();
+                var enabled = all.OfType<MonoBehaviour>().Where(mb => mb.isActiveAndEnabled).ToHashSet();
                 foreach (var c in all)
                     if (c is MonoBehaviour mb && !go.isAsset)
                     {

@@ -9,8 +9,7 @@ namespace Game.Tests
     public class NoticeBoardAndFreebieTests
     {
         /// <summary>The one request of the type the server received, as it logs it; null when none.</summary>
-        static string Request(string type) =>
-            GameServer.Server.Instance.Requests.SingleOrDefault(r => r.Type == type)?.ToString();
+        static string Request(string type) => TestGame.Requests(type).SingleOrDefault();
 
         static GameObject Popup(string name) => MenuController.Instance.GetCanvasLayer(CanvasLayer.Popups).Find(name)?.gameObject;
 

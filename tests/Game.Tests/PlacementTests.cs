@@ -16,9 +16,6 @@ namespace Game.Tests
 
         static string Tile(int x, int y) => "TileMap/" + TileMapController.Instance.Map.GetTile(x, y).name;
 
-        static string[] Requests(string type) =>
-            GameServer.Server.Instance.Requests.Where(r => r.Type == type).Select(r => r.ToString()).ToArray();
-
         static TableController Table(string uid) => ((TableSetController)TestGame.MapObject(uid)).table;
 
         /// <summary>Starts on the placement save and takes the stored chair out through the buffet's stash menu.</summary>
@@ -48,14 +45,14 @@ namespace Game.Tests
             var table = Table("table_1");
             Assert.Same(table, chair.State.attachedTable);
             Assert.Contains(chair, table.State.AttachedChairs);
-            Assert.Contains("\"pos\" : { \"x\" : 4, \"y\" : 5", Assert.Single(Requests("StoredPlaced")));
+            Assert.Contains("\"pos\" : { \"x\" : 4, \"y\" : 5", Assert.Single(TestGame.Requests("StoredPlaced")));
             Assert.Equal(20f, SpawnController.Instance.SpawnInterval);
 
             Run("hold TileMap/" + chair.name);
             Place(chair, 2, 2);
             Assert.Null(chair.State.attachedTable);
             Assert.DoesNotContain(chair, table.State.AttachedChairs);
-            Assert.Single(Requests("LevelObjectMoved"));
+            Assert.Single(TestGame.Requests("LevelObjectMoved"));
         }
 
         [Fact]
@@ -93,7 +90,7 @@ namespace Game.Tests
             Run("tap Scene/EditObject/Store");
             Assert.Null(TestGame.MapObject("stored_chair"));
             Assert.DoesNotContain(chair, Table("table_1").State.AttachedChairs);
-            Assert.Single(Requests("LevelObjectStored"));
+            Assert.Single(TestGame.Requests("LevelObjectStored"));
 
             StorageController.Instance.Sell(13101);
             Assert.False(StorageController.Instance.Has(13101));

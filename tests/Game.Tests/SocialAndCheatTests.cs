@@ -16,9 +16,6 @@ namespace Game.Tests
 
         static string Facebook(string name) => Path.Combine(AppContext.BaseDirectory, "Facebook", name);
 
-        static string[] Requests(string type) =>
-            GameServer.Server.Instance.Requests.Where(r => r.Type == type).Select(r => r.ToString()).ToArray();
-
         static void Start(string facebookSettings = "User.json", string save = null)
         {
             FB.SettingsPath = Facebook(facebookSettings);
@@ -41,16 +38,16 @@ namespace Game.Tests
             Assert.Equal(new[] { "200001", "200002" }, FacebookManager.Friends.Keys.OrderBy(k => k));
             Assert.Equal("Ann Baker", FacebookManager.Friends["200001"].Name);
             Assert.Null(FacebookManager.Friends["200001"].PictureSpr.Value);
-            Assert.Contains("\"facebookId\" : \"100001\"", Assert.Single(Requests("FacebookConnect")));
+            Assert.Contains("\"facebookId\" : \"100001\"", Assert.Single(TestGame.Requests("FacebookConnect")));
             Assert.True(MenuController.Instance.IsMenuActive("SocialMenu"));
             Assert.Equal("Pat Cook", Bugfender.BugfenderAndroid.DeviceInfo["FacebookName"]);
             Assert.Equal(15, PlayerState.Instance.Resources.HardCurrency);
 
             FacebookManager.Logout();
             Assert.False(FacebookManager.IsUserLoggedIn);
-            Assert.Single(Requests("SocialFacebookLogout"));
+            Assert.Single(TestGame.Requests("SocialFacebookLogout"));
             Run("tap " + Hud + "SocialButton");
-            Assert.Equal(2, Requests("FacebookConnect").Length);
+            Assert.Equal(2, TestGame.Requests("FacebookConnect").Length);
             Assert.Equal(15, PlayerState.Instance.Resources.HardCurrency);
             Assert.Empty(TestGame.Problems);
         }
@@ -61,13 +58,13 @@ namespace Game.Tests
             Start();
             Run("tap " + Hud + "SocialButton");
             Run("tap " + Social + "InviteButton");
-            Assert.Contains("[ \"200001\", \"200002\" ]", Assert.Single(Requests("SocialFacebookInvite")));
+            Assert.Contains("[ \"200001\", \"200002\" ]", Assert.Single(TestGame.Requests("SocialFacebookInvite")));
             Assert.True(MenuController.Instance.IsMenuActive("FacebookInviteSent"));
             Run("tap Scene/MenuCanvas/Popups/FacebookInviteSent/ButtonOK");
 
             FB.SettingsPath = Facebook("CancelInvite.json");
             Run("tap " + Social + "RequestButton");
-            Assert.Single(Requests("SocialFacebookInvite"));
+            Assert.Single(TestGame.Requests("SocialFacebookInvite"));
             Assert.False(MenuController.Instance.IsMenuActive("FacebookInviteSent"));
 
             FacebookManager.ShareLevelUp(4);
@@ -80,7 +77,7 @@ namespace Game.Tests
         {
             Start("SignedIn.json");
             Assert.True(FacebookManager.IsUserLoggedIn);
-            Assert.Single(Requests("FacebookConnect"));
+            Assert.Single(TestGame.Requests("FacebookConnect"));
             Assert.Equal(new[] { "200001" }, FacebookManager.Friends.Keys);
             Assert.True(FacebookManager.HasPermissions(new[] { "email" }));
             Assert.False(FacebookManager.HasPermissions(new[] { "publish_actions" }));
@@ -89,7 +86,7 @@ namespace Game.Tests
             File.WriteAllText(expired, File.ReadAllText(Facebook("SignedIn.json")).Replace("\"signedIn\": true", "\"signedIn\": true, \"expiresInDays\": -1"));
             Start(expired);
             Assert.False(FacebookManager.IsUserLoggedIn);
-            Assert.Empty(Requests("FacebookConnect"));
+            Assert.Empty(TestGame.Requests("FacebookConnect"));
             File.Delete(expired);
         }
 
@@ -153,8 +150,8 @@ namespace Game.Tests
             Run("tap " + Cheat + "ClearSavegame");
             Assert.False(PlayerPrefs.HasKey("newItemsPrefKey") || PlayerPrefs.HasKey("ppAgeConfirmed") || PlayerPrefs.HasKey("PP_Last_Notif_Time_3")
                 || PlayerPrefs.HasKey(NotificationController.PUSH_TOKEN_PREF_KEY));
-            Assert.Single(Requests("SocialFacebookLogout"));
-            Assert.Single(Requests("ResetSave"));
+            Assert.Single(TestGame.Requests("SocialFacebookLogout"));
+            Assert.Single(TestGame.Requests("ResetSave"));
             Assert.Equal(GameServer.Server.NewPlayerSave, File.ReadAllText(save));
             Assert.NotSame(before, GameController.Instance);
             Assert.Null(TestGame.MapObject("oven_1"));

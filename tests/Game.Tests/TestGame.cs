@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -26,5 +27,9 @@ namespace Game.Tests
         }
 
         public static MapObjectController MapObject(string uid) => TileMapController.Instance.Map.GetMapObjectForUid(uid);
+
+        /// <summary>The requests of a type the server stand-in received, as it logs them.</summary>
+        public static string[] Requests(string type) =>
+            GameServer.Server.Instance.Requests.Where(r => r.Type == type).Select(r => r.ToString()).ToArray();
     }
 }

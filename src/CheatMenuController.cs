@@ -229,14 +229,22 @@ public class CheatMenuController : MonoBehaviour
     }
 
     /// <summary>
-    /// Opens the notice board.
+    /// Opens the notice board: the one not seen yet, else the last one active for this version;
+    /// with none, it logs that and opens nothing.
     /// </summary>
     public void OpenNoticeBoard()
     {
+        NoticeBoard board = NoticeBoardController.Instance.CurrentNoticeBoard ?? ApplicationController.Instance.GameProfile
+            .GetAllProfiles<NoticeBoard>().LastOrDefault(nb => nb.IsActive && nb.StartVersion == CurrentBundleVersion.version);
+        if (board == null)
+        {
+            Debug.Log("Cheat: no notice board is active for this version");
+            return;
+        }
 	    var noticeBoardPath = BaseMenu.GetPrefabPath<NoticeBoardPopup>();
         GameObject menu = MenuController.Instance.GetMenuObject(noticeBoardPath);
         NoticeBoardPopup noticeBoard = menu.GetComponent<NoticeBoardPopup>();
-        noticeBoard.SetBoard(NoticeBoardController.Instance.CurrentNoticeBoard);
+        noticeBoard.SetBoard(board);
         noticeBoard.Open();
         ToggleCheatMenu();
     }

@@ -1,9 +1,9 @@
 /*
  * Lets a finished order be dragged out of its panel. On drag start the recipe children slide
  * toward the pointer and fade out, while the item child hides its two children and grows; the item
- * then follows the mouse. If the drag ends without IsDropped set, MoveToStartPositions kills the
- * tweens and restores the positions, alpha, size and child visibility saved earlier. If the order
- * was dropped, the references are cleared so nothing is restored.
+ * then follows the mouse. Each drag starts with IsDropped unset; if it ends so, MoveToStartPositions
+ * kills the tweens and restores the positions, alpha, size and child visibility saved earlier. A
+ * dropped order is left as it is until the next drag.
  */
 using System.Collections.Generic;
 using DG.Tweening;
@@ -98,6 +98,7 @@ public class OrderDragHandler : BaseDragHandler {
 
     public override void OnBeginDrag(PointerEventData data) {
         base.OnBeginDrag(data);
+        IsDropped = false;
 
         numRecipes = gameObject.transform.childCount - 1;
         item = gameObject.transform.GetChild(numRecipes - 1).gameObject;
@@ -129,12 +130,6 @@ public class OrderDragHandler : BaseDragHandler {
 
         if(!IsDropped) {
             MoveToStartPositions();
-        } else {
-            // Clearing these makes later MoveToStartPositions calls skip every restore step,
-            // leaving the served order as it is.
-            item = null;
-            transforms = null;
-            startPositions = null;
         }
     }
 
@@ -144,8 +139,7 @@ public class OrderDragHandler : BaseDragHandler {
     }
 
     public override void OnPointerDown(PointerEventData eventData) {
-        // Refreshes the saved flag only while the order has not been dropped; base is not called
-        // here.
+        // Refreshes the saved flag; base is not called here.
         if (item != null) {
             isCheckmarkActive = itemTransform.GetChild(0).gameObject.activeInHierarchy;
         }

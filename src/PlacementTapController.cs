@@ -93,8 +93,9 @@ public class PlacementTapController : ITapHandler {
 	}
 
 	/// <summary>
-	/// Puts the object down when the spot is free: reports it by where it came from, marks it
-	/// placed and returns to normal mode. Returns false when the spot is blocked.
+	/// Puts the object down when the spot is free: marks it placed, lets it settle (a chair turns to
+	/// its table), reports how it ends up by where it came from and returns to normal mode.
+	/// Returns false when the spot is blocked.
 	/// </summary>
 	public bool ConfirmPlacement() {
 		if (!IsSnapPossible) {
@@ -103,8 +104,11 @@ public class PlacementTapController : ITapHandler {
 		}
 
 		MapObjectState state = target.State;
+		MapObjectState.ObjectState origin = state.ObjectPlacementState;
+		state.ObjectPlacementState = MapObjectState.ObjectState.PLACED;
+		target.ObjectMoved(false);
 		Vector2 position = state.GetMapSnapPosition();
-		switch (state.ObjectPlacementState) {
+		switch (origin) {
 			case MapObjectState.ObjectState.FROM_STORAGE:
 				EventManager.TriggerEvent(EventManager.EventsEnum.StoredPlaced, state.Uid, new Dictionary<string, object> {
 					{ "x", (int)position.x }, { "y", (int)position.y }, { "orientation", state.Rotation }
@@ -119,8 +123,6 @@ public class PlacementTapController : ITapHandler {
 				}
 				break;
 		}
-		state.ObjectPlacementState = MapObjectState.ObjectState.PLACED;
-		target.ObjectMoved(false);
 		TouchController.Instance.EnterNormalMode();
 		return true;
 	}

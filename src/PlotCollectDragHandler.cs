@@ -27,8 +27,8 @@ public class PlotCollectDragHandler : BaseDragHandler
     private IngredientPlotController.SubplotData[] _availableDropPositions;
 
     /// <summary>
-    /// Subplots already collected since the last SetDropPositions. This keeps any subplot from
-    /// being collected twice.
+    /// Subplots already collected since the last SetDropPositions, that is in this drag; those of
+    /// earlier drags come in without a product.
     /// </summary>
     [SerializeField]
     private List<GameObject> _dropPlots;
@@ -233,7 +233,6 @@ public class PlotCollectDragHandler : BaseDragHandler
     {
         _logger.D("<SetDropPositions> {0}", positions.Length);
         _availableDropPositions = positions;
-        // A fresh list makes every subplot collectable again.
         _dropPlots = new List<GameObject>();
     }
 }

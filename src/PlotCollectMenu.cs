@@ -74,10 +74,12 @@ public class PlotCollectMenu : BaseMenu
     }
 
     /// <summary>
-    /// Starts a drag from a cell: the drag handler takes the cell's place and gets the subplots.
+    /// Starts a drag from a cell: the drag handler takes the cell's place and gets the plot's
+    /// subplots as they are now.
     /// </summary>
     public void SetupDragHandler(PointerEventData data, int productProfileId, GameObject cell)
     {
+        _subplots = Appliance.GetSubplotData();
         DraggedProductId = productProfileId;
         _draggedCell = cell;
         IsDragging = true;

@@ -1,8 +1,8 @@
 // Stand-in for Facebook's Unity SDK: FB with its result interfaces and AccessToken. No sign-in
 // service or network is behind it: the user, the friends and what the request dialog picks come
 // from a settings file of this machine (SettingsPath, JSON), read at each call:
-// {"userId", "name", "email", "permissions": [...], "expiresInDays": 60 (from the login; below 0
-// an expired token), "signedIn": true (a token already there at Init), "friends": [{"id",
+// {"userId", "name", "email", "permissions": [...], "signedIn": true (a token already there at
+// Init), "expiresInDays": 60 (what that token has left; below 0 expired), "friends": [{"id",
 // "first_name", "last_name"}], "requestRecipients": [ids] (empty: the dialog is cancelled)}.
 // Without the file a login answers cancelled and nobody is signed in.
 using System;
@@ -82,20 +82,22 @@ namespace Facebook.Unity
         public static readonly List<Uri> SharedLinks = new List<Uri>();
 
         public static bool IsInitialized { get; private set; }
-        public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
+        /// <summary>As the SDK: false once the token has expired.</summary>
+        public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null && AccessToken.CurrentAccessToken.ExpirationTime > DateTime.UtcNow;
 
         /// <summary>Completes at once; a user the settings mark signed in gets a token, as one kept from an earlier run.</summary>
         public static void Init(InitDelegate onInitComplete = null)
         {
             IsInitialized = true;
             var user = Settings();
-            if (user != null && user.TryGetValue("signedIn", out var s) && s is bool signedIn && signedIn) SignIn(user);
+            if (user != null && user.TryGetValue("signedIn", out var s) && s is bool signedIn && signedIn)
+                SignIn(user, user.TryGetValue("expiresInDays", out var d) ? Convert.ToDouble(d) : 60);
             onInitComplete?.Invoke();
         }
 
         public static void ActivateApp() { }
 
-        /// <summary>Signs in the settings' user with the settings' permissions; no settings file: cancelled.</summary>
+        /// <summary>Signs in the settings' user with the settings' permissions and a fresh 60-day token; no settings file: cancelled.</summary>
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
         {
             var user = Settings();
@@ -156,9 +158,8 @@ namespace Facebook.Unity
             callback?.Invoke(result);
         }
 
-        static void SignIn(Dictionary<string, object> user)
+        static void SignIn(Dictionary<string, object> user, double days = 60)
         {
-            double days = user.TryGetValue("expiresInDays", out var d) ? Convert.ToDouble(d) : 60;
             var permissions = user.TryGetValue("permissions", out var p) ? ((List<object>)p).Select(x => x.ToString()).ToList() : new List<string>();
             AccessToken.CurrentAccessToken = new AccessToken(Guid.NewGuid().ToString("N"), user["userId"].ToString(), DateTime.UtcNow.AddDays(days), permissions);
         }

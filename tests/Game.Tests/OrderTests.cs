@@ -71,7 +71,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DraggingAnOrderOntoACustomerServesItAndElsewherePutsItBack()
+        public void DraggingAnOrderOntoACustomerServesItAndElsewherePutsItBackAlsoAfterAServe()
         {
             TestGame.Start(TestGame.Save("Orders.json"));
             int taps = 0;
@@ -94,6 +94,9 @@ namespace Game.Tests
                 Assert.Equal(soft + 20 + 5, PlayerState.Instance.Resources.soft);
                 Assert.Equal(TutorialEventType.TutorialCustomerOrderDragged, TutorialController.Instance.LastEvent);
                 Assert.Null(GameObject.Find("/" + Servings + "/Item/Icon"));
+                Run("drag " + Servings + " TileMap");
+                Assert.NotNull(GameObject.Find("/" + Servings + "/Item/Icon"));
+                Assert.Equal(1f, GameObject.Find("/" + Servings + "/Recipe0").GetComponent<CanvasGroup>().alpha);
             }
             finally { EventManager.OnServingsIndicatorTap -= onTap; }
         }

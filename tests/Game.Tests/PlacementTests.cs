@@ -56,7 +56,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ChairBetweenTwoSideTablesLinksOnlyTheFirst()
+        public void ChairBetweenTwoSideTablesLinksOnlyTheFirstAndReportsTheTurnItTakes()
         {
             var chair = TakeOutChair();
             var second = MapObjectController.CreateObject(13001, "table_2");
@@ -66,10 +66,13 @@ namespace Game.Tests
             Place(chair, 5, 4);
             Assert.Same(Table("table_1"), chair.State.attachedTable);
             Assert.DoesNotContain(chair, Table("table_2").State.AttachedChairs);
+            Assert.Contains("\"orientation\" : 1", Assert.Single(TestGame.Requests("StoredPlaced")));
 
             Run("hold TileMap/" + chair.name);
-            Place(chair, 2, 2);
+            Place(chair, 6, 3);
             Assert.DoesNotContain(chair, Table("table_1").State.AttachedChairs);
+            Assert.Same(Table("table_2"), chair.State.attachedTable);
+            Assert.Contains("\"orientation\" : 2", Assert.Single(TestGame.Requests("LevelObjectMoved")));
         }
 
         [Fact]
@@ -133,12 +136,15 @@ namespace Game.Tests
             TestGame.Start(TestGame.Save("Placement.json"));
             var plot = (IngredientPlotController)TestGame.MapObject("plot_1");
             Run("tap TileMap/" + plot.name);
+            int collected = 0;
+            Object.FindObjectOfType<PlotCollectMenu>().IngredientCollected += _ => collected++;
 
             Run("drag " + Plot + "/Cell " + Tile(2, 7));
             Assert.Equal(0, StashController.Instance.GetAmount(21001));
             Run("drag " + Plot + "/Cell " + Tile(2, 6));
             Run("drag " + Plot + "/Cell " + Tile(2, 6));
             Assert.Equal(1, StashController.Instance.GetAmount(21001));
+            Assert.Equal(1, collected);
             Assert.Null(GameObject.Find("/" + Plot + "/DragHandler"));
             Run("drag " + Plot + "/Cell " + Tile(3, 6));
             Assert.Equal(2, StashController.Instance.GetAmount(21001));

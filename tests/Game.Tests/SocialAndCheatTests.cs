@@ -73,7 +73,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void InitFetchesTheUserOnlyWithAnUnexpiredToken()
+        public void InitFetchesTheUserOnlyWithAnUnexpiredTokenAndAnExpiredOneLogsInAgain()
         {
             Start("SignedIn.json");
             Assert.True(FacebookManager.IsUserLoggedIn);
@@ -87,6 +87,9 @@ namespace Game.Tests
             Start(expired);
             Assert.False(FacebookManager.IsUserLoggedIn);
             Assert.Empty(TestGame.Requests("FacebookConnect"));
+            Run("tap " + Hud + "SocialButton");
+            Assert.True(FacebookManager.IsUserLoggedIn);
+            Assert.Single(TestGame.Requests("FacebookConnect"));
             File.Delete(expired);
         }
 
@@ -113,9 +116,13 @@ namespace Game.Tests
             var placed = GameState.Instance.TileMapState.GetAllMapObjects().Where(s => s.Profile.ProfileId == 92001).ToList();
             Assert.Equal(new[] { new Vector2(2, 2), new Vector2(3, 3), new Vector2(3, 5), new Vector2(3, 7) }, placed.Select(s => s.GetMapSnapPosition()));
             Assert.Equal(new Vector3(3, 0, 5), TestGame.MapObject(placed[2].Uid).transform.localPosition);
+            var boards = ApplicationController.Instance.GameProfile.GetAllProfiles<NoticeBoard>().Where(nb => nb.StartVersion == "1.0").ToList();
+            boards.ForEach(nb => nb.StartVersion = "0.9");
+            Run("tap " + Cheat + "OpenNoticeBoard");
+            Assert.False(MenuController.Instance.IsMenuActive("NoticeBoard_New_2"));
+            boards.ForEach(nb => nb.StartVersion = "1.0");
             Run("tap " + Cheat + "ToggleCheatMenu");
 
-            GameController.Instance.NoticeBoardController.Init();
             foreach (var (button, menu) in new[] { ("OpenStorageMenu", "CombinedStashMenu"), ("OpenDailyRewardsMenu", "DailyRewardsMenu"),
                 ("OpenQuestMenu", "QuestMenu"), ("OpenPlotProductionMenu", "PlotProductionMenu"), ("OpenNoticeBoard", "NoticeBoard_New_2"), ("OpenOrderMenu", "OrderMenu") })
             {
@@ -124,7 +131,7 @@ namespace Game.Tests
                 Assert.True(MenuController.Instance.IsMenuActive(menu), button);
                 Assert.False(MenuController.Instance.IsMenuActive("CheatMenu"), button);
             }
-            Assert.Equal("Welcome back, chef!", GameObject.Find("/Scene/MenuCanvas/Menus/NoticeBoard_New_2/HeadlineLbl").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("Soup week", GameObject.Find("/Scene/MenuCanvas/Menus/NoticeBoard_New_2/HeadlineLbl").GetComponent<UnityEngine.UI.Text>().text);
 
             Run("tap " + Hud + "CheatButton");
             Run("tap " + Cheat + "OpenAvatarMenu");

@@ -1,8 +1,8 @@
 /*
  * The stash screen with one tab each for storage items, food and ingredients. OpenWithTab opens it
  * on a tab; each tab has a toggle "Tab{name}" and a page "Page{name}" in the ObjectMap, and only the
- * selected tab's page is shown; the storage page lists the stored objects to take out, the
- * ingredients page the ingredients to sell.
+ * selected tab's page is shown; the storage page lists the stored objects to take out or sell,
+ * the food page the meals, the ingredients page the ingredients to sell and the stash upgrade.
  */
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -12,6 +12,14 @@ public class CombinedStashMenu : BaseMenu
 {
     private const string OMK_TAB_FORMAT = "Tab{0}";
     private const string OMK_PAGE_FORMAT = "Page{0}";
+    private const string OMK_CAPACITY = "Capacity";
+    private const string OMK_CAPACITY_AFTER_UPGRADE = "CapacityAfterUpgrade";
+    private const string OMK_UPGRADE_COST_SOFT = "UpgradeCostSoft";
+    private const string OMK_UPGRADE_COST_HARD = "UpgradeCostHard";
+    private const string OMK_UPGRADE_BUTTON = "UpgradeButton";
+    private const string SELL_BUTTON = "Sell";
+
+    private readonly List<UnityEngine.GameObject> _cells = new List<UnityEngine.GameObject>();
 
     public enum Tabs
     {
@@ -60,20 +68,44 @@ public class CombinedStashMenu : BaseMenu
             }
         }
 
-        if (tab == Tabs.Storage)
+        FillPage(tab, tab == Tabs.Storage ? StorageController.Instance
+            : tab == Tabs.Food ? FoodStashController.Instance : (BaseStashController)StashController.Instance);
+        if (tab == Tabs.Ingredients)
         {
-            FillPage(tab, StorageController.Instance);
-        }
-        else if (tab == Tabs.Ingredients)
-        {
-            FillPage(tab, StashController.Instance);
+            ShowStashUpgrade();
         }
     }
 
     /// <summary>
+    /// The ingredient stash's capacity, the next level's capacity and cost (none at the last level),
+    /// and the upgrade button, interactable when the next level is unlocked and its cost is met.
+    /// </summary>
+    private void ShowStashUpgrade()
+    {
+        StashController stash = StashController.Instance;
+        int next = stash.CapacityAfterUpgrade;
+        ResourceDictionary cost = next < 0 ? new ResourceDictionary() : stash.GetUpgradeRequirements();
+        _objectMap.Get<Text>(OMK_CAPACITY).text = stash.Capacity.ToString();
+        _objectMap.Get<Text>(OMK_CAPACITY_AFTER_UPGRADE).text = next < 0 ? string.Empty : next.ToString();
+        _objectMap.Get<Text>(OMK_UPGRADE_COST_SOFT).text = cost.soft.ToString();
+        _objectMap.Get<Text>(OMK_UPGRADE_COST_HARD).text = cost.hard.ToString();
+        _objectMap.Get<Button>(OMK_UPGRADE_BUTTON).interactable = stash.CanUpgrade() && stash.UpgradeRequirementsMet();
+    }
+
+    /// <summary>
+    /// The upgrade button's handler: upgrades the ingredient stash and shows the new figures.
+    /// </summary>
+    public void UpgradeStash()
+    {
+        StashController.Instance.Upgrade();
+        ShowStashUpgrade();
+    }
+
+    /// <summary>
     /// One copy of the page's first (hidden) cell per profile in the stash, named after it and
-    /// showing the count. Tapping a storage cell closes the menu and takes one out onto the map;
-    /// tapping an ingredient cell sells one.
+    /// showing the count, in place of the cells made before. Tapping a storage cell closes the menu
+    /// and takes one out onto the map, its Sell button sells one; tapping an ingredient cell sells
+    /// one; a food cell does nothing.
     /// </summary>
     private void FillPage(Tabs tab, BaseStashController stash)
     {
@@ -84,30 +116,34 @@ public class CombinedStashMenu : BaseMenu
         }
 
         UnityEngine.Transform template = page.transform.GetChild(0);
-        for (int i = page.transform.childCount - 1; i > 0; i--)
-        {
-            Destroy(page.transform.GetChild(i).gameObject);
-        }
+        _cells.ForEach(Destroy);
+        _cells.Clear();
         foreach (KeyValuePair<int, int> item in new List<KeyValuePair<int, int>>(stash.GetEnumerable()))
         {
             UnityEngine.GameObject cell = Instantiate(template.gameObject, page.transform);
+            _cells.Add(cell);
             cell.name = item.Key.ToString();
             cell.SetActive(true);
             cell.GetComponentInChildren<Text>().text = item.Value.ToString();
             int profileId = item.Key;
-            cell.GetComponent<Button>().onClick.AddListener(() =>
+            UnityEngine.Events.UnityAction sellOne = () =>
             {
-                if (tab == Tabs.Storage)
+                stash.Sell(profileId);
+                FillPage(tab, stash);
+            };
+            if (tab == Tabs.Storage)
+            {
+                cell.GetComponent<Button>().onClick.AddListener(() =>
                 {
                     Close();
                     stash.OpenItem(profileId);
-                }
-                else
-                {
-                    stash.Sell(profileId);
-                    FillPage(tab, stash);
-                }
-            });
+                });
+                cell.transform.Find(SELL_BUTTON).GetComponent<Button>().onClick.AddListener(sellOne);
+            }
+            else if (tab == Tabs.Ingredients)
+            {
+                cell.GetComponent<Button>().onClick.AddListener(sellOne);
+            }
         }
     }
 

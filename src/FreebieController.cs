@@ -4,8 +4,8 @@
  * server time, and starts the event only if that profile is active and not yet claimed. Setup arms
  * a timer that calls EndEvent when the window closes, and re-runs itself once after a game resume.
  * CollectReward adds each reward to storage, records the profile id locally and in the player's
- * achievements, publishes the claim, ends the event and then opens the storage menu after a short
- * delay.
+ * achievements, publishes the claim, ends the event and then opens the stash screen on its
+ * storage tab after a short delay.
  */
 using System;
 using System.Collections.Generic;
@@ -237,9 +237,7 @@ public class FreebieController : SubscribingBehaviour
 		// event ended.
 		Utility.WaitForIt( 0.5f, delegate( long _ ) 
 		{
-			var storageObject = MenuController.Instance.GetMenuObject( BaseMenu.GetPrefabPath<StorageMenu>(), true );
-			StorageMenu smenu = storageObject.GetComponent<StorageMenu>();
-			smenu.Open();
+			CombinedStashMenu.Create().OpenWithTab( CombinedStashMenu.Tabs.Storage );
 		} );
 	}
 

@@ -38,11 +38,7 @@ public class GenericPopup : BaseMenu
         _objectMap.Get<Text>("TextLabel").text = popupData.Message;
         _objectMap.Get<Image>("ImageIcon").sprite = popupData.Icon;
 
-        // Turn off ImageContainer if no image was set
-        if (popupData.Icon == null)
-        {
-            _objectMap.Get("ImageContainer").SetActive(false);
-        }
+        _objectMap.Get("ImageContainer").SetActive(popupData.Icon != null);
 
         _buttonOK.SetActive(popupData.ButtonOkEnabled);
         _buttonCancel.SetActive(popupData.ButtonNegativeEnabled);

@@ -200,24 +200,11 @@ public class StashController : BaseStashController {
   }
 
   /// <summary>
-  /// Compares each collectable in the upgrade cost with the amount held in the stash and returns
-  /// false at the first shortfall. A cost with no collectables is always met.
+  /// The player holds the whole upgrade cost: currencies in the resources, collectables in the stash.
   /// </summary>
   public override bool UpgradeRequirementsMet()
   {
-    ResourceDictionary profile = GetUpgradeRequirements();
-    List<KeyValuePair<int, int>> collectibles = profile.GetCollectibles().ToList();
-
-    for (int i = 0; i < collectibles.Count; ++i) {
-      int profileId = collectibles[i].Key;
-      int amount = collectibles[i].Value;
-      int have = Instance.GetAmount(profileId);
-
-      if (have < amount)
-        return false;
-    }
-
-    return true;
+    return GameState.Instance.PlayerState.Resources.HasEnough(GetUpgradeRequirements());
   }
 
   /// <summary>

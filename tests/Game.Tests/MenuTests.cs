@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -41,6 +42,7 @@ namespace Game.Tests
             data.SetDismissButton(GenericPopupButtonType.Negative);
             popup.Initialize(data);
             popup.Open();
+            Assert.DoesNotContain("ImageContainer", Player.Program.Run("show " + Popup));
 
             Player.Program.Run("tap " + Popup + "ButtonOK");
             Assert.True(MenuController.Instance.IsMenuActive("GenericPopup"));
@@ -48,13 +50,14 @@ namespace Game.Tests
             Assert.False(MenuController.Instance.IsMenuActive("GenericPopup"));
             Assert.Equal(new[] { "ok1", "no1" }, calls);
 
-            var again = new GenericPopupData("Title", "Again", null, true, "OK", () => calls.Add("ok2"));
+            var again = new GenericPopupData("Title", "Again", IconMap.Instance.HardCurrency, true, "OK", () => calls.Add("ok2"));
             again.EnableNegativeButton("No", () => calls.Add("no2"));
             again.EnableCloseButton(() => calls.Add("close2"));
             GenericPopup.Create().Initialize(again);
             GenericPopup.Create().Open();
             Engine.Run(0.5f);
             Assert.Contains("text=\"Again\"", Player.Program.Run("show " + Popup));
+            Assert.Contains("ImageIcon sprite=Icons/HardCurrency", Player.Program.Run("show " + Popup));
             Player.Program.Run("tap " + Popup + "ButtonOK");
             Player.Program.Run("tap " + Popup + "ButtonCancel");
             Player.Program.Run("tap " + Popup + "ButtonClose");
@@ -64,6 +67,26 @@ namespace Game.Tests
             GenericPopup.Create().Open();
             GameController.Instance.StashController.OnOKButtonClicked();
             Assert.False(MenuController.Instance.IsMenuActive("GenericPopup"));
+        }
+
+        [Fact]
+        public void MenusHideTheirHudGroupsUntilTheLastOfThemCloses()
+        {
+            TestGame.Start(TestGame.Save("NoticeBoardsSeen.json"));
+            string[] Shown() => new[] { "LeftSide", "RightSide", "LowerHalf" }.Where(g => GameObject.Find("/Scene/MenuCanvas/HUD/HUD/" + g) != null).ToArray();
+            Assert.Empty(Shown());
+            Player.Program.Run("type Scene/MenuCanvas/Menus/AvatarPopup/Input Robin");
+            Player.Program.Run("tap Scene/MenuCanvas/Menus/AvatarPopup/SubmitButton");
+            Assert.Equal(3, Shown().Length);
+
+            var cheat = Object.FindObjectOfType<CheatMenuController>();
+            cheat.OpenQuestMenu();
+            cheat.OpenStorageMenu();
+            Assert.Empty(Shown());
+            CombinedStashMenu.Create().Close();
+            Assert.Equal(new[] { "LeftSide", "RightSide" }, Shown());
+            QuestMenu.Create().Close();
+            Assert.Equal(3, Shown().Length);
         }
 
         [Fact]

@@ -47,6 +47,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnXpBoardFliesToTheLevelButtonAndAddsTheXp()
+        {
+            TestGame.Start(TestGame.Save("NoticeBoardUnseen.json"));
+            NoticeBoardController.Instance.CurrentNoticeBoard.Reward = new ResourceDictionary { xp = 40 };
+            NoticeBoardController.Instance.ShowMenuIfRequired();
+            Engine.Run(1f);
+            Player.Program.Run("tap Scene/MenuCanvas/Popups/NoticeBoard_New_2/AcceptBtn");
+            Engine.Run(2f);
+            Assert.Equal(290, PlayerState.Instance.Resources.Experience);
+            Assert.Empty(TestGame.Problems);
+        }
+
+        [Fact]
         public void EverySeenBoardClosesAtOnceWithNoBoard()
         {
             var closed = StartCountingClosed("NoticeBoardsSeen.json");
@@ -87,12 +100,12 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ClaimingTheFreeGiftStoresItsRewardsAndOpensTheStorage()
+        public void ClaimingTheFreeGiftStoresItsRewardsAndOpensTheStashScreenOnThem()
         {
             TestGame.Start(TestGame.Save("Freebie.json"));
             Assert.Contains("FreebieTimeLabel text=\"1d 1h\"", Player.Program.Run("show Scene/MenuCanvas/HUD"));
 
-            Player.Program.Run("tap Scene/MenuCanvas/HUD/HUD/FreebieButton");
+            Player.Program.Run("tap Scene/MenuCanvas/HUD/HUD/LowerHalf/FreebieButton");
             Engine.Run(1f);
             string shown = Player.Program.Run("show Scene/MenuCanvas/Popups/FreebiePopup");
             Assert.Contains("Headline text=\"Birthday gift\"", shown);
@@ -106,7 +119,9 @@ namespace Game.Tests
             Assert.Contains(101001, PlayerState.Instance.Stats.Achievements.FreebieEventsCollected);
             string uids = string.Join(", ", StorageController.Instance.GetStoredItems<MapObjectState>().Skip(3).Select(s => "\"" + s.Uid + "\""));
             Assert.Equal("FreebieRewardCollected { \"profileId\" : 101001, \"rewards\" : [ " + uids + " ] }", Request("FreebieRewardCollected"));
-            Assert.True(Popup("StorageMenu").activeSelf);
+            shown = Player.Program.Run("show Scene/MenuCanvas/Popups/CombinedStashMenu/PageStorage");
+            Assert.Contains("16001 interactable=True\n    Amount text=\"3\"", shown);
+            Assert.Contains("13101 interactable=True\n    Amount text=\"1\"", shown);
             Assert.False(Popup("FreebiePopup").activeSelf);
             Assert.DoesNotContain("FreebieButton", Player.Program.Run("show Scene/MenuCanvas/HUD"));
             Assert.Empty(TestGame.Problems);

@@ -34,7 +34,7 @@ namespace Game.Tests
         public void LoginFillsFriendsConnectsAndRewardsOnlyTheFirstConnect()
         {
             Start();
-            Run("tap " + Hud + "SocialButton");
+            Run("tap " + Hud + "RightSide/SocialButton");
             Assert.Equal(new[] { "200001", "200002" }, FacebookManager.Friends.Keys.OrderBy(k => k));
             Assert.Equal("Ann Baker", FacebookManager.Friends["200001"].Name);
             Assert.Null(FacebookManager.Friends["200001"].PictureSpr.Value);
@@ -46,7 +46,7 @@ namespace Game.Tests
             FacebookManager.Logout();
             Assert.False(FacebookManager.IsUserLoggedIn);
             Assert.Single(TestGame.Requests("SocialFacebookLogout"));
-            Run("tap " + Hud + "SocialButton");
+            Run("tap " + Hud + "RightSide/SocialButton");
             Assert.Equal(2, TestGame.Requests("FacebookConnect").Length);
             Assert.Equal(15, PlayerState.Instance.Resources.HardCurrency);
             Assert.Empty(TestGame.Problems);
@@ -56,7 +56,7 @@ namespace Game.Tests
         public void InviteReportsBothFriendsAndOpensThePopupCancelSendsNothing()
         {
             Start();
-            Run("tap " + Hud + "SocialButton");
+            Run("tap " + Hud + "RightSide/SocialButton");
             Run("tap " + Social + "InviteButton");
             Assert.Contains("[ \"200001\", \"200002\" ]", Assert.Single(TestGame.Requests("SocialFacebookInvite")));
             Assert.True(MenuController.Instance.IsMenuActive("FacebookInviteSent"));

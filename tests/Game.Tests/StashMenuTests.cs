@@ -1,0 +1,47 @@
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The stash screen's pages, as the player reaches them on Stash.json (level 5, stash of 75, 300 coins).</summary>
+    public class StashMenuTests
+    {
+        const string Stash = "Scene/MenuCanvas/Popups/CombinedStashMenu/";
+
+        static string Run(string line) => Player.Program.Run(line);
+
+        [Fact]
+        public void TheBuffetOpensTheFoodPageAndTheStoragePageSellsOneStoredObject()
+        {
+            TestGame.Start(TestGame.Save("Stash.json"));
+            Run("tap TileMap/buffet_wood_buffet_1");
+            Assert.Equal("PageFood\n  22001\n    Amount text=\"9\"\n  22002\n    Amount text=\"3\"\n", Run("show " + Stash + "PageFood"));
+
+            Run("tap " + Stash + "TabStorage");
+            Run("tap " + Stash + "PageStorage/13101/Sell");
+            Assert.Contains("Amount text=\"1\"", Run("show " + Stash + "PageStorage/13101"));
+            Assert.Equal(1, StorageController.Instance.GetAmount(13101));
+            Assert.Empty(TestGame.Problems);
+        }
+
+        [Fact]
+        public void UpgradeButtonPaysForTheNextStashLevelOnlyWhileItIsUnlockedAndAffordable()
+        {
+            TestGame.Start(TestGame.Save("Stash.json"));
+            Run("tap TileMap/buffet_wood_buffet_1");
+            Run("tap " + Stash + "TabIngredients");
+            const string page = Stash + "PageIngredients";
+            Assert.Contains("Capacity text=\"75\"\n  CapacityAfterUpgrade text=\"100\"\n  UpgradeCostSoft text=\"300\"\n  UpgradeCostHard text=\"0\"\n  UpgradeButton interactable=True", Run("show " + page));
+
+            Run("tap " + page + "/UpgradeButton");
+            Run("tap " + page + "/UpgradeButton");
+            Assert.Contains("Capacity text=\"100\"\n  CapacityAfterUpgrade text=\"150\"\n  UpgradeCostSoft text=\"800\"\n  UpgradeCostHard text=\"5\"\n  UpgradeButton interactable=False", Run("show " + page));
+            Assert.Equal(100, StashController.Instance.Capacity);
+            Assert.Equal(0, PlayerState.Instance.Resources.SoftCurrency);
+            Assert.Single(TestGame.Requests("StashUpgraded"));
+
+            StashController.Instance.Capacity = 150;
+            CombinedStashMenu.Create().SelectTab(CombinedStashMenu.Tabs.Ingredients);
+            Assert.Contains("CapacityAfterUpgrade text=\"\"\n  UpgradeCostSoft text=\"0\"\n  UpgradeCostHard text=\"0\"\n  UpgradeButton interactable=False", Run("show " + page));
+        }
+    }
+}

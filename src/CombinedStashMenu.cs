@@ -5,6 +5,7 @@
  * the food page the meals, the ingredients page the ingredients to sell and the stash upgrade.
  */
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.UI;
 
 [PrefabLocation("CombinedStashMenu")]
@@ -14,8 +15,7 @@ public class CombinedStashMenu : BaseMenu
     private const string OMK_PAGE_FORMAT = "Page{0}";
     private const string OMK_CAPACITY = "Capacity";
     private const string OMK_CAPACITY_AFTER_UPGRADE = "CapacityAfterUpgrade";
-    private const string OMK_UPGRADE_COST_SOFT = "UpgradeCostSoft";
-    private const string OMK_UPGRADE_COST_HARD = "UpgradeCostHard";
+    private const string OMK_UPGRADE_COST = "UpgradeCost";
     private const string OMK_UPGRADE_BUTTON = "UpgradeButton";
     private const string SELL_BUTTON = "Sell";
 
@@ -87,18 +87,17 @@ public class CombinedStashMenu : BaseMenu
         ResourceDictionary cost = next < 0 ? new ResourceDictionary() : stash.GetUpgradeRequirements();
         _objectMap.Get<Text>(OMK_CAPACITY).text = stash.Capacity.ToString();
         _objectMap.Get<Text>(OMK_CAPACITY_AFTER_UPGRADE).text = next < 0 ? string.Empty : next.ToString();
-        _objectMap.Get<Text>(OMK_UPGRADE_COST_SOFT).text = cost.soft.ToString();
-        _objectMap.Get<Text>(OMK_UPGRADE_COST_HARD).text = cost.hard.ToString();
+        _objectMap.Get<Text>(OMK_UPGRADE_COST).text = string.Join(", ", cost.GetCollectibles().Select(c => c.Value + " x " + c.Key));
         _objectMap.Get<Button>(OMK_UPGRADE_BUTTON).interactable = stash.CanUpgrade() && stash.UpgradeRequirementsMet();
     }
 
     /// <summary>
-    /// The upgrade button's handler: upgrades the ingredient stash and shows the new figures.
+    /// The upgrade button's handler: upgrades the ingredient stash and shows the page anew.
     /// </summary>
     public void UpgradeStash()
     {
         StashController.Instance.Upgrade();
-        ShowStashUpgrade();
+        SelectTab(Tabs.Ingredients);
     }
 
     /// <summary>

@@ -200,11 +200,24 @@ public class StashController : BaseStashController {
   }
 
   /// <summary>
-  /// The player holds the whole upgrade cost: currencies in the resources, collectables in the stash.
+  /// Compares each collectable in the upgrade cost with the amount held in the stash and returns
+  /// false at the first shortfall. A cost with no collectables is always met.
   /// </summary>
   public override bool UpgradeRequirementsMet()
   {
-    return GameState.Instance.PlayerState.Resources.HasEnough(GetUpgradeRequirements());
+    ResourceDictionary profile = GetUpgradeRequirements();
+    List<KeyValuePair<int, int>> collectibles = profile.GetCollectibles().ToList();
+
+    for (int i = 0; i < collectibles.Count; ++i) {
+      int profileId = collectibles[i].Key;
+      int amount = collectibles[i].Value;
+      int have = Instance.GetAmount(profileId);
+
+      if (have < amount)
+        return false;
+    }
+
+    return true;
   }
 
   /// <summary>

@@ -99,7 +99,6 @@ namespace Game.Tests
         {
             TestGame.Start(TestGame.Save("Sample.json"));
             var stash = StashController.Instance;
-            var resources = PlayerState.Instance.Resources;
             stash.Sell(21001);
             Assert.Equal(9, stash.GetAmount(21001));
             Assert.Equal(14, stash.AmountFilled);
@@ -108,14 +107,14 @@ namespace Game.Tests
             Assert.True(stash.CanUpgrade());
             stash.Upgrade();
             Assert.Equal(100, stash.Capacity);
-            Assert.Equal(900, resources.SoftCurrency);
+            Assert.Equal(4, stash.GetAmount(21001));
             Assert.Equal(150, stash.CapacityAfterUpgrade);
             Assert.False(stash.CanUpgrade());
 
-            stash.Add(21002, 86, false);
+            stash.Add(21002, 93, false);
             Assert.True(stash.IsFull);
             stash.Add(21002, 1, false);
-            Assert.Equal(91, stash.GetAmount(21002));
+            Assert.Equal(96, stash.GetAmount(21002));
             Assert.Empty(TestGame.Problems);
         }
 

@@ -87,7 +87,7 @@ namespace Game.Tests
             Start(expired);
             Assert.False(FacebookManager.IsUserLoggedIn);
             Assert.Empty(TestGame.Requests("FacebookConnect"));
-            Run("tap " + Hud + "SocialButton");
+            Run("tap " + Hud + "RightSide/SocialButton");
             Assert.True(FacebookManager.IsUserLoggedIn);
             Assert.Single(TestGame.Requests("FacebookConnect"));
             File.Delete(expired);

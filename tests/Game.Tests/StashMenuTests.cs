@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The stash screen's pages, as the player reaches them on Stash.json (level 5, stash of 75, 300 coins).</summary>
+    /// <summary>The stash screen's pages, as the player reaches them on Stash.json (level 5, stash of 75 holding the next upgrade's ingredients).</summary>
     public class StashMenuTests
     {
         const string Stash = "Scene/MenuCanvas/Popups/CombinedStashMenu/";
@@ -30,18 +30,19 @@ namespace Game.Tests
             Run("tap TileMap/buffet_wood_buffet_1");
             Run("tap " + Stash + "TabIngredients");
             const string page = Stash + "PageIngredients";
-            Assert.Contains("Capacity text=\"75\"\n  CapacityAfterUpgrade text=\"100\"\n  UpgradeCostSoft text=\"300\"\n  UpgradeCostHard text=\"0\"\n  UpgradeButton interactable=True", Run("show " + page));
+            Assert.Contains("Capacity text=\"75\"\n  CapacityAfterUpgrade text=\"100\"\n  UpgradeCost text=\"5 x 21001, 2 x 21002\"\n  UpgradeButton interactable=True", Run("show " + page));
 
             Run("tap " + page + "/UpgradeButton");
             Run("tap " + page + "/UpgradeButton");
-            Assert.Contains("Capacity text=\"100\"\n  CapacityAfterUpgrade text=\"150\"\n  UpgradeCostSoft text=\"800\"\n  UpgradeCostHard text=\"5\"\n  UpgradeButton interactable=False", Run("show " + page));
+            Assert.Contains("Capacity text=\"100\"\n  CapacityAfterUpgrade text=\"150\"\n  UpgradeCost text=\"20 x 21001, 10 x 21002\"\n  UpgradeButton interactable=False", Run("show " + page));
             Assert.Equal(100, StashController.Instance.Capacity);
-            Assert.Equal(0, PlayerState.Instance.Resources.SoftCurrency);
+            Assert.Contains("Amount text=\"5\"", Run("show " + page + "/21001"));
+            Assert.Equal(0, StashController.Instance.GetAmount(21002));
             Assert.Single(TestGame.Requests("StashUpgraded"));
 
             StashController.Instance.Capacity = 150;
             CombinedStashMenu.Create().SelectTab(CombinedStashMenu.Tabs.Ingredients);
-            Assert.Contains("CapacityAfterUpgrade text=\"\"\n  UpgradeCostSoft text=\"0\"\n  UpgradeCostHard text=\"0\"\n  UpgradeButton interactable=False", Run("show " + page));
+            Assert.Contains("CapacityAfterUpgrade text=\"\"\n  UpgradeCost text=\"\"\n  UpgradeButton interactable=False", Run("show " + page));
         }
     }
 }

@@ -89,10 +89,6 @@ public class TileMap {
 		return true;
 	}
 
-	public TileController GetTile(int x, int y) {
-		return InBounds(x, y) ? tiles[x, y] : null;
-	}
-
 	/// <summary>
 	/// Lays the tile at its snap position and returns the tile it replaced (or null).
 	/// </summary>

@@ -47,7 +47,6 @@ namespace GameServer
 
 		public Server()
 		{
-			Messages = new List<MessagePackObject>();
 			Requests = new List<ReceivedRequest>();
 		}
 
@@ -61,9 +60,6 @@ namespace GameServer
 		/// The folder of friends' saves, one file a user id ("ID.json"). Null means no friends.
 		/// </summary>
 		public string FriendsFolderPath { get; set; }
-
-		/// <summary>Every message received, unpacked, in arrival order.</summary>
-		public List<MessagePackObject> Messages { get; private set; }
 
 		/// <summary>Every request received, in arrival order.</summary>
 		public List<ReceivedRequest> Requests { get; private set; }
@@ -93,7 +89,6 @@ namespace GameServer
 					UnityEngine.Debug.LogError("[Server] unreadable message: " + ex.Message);
 					return replies;
 				}
-				Messages.Add(message);
 
 				if (!message.IsDictionary)
 				{

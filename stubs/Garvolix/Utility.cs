@@ -1,5 +1,5 @@
-// Stand-in for Garvolix's Utility: the app version and the price in gems of skipping a wait,
-// read from a skip-cost table whose rows implement ISkipCost.
+// Stand-in for Garvolix's Utility: the price in gems of skipping a wait, read from a skip-cost
+// table whose rows implement ISkipCost.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,8 +15,6 @@ namespace Garvolix
 
     public static class Utility
     {
-        public static string GetVersion() => UnityEngine.Application.version;
-
         /// <summary>
         /// The cost of the row with the smallest Seconds that covers the time left; a wait longer
         /// than every row costs the longest row's price; nothing left (or no table) costs 0.

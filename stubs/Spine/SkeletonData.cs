@@ -22,12 +22,6 @@ namespace Spine
             return null;
         }
 
-        public Skin FindSkin(string name)
-        {
-            foreach (var s in Skins) if (s.Name == name) return s;
-            return null;
-        }
-
         /// <summary>Reads slots, skins and animation names from exported skeleton JSON (skins as an object
         /// keyed by name or as an array of {name, attachments}).</summary>
         public static SkeletonData ReadJson(string json, string name = "")

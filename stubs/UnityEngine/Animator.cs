@@ -1,6 +1,5 @@
-// Stand-ins for Unity's Animator (keeps its parameters and the state it was told to play; no clips
-// run), AnimatorStateInfo, AnimatorControllerParameter, RuntimeAnimatorController and
-// StateMachineBehaviour.
+// Stand-ins for Unity's Animator (keeps its parameters; no state is played and no clips run),
+// AnimatorStateInfo, AnimatorControllerParameter, RuntimeAnimatorController and StateMachineBehaviour.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -32,9 +31,6 @@ namespace UnityEngine
         readonly Dictionary<string, AnimatorControllerParameter> parameterTable = new Dictionary<string, AnimatorControllerParameter>();
         readonly Dictionary<int, string> states = new Dictionary<int, string>();
 
-        [SerializeField] RuntimeAnimatorController m_Controller;
-        public RuntimeAnimatorController runtimeAnimatorController { get => m_Controller; set => m_Controller = value; }
-
         /// <summary>The parameters set so far, in the order they were first set.</summary>
         public AnimatorControllerParameter[] parameters => parameterTable.Values.ToArray();
 
@@ -47,21 +43,12 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => Parameter(name, AnimatorControllerParameterType.Bool).defaultBool = value;
         public bool GetBool(string name) => parameterTable.TryGetValue(name, out var p) && p.defaultBool;
-        public void SetInteger(string name, int value) => Parameter(name, AnimatorControllerParameterType.Int).defaultInt = value;
-        public int GetInteger(string name) => parameterTable.TryGetValue(name, out var p) ? p.defaultInt : 0;
         public void SetFloat(string name, float value) => Parameter(name, AnimatorControllerParameterType.Float).defaultFloat = value;
-        public float GetFloat(string name) => parameterTable.TryGetValue(name, out var p) ? p.defaultFloat : 0f;
         /// <summary>Sets the trigger; with no transitions to use it up, it stays set until ResetTrigger.</summary>
         public void SetTrigger(string name) => Parameter(name, AnimatorControllerParameterType.Trigger).defaultBool = true;
         public void ResetTrigger(string name) => Parameter(name, AnimatorControllerParameterType.Trigger).defaultBool = false;
 
-        /// <summary>Makes the named state the layer's current state (layer 0 when not given).</summary>
-        public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
-        {
-            states[layer < 0 ? 0 : layer] = stateName;
-        }
-
-        /// <summary>The state last played on the layer; a layer never played is in no named state.</summary>
+        /// <summary>No state is played, so no layer is in a named state.</summary>
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) =>
             new AnimatorStateInfo { stateName = states.TryGetValue(layerIndex, out var s) ? s : null };
     }
@@ -70,6 +57,5 @@ namespace UnityEngine
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 }

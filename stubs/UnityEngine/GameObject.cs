@@ -122,10 +122,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            Engine.Roots.ToList().SelectMany(r => r.transform.SelfAndDescendants())
-                .Where(t => t.gameObject.activeInHierarchy && t.gameObject.tag == tag).Select(t => t.gameObject).ToArray();
-
         public void SendMessage(string methodName) => SendMessage(methodName, null);
         public void SendMessage(string methodName, object value)
         {

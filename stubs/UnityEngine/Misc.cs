@@ -86,7 +86,6 @@ namespace UnityEngine
     public static class Application
     {
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static string version => "1.0";
         public static string persistentDataPath => Path.GetTempPath();
     }

@@ -14,7 +14,7 @@ namespace Game.Tests
 
         static string Run(string line) => Player.Program.Run(line);
 
-        static string Tile(int x, int y) => "TileMap/" + TileMapController.Instance.Map.GetTile(x, y).name;
+        static string Tile(int x, int y) => "TileMap/" + TestGame.Tile(x, y).name;
 
         static TableController Table(string uid) => ((TableSetController)TestGame.MapObject(uid)).table;
 

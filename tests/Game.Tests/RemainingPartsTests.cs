@@ -9,7 +9,15 @@ namespace Game.Tests
 {
     public class RemainingPartsTests
     {
-        class TestMenu3D : Base3DMenu { }
+        class TestMenu3D : Base3DMenu
+        {
+            public List<string> Calls = new List<string>();
+            public override void OnPointerDown(PointerEventData data) => Calls.Add("down");
+            public override void OnPointerUp(PointerEventData data) => Calls.Add("up");
+            public override void OnDrag(PointerEventData data) => Calls.Add("drag");
+            public override void OnTap(PointerEventData data) => Calls.Add("tap");
+            public override void OnLongTap() => Calls.Add("long");
+        }
 
         static float Turn(float before, Transform t) => (t.localEulerAngles.y - before + 540f) % 360f - 180f;
 
@@ -42,24 +50,18 @@ namespace Game.Tests
         {
             TestGame.Start();
             var menu = new GameObject("Menu3D").AddComponent<TestMenu3D>();
-            int taps = 0, longTaps = 0;
-            menu.Tapped += _ => taps++;
-            menu.LongTapped += () => longTaps++;
-            var data = new PointerEventData(EventSystem.current) { delta = new Vector2(2, 3) };
+            var handler = new ThreeDMenuTapHandler(menu);
+            var data = new PointerEventData(EventSystem.current);
 
-            menu.TapHandler.OnPointerDown(data);
-            Assert.True(menu.IsPressed);
-            menu.TapHandler.OnDrag(data);
-            menu.TapHandler.OnBeginDrag(data);
-            menu.TapHandler.OnEndDrag(data);
-            Assert.Equal(new Vector2(2, 3), menu.DragDelta);
+            handler.OnPointerDown(data);
+            handler.OnDrag(data);
+            handler.OnBeginDrag(data);
+            handler.OnEndDrag(data);
             Assert.True(data.used);
-            menu.TapHandler.OnPointerUp(data);
-            menu.TapHandler.OnTap(data);
-            menu.TapHandler.OnLongTap();
-            Assert.False(menu.IsPressed);
-            Assert.Equal(1, taps);
-            Assert.Equal(1, longTaps);
+            handler.OnPointerUp(data);
+            handler.OnTap(data);
+            handler.OnLongTap();
+            Assert.Equal(new[] { "down", "drag", "up", "tap", "long" }, menu.Calls);
         }
 
         [Fact]

@@ -31,7 +31,7 @@ namespace Game.Tests
             Assert.Single(mill.State.ProductionQueue);
 
             var map = TileMapController.Instance.Map;
-            Assert.Equal(17002, map.GetTile(4, 4).State.Profile.ProfileId);
+            Assert.Equal(17002, TestGame.Tile(4, 4).State.Profile.ProfileId);
             Assert.Equal(18002, map.GetWallpaper(new Vector2(0, 5), 0).State.Profile.ProfileId);
             var table = (TableSetController)TestGame.MapObject("table_1");
             Assert.True(table.GetChair(0).State.customerSeated);

@@ -102,8 +102,8 @@ namespace Game.Tests
             Assert.Equal(new Vector3(11, 0, 3), TestGame.MapObject("ana_oven").transform.localPosition);
             Assert.Null(TestGame.MapObject("oven_1"));
             Assert.Equal(3, GameState.Instance.TileMapState.GetAllMapObjects().Count);
-            Assert.Equal(17002, TileMapController.Instance.Map.GetTile(10, 2).State.Profile.ProfileId);
-            Assert.Null(TileMapController.Instance.Map.GetTile(0, 0));
+            Assert.Equal(17002, TestGame.Tile(10, 2).State.Profile.ProfileId);
+            Assert.Null(TestGame.Tile(0, 0));
             // Only the friend's seated customer sits, no order taken and none spawned in two minutes.
             var customers = Object.FindObjectsOfType<CustomerController>();
             Assert.Equal(62002, Assert.Single(customers).State.CustomerId);

@@ -28,6 +28,10 @@ namespace Game.Tests
 
         public static MapObjectController MapObject(string uid) => TileMapController.Instance.Map.GetMapObjectForUid(uid);
 
+        /// <summary>The floor tile at a map cell, or null.</summary>
+        public static TileController Tile(int x, int y) =>
+            Object.FindObjectsOfType<TileController>().SingleOrDefault(t => t.State.GetMapSnapPosition() == new Vector2(x, y));
+
         /// <summary>The requests of a type the server stand-in received, as it logs them.</summary>
         public static string[] Requests(string type) =>
             GameServer.Server.Instance.Requests.Where(r => r.Type == type).Select(r => r.ToString()).ToArray();

@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.EventSystems event data: BaseEventData (used flag, selected
-// object), PointerEventData (where the pointer is and which objects it pressed, dragged or entered)
+// Stand-in for Unity's UnityEngine.EventSystems event data: BaseEventData (used flag),
+// PointerEventData (where the pointer is and which objects it pressed, dragged or entered)
 // and RaycastResult (what the pointer is over).
 using System.Collections.Generic;
 
@@ -15,13 +15,7 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData : AbstractEventData
     {
-        readonly EventSystem eventSystem;
-        public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
-        public GameObject selectedObject
-        {
-            get => eventSystem != null ? eventSystem.currentSelectedGameObject : null;
-            set { if (eventSystem != null) eventSystem.SetSelectedGameObject(value, this); }
-        }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public struct RaycastResult
@@ -44,18 +38,9 @@ namespace UnityEngine.EventSystems
 
         public GameObject pointerEnter { get; set; }
         public GameObject lastPress { get; private set; }
-        public GameObject rawPointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
-        public RaycastResult pointerCurrentRaycast { get; set; }
-        public RaycastResult pointerPressRaycast { get; set; }
-        public bool eligibleForClick { get; set; }
-        public int pointerId { get; set; } = -1;
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public float clickTime { get; set; }
-        public int clickCount { get; set; }
-        public bool useDragThreshold { get; set; } = true;
         public bool dragging { get; set; }
         public InputButton button { get; set; }
 

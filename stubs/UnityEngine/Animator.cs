@@ -1,5 +1,5 @@
 // Stand-ins for Unity's Animator (keeps its parameters; no state is played and no clips run),
-// AnimatorStateInfo, AnimatorControllerParameter, RuntimeAnimatorController and StateMachineBehaviour.
+// AnimatorStateInfo, AnimatorControllerParameter and StateMachineBehaviour.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -15,8 +15,6 @@ namespace UnityEngine
         public int defaultInt;
         public bool defaultBool;
     }
-
-    public class RuntimeAnimatorController : Object { }
 
     public struct AnimatorStateInfo
     {

@@ -1,6 +1,5 @@
-// Stand-in for Unity's UnityEngine.EventSystems event data: BaseEventData (used flag),
-// PointerEventData (where the pointer is and which objects it pressed, dragged or entered)
-// and RaycastResult (what the pointer is over).
+// Stand-in for Unity's UnityEngine.EventSystems event data: BaseEventData (used flag)
+// and PointerEventData (where the pointer is and which objects it pressed, dragged or entered).
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -16,18 +15,6 @@ namespace UnityEngine.EventSystems
     public class BaseEventData : AbstractEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-    }
-
-    public struct RaycastResult
-    {
-        public GameObject gameObject;
-        public float distance;
-        public int depth;
-        public Vector3 worldPosition;
-        public Vector2 screenPosition;
-        public bool isValid => gameObject != null;
-        public void Clear() => this = default;
-        public override string ToString() => isValid ? "Name: " + gameObject.name : "";
     }
 
     public class PointerEventData : BaseEventData

@@ -1,10 +1,10 @@
 /*
  * Owns the game's managers and starts them. It sits on the Game object of the Scene view, whose
- * ObjectMap holds the objects other code looks up and whose AvatarManager, GuideIndicatorManager and
- * QuestController carry the prefab fields the view sets. Awake makes the managers that the files reach
- * through GameController.Instance; Start inits them in the order their callers need, asks the
- * server for the save through OnlineGameBridge and hands it to GameState, or loads the offline
- * layout for a new player, and opens the HUD.
+ * ObjectMap holds the objects other code looks up and whose AvatarManager, GuideIndicatorManager
+ * and QuestController carry the prefab fields the view sets; its SpawnController brings the
+ * customers. Awake makes the managers that the files reach through GameController.Instance; Start
+ * inits them in the order their callers need, asks the server for the save through OnlineGameBridge
+ * and hands it to GameState, or loads the offline layout for a new player, and opens the HUD.
  */
 using System;
 using ELVIVEX;
@@ -85,6 +85,7 @@ public class GameController : MonoBehaviour
 			JSONObject offline = new JSONObject(NanoResources.Load<TextAsset>(OFFLINE_SAVE).text);
 			GameState.LoadOfflineSaveGame(offline);
 			GameState.LoadInitialCurrencies(offline.GetIntField("hard", 0), offline.GetIntField("soft", 0), offline.GetIntField("exp", 0));
+			OrdersController.Instance.RefreshBuckets(PlayerState.Instance.Stats.Level);
 			MenuController.Instance.HideSplashScreen();
 			StartFreebieEvent();
 		}

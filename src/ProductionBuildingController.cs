@@ -173,6 +173,13 @@ public abstract class ProductionBuildingController : MapObjectController {
 			PlayerState.Instance.Resources.Subtract(new ResourceDictionary(hard: price));
 		}
 		product.EndTime = ELVIVEX.Time.CurrentTimeServer;
+		// On a sequential building the products queued after it start sooner by the time skipped.
+		if (Profile.ProductionType == ProductionType.Sequential) {
+			foreach (ProductController next in State.ProductionQueue.GetRange(index + 1, State.ProductionQueue.Count - index - 1)) {
+				next.StartTime -= timeLeft;
+				next.EndTime -= timeLeft;
+			}
+		}
 		if (!product.IsFinished) {
 			OnProductionTimePassed(index);
 		}

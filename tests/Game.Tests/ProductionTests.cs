@@ -14,6 +14,8 @@ namespace Game.Tests
     {
         const string Oven1 = "TileMap/appliance_oven_oven_1";
         const string Bars = "Scene/MenuCanvas/ProgressBars/";
+        const string Menu = "Scene/MenuCanvas/Popups/ProductionMenu";
+        const string Popup = "Scene/MenuCanvas/Popups/GenericPopup";
 
         static ApplianceController Oven(string uid) => (ApplianceController)TestGame.MapObject(uid);
 
@@ -91,32 +93,62 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ProductionRunsOneAfterAnotherAndASkipForGemsFinishesIt()
+        public void TheMenuStartsRecipesOneAfterAnotherSkipsTheFirstForGemsAndFollowsTheQueue()
         {
             TestGame.Start(TestGame.Save("Production.json"));
             var subs = new List<IDisposable>();
             var skipped = Published<FoodSkipped>(subs);
             var oven = Oven("oven_2");
-            var soup = GameProfile.Instance.GetProfile<FoodProfile>(22001);
+            Player.Program.Run("tap TileMap/appliance_oven_oven_2");
+            Assert.Contains("Ingredients text=\"Tomato x2\"", Player.Program.Run("show " + Menu + "/Recipes/22001"));
+            for (int i = 0; i < 3; i++) Player.Program.Run("tap " + Menu + "/Recipes/22001");
+            Assert.Contains("No free slot", Player.Program.Run("show " + Popup));
+            Assert.Equal(6, StashController.Instance.GetAmount(21001));
+            Assert.Equal(2, TestGame.Requests("ProductionStarted").Count(r => r == "ProductionStarted { \"uid\" : \"oven_2\", \"profileId\" : 22001 }"));
+            var queue = oven.State.ProductionQueue.ToList();
+            Assert.Equal(queue[0].EndTime, queue[1].StartTime);
 
-            var first = oven.AddToProduction(soup);
-            var second = oven.AddToProduction(soup);
-            Assert.Null(oven.AddToProduction(soup));
-            Assert.Equal(first.EndTime, second.StartTime);
-            Assert.True(oven.IsWorking);
-
-            Engine.Run((float)soup.ProductionTime + 1);
-            Assert.True(first.IsFinished);
-            Assert.False(second.IsFinished);
+            Player.Program.Run("tap " + Menu + "/Queue/22001[0]/Skip");
+            Assert.Equal(14, PlayerState.Instance.Resources.hard);
             Assert.Equal(1, Collectibles(oven));
-
-            oven.SkipProduction(1, 3);
-            Assert.Equal(12, PlayerState.Instance.Resources.hard);
-            Assert.True(second.IsFinished);
-            Assert.False(oven.IsWorking);
-            Assert.Equal(2, Collectibles(oven));
             Assert.False(Assert.Single(skipped).Free);
+            Assert.Matches("Time text=\"30s\"\\s+Skip", Player.Program.Run("show " + Menu + "/Queue"));
+            Player.Program.Run("wait 31");
+            Assert.True(queue[1].IsFinished);
+            Assert.Equal(2, Collectibles(oven));
+            Assert.DoesNotContain("22001", Player.Program.Run("show " + Menu + "/Queue"));
             subs.ForEach(s => s.Dispose());
+            Assert.Empty(TestGame.Problems);
+        }
+
+        [Fact]
+        public void ALockedRecipeTooFewIngredientsOrGemsTakeNothingAndSayWhy()
+        {
+            TestGame.Start(TestGame.Save("Recipes.json"));
+            Player.Program.Run("tap " + Oven1);
+            Assert.Contains("Locked text=\"Unlocks at level 2\"", Player.Program.Run("show " + Menu + "/Recipes/22002"));
+            Player.Program.Run("tap " + Menu + "/Recipes/22002");
+            Assert.Contains("TextLabel text=\"Unlocks at level 2\"", Player.Program.Run("show " + Popup));
+            for (int i = 0; i < 3; i++) Player.Program.Run("tap " + Menu + "/Recipes/22001");
+            Assert.Contains("Not enough ingredients", Player.Program.Run("show " + Popup));
+            Assert.Equal(2, Oven("oven_1").State.ProductionQueue.Count);
+            Assert.Equal(1, StashController.Instance.GetAmount(21001));
+
+            Player.Program.Run("tap " + Menu + "/Queue/22001/Skip");
+            Player.Program.Run("tap " + Menu + "/Queue/22001/Skip");
+            Assert.Contains("You need 1 more gems.", Player.Program.Run("show " + Popup));
+            Assert.Equal(0, PlayerState.Instance.Resources.hard);
+            Assert.True(Oven("oven_1").IsWorking);
+            Assert.Equal(2, TestGame.Requests("ProductionStarted").Length);
+        }
+
+        [Fact]
+        public void TheOfflineLayoutGetsACustomerWhoOrders()
+        {
+            TestGame.Start();
+            Player.Program.Run("wait 63");
+            Assert.NotNull(GameObject.Find("/TileMap/Customer_offline_table_0"));
+            Assert.Equal(TestGame.MapObject("offline_table"), Assert.Single(OrdersController.Instance.Orders).TableSet);
         }
 
         [Fact]

@@ -104,7 +104,7 @@ public class CombinedStashMenu : BaseMenu
     /// One copy of the page's first (hidden) cell per profile in the stash, named after it and
     /// showing the count, in place of the cells made before. Tapping a storage cell closes the menu
     /// and takes one out onto the map, its Sell button sells one; tapping an ingredient cell sells
-    /// one; a food cell does nothing.
+    /// one; a food cell does nothing. After a sale the tab is shown anew, the upgrade figures too.
     /// </summary>
     private void FillPage(Tabs tab, BaseStashController stash)
     {
@@ -128,7 +128,7 @@ public class CombinedStashMenu : BaseMenu
             UnityEngine.Events.UnityAction sellOne = () =>
             {
                 stash.Sell(profileId);
-                FillPage(tab, stash);
+                SelectTab(tab);
             };
             if (tab == Tabs.Storage)
             {

@@ -31,6 +31,10 @@ namespace Game.Tests
             Run("tap " + Stash + "TabIngredients");
             const string page = Stash + "PageIngredients";
             Assert.Contains("Capacity text=\"75\"\n  CapacityAfterUpgrade text=\"100\"\n  UpgradeCost text=\"5 x 21001, 2 x 21002\"\n  UpgradeButton interactable=True", Run("show " + page));
+            Run("tap " + page + "/21002");
+            Assert.Contains("UpgradeButton interactable=False", Run("show " + page));
+            StashController.Instance.Add(21002, 1, false);
+            CombinedStashMenu.Create().SelectTab(CombinedStashMenu.Tabs.Ingredients);
 
             Run("tap " + page + "/UpgradeButton");
             Run("tap " + page + "/UpgradeButton");

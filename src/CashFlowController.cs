@@ -122,7 +122,10 @@ public class CashFlowController
         return true;
     }
 
-    private static void ShowPopup(GenericPopupData data)
+    /// <summary>
+    /// Shows the shared GenericPopup with the data.
+    /// </summary>
+    public static void ShowPopup(GenericPopupData data)
     {
         GenericPopup popup = GenericPopup.Create();
         popup.Initialize(data);

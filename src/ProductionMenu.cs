@@ -72,9 +72,7 @@ public class ProductionMenu : BaseMenu
             var data = new GenericPopupData(LocalizationController.GetText(recipe.Name), string.Format(LocalizationController.GetText(reason), recipe.UnlockLevel),
                 IconMap.Instance.GetProfileIcon(recipe), true, LocalizationController.GetText("OK"), null);
             data.SetDismissButton(GenericPopupButtonType.OK);
-            GenericPopup popup = GenericPopup.Create();
-            popup.Initialize(data);
-            popup.Open();
+            CashFlowController.ShowPopup(data);
             return;
         }
         StashController.Instance.Remove(recipe.Ingredients);

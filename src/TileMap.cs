@@ -80,9 +80,10 @@ public class TileMap {
 		}
 		for (int x = x0; x < x0 + size.x; x++) {
 			for (int y = y0; y < y0 + size.y; y++) {
-				MapObjectController other = GetObjectOnMapPosition(x, y);
-				if (other != null && other != mapObject) {
-					return false;
+				foreach (MapObjectController other in objects) {
+					if (other != null && other != mapObject && other.State != null && Covers(other.State, other.State.GetMapSnapPosition(), x, y)) {
+						return false;
+					}
 				}
 			}
 		}

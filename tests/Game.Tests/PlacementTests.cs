@@ -76,6 +76,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMovedObjectIsRefusedOnAnotherObjectsTileEvenWhenListedBeforeIt()
+        {
+            TestGame.Start(TestGame.Save("Placement.json"));
+            var oven = TestGame.MapObject("oven_1");
+            Run("hold TileMap/" + oven.name);
+            Place(oven, 5, 5);
+            Assert.Empty(TestGame.Requests("LevelObjectMoved"));
+            Assert.True(EditObjectController.Instance.IsBlocked);
+
+            Place(oven, 2, 2);
+            Assert.Contains("\"x\" : 2, \"y\" : 2", Assert.Single(TestGame.Requests("LevelObjectMoved")));
+        }
+
+        [Fact]
         public void CancelAndStorePutTheChairBackAndSellTakesItOut()
         {
             var chair = TakeOutChair();

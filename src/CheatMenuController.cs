@@ -229,16 +229,14 @@ public class CheatMenuController : MonoBehaviour
     }
 
     /// <summary>
-    /// Opens the notice board: the one not seen yet, else the last one active for this version;
-    /// with none, it logs that and opens nothing.
+    /// Opens the notice board the controller would show now; with none, it logs that and opens nothing.
     /// </summary>
     public void OpenNoticeBoard()
     {
-        NoticeBoard board = NoticeBoardController.Instance.CurrentNoticeBoard ?? ApplicationController.Instance.GameProfile
-            .GetAllProfiles<NoticeBoard>().LastOrDefault(nb => nb.IsActive && nb.StartVersion == CurrentBundleVersion.version);
+        NoticeBoard board = NoticeBoardController.Instance.CurrentNoticeBoard;
         if (board == null)
         {
-            Debug.Log("Cheat: no notice board is active for this version");
+            Debug.Log("Cheat: no notice board to show");
             return;
         }
 	    var noticeBoardPath = BaseMenu.GetPrefabPath<NoticeBoardPopup>();

@@ -116,22 +116,18 @@ namespace Game.Tests
             var placed = GameState.Instance.TileMapState.GetAllMapObjects().Where(s => s.Profile.ProfileId == 92001).ToList();
             Assert.Equal(new[] { new Vector2(2, 2), new Vector2(3, 3), new Vector2(3, 5), new Vector2(3, 7) }, placed.Select(s => s.GetMapSnapPosition()));
             Assert.Equal(new Vector3(3, 0, 5), TestGame.MapObject(placed[2].Uid).transform.localPosition);
-            var boards = ApplicationController.Instance.GameProfile.GetAllProfiles<NoticeBoard>().Where(nb => nb.StartVersion == "1.0").ToList();
-            boards.ForEach(nb => nb.StartVersion = "0.9");
             Run("tap " + Cheat + "OpenNoticeBoard");
             Assert.False(MenuController.Instance.IsMenuActive("NoticeBoard_New_2"));
-            boards.ForEach(nb => nb.StartVersion = "1.0");
             Run("tap " + Cheat + "ToggleCheatMenu");
 
             foreach (var (button, menu) in new[] { ("OpenStorageMenu", "CombinedStashMenu"), ("OpenDailyRewardsMenu", "DailyRewardsMenu"),
-                ("OpenQuestMenu", "QuestMenu"), ("OpenPlotProductionMenu", "PlotProductionMenu"), ("OpenNoticeBoard", "NoticeBoard_New_2"), ("OpenOrderMenu", "OrderMenu") })
+                ("OpenQuestMenu", "QuestMenu"), ("OpenPlotProductionMenu", "PlotProductionMenu"), ("OpenOrderMenu", "OrderMenu") })
             {
                 Run("tap " + Hud + "CheatButton");
                 Run("tap " + Cheat + button);
                 Assert.True(MenuController.Instance.IsMenuActive(menu), button);
                 Assert.False(MenuController.Instance.IsMenuActive("CheatMenu"), button);
             }
-            Assert.Equal("Soup week", GameObject.Find("/Scene/MenuCanvas/Menus/NoticeBoard_New_2/HeadlineLbl").GetComponent<UnityEngine.UI.Text>().text);
 
             Run("tap " + Hud + "CheatButton");
             Run("tap " + Cheat + "OpenAvatarMenu");
@@ -140,6 +136,21 @@ namespace Game.Tests
             Run("tap " + Cheat + "CompleteAllPendingPurchases");
             Run("tap " + Cheat + "CleanCache");
             Assert.True(GameController.Instance.DevConsoleController.IsVisible);
+            Assert.Empty(TestGame.Problems);
+        }
+
+        [Fact]
+        public void CheatNoticeBoardShowsTheUnseenBoardAndAcceptGrantsItsRewardAndCloses()
+        {
+            Start(save: TestGame.Save("NoticeBoardUnseen.json"));
+            Run("tap Scene/MenuCanvas/Popups/NoticeBoard_New_2/AcceptBtn");
+            Run("tap " + Hud + "CheatButton");
+            Run("tap " + Cheat + "OpenNoticeBoard");
+            Assert.Contains("HeadlineLbl text=\"Welcome back, chef!\"", Player.Program.Run("show Scene/MenuCanvas/Popups/NoticeBoard_New_2"));
+            Run("tap Scene/MenuCanvas/Popups/NoticeBoard_New_2/AcceptBtn");
+            Run("wait 1");
+            Assert.False(MenuController.Instance.IsMenuActive("NoticeBoard_New_2"));
+            Assert.Equal(25, PlayerState.Instance.Resources.HardCurrency);
             Assert.Empty(TestGame.Problems);
         }
 

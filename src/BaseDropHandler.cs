@@ -20,10 +20,6 @@ public class BaseDropHandler : MonoBehaviour, IDropHandler, IPointerEnterHandler
         DropCount++;
         LastDropped = eventData.pointerDrag;
         IsPointerOver = false;
-        // The dragged order learns here that it landed, so its end of drag does not put it back.
-        var order = LastDropped != null ? LastDropped.GetComponentInParent<OrderDragHandler>() : null;
-        if (order != null)
-            order.IsDropped = true;
     }
 
     public virtual void OnPointerEnter(PointerEventData eventData)

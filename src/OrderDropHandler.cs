@@ -19,7 +19,9 @@ public class OrderDropHandler : BaseDropHandler, IPointerEnterHandler, IPointerE
         _customer.DecreaseCustomer();
         _logger.D("OnDrop:");
         base.OnDrop(eventData);
-        _customer.FinishServing(null);
+        // A served order learns that it landed, so its end of drag does not put it back.
+        var order = LastDropped != null ? LastDropped.GetComponentInParent<OrderDragHandler>() : null;
+        _customer.FinishServing(() => { if (order != null) order.IsDropped = true; });
         TutorialController.Instance.UpdateEvent(TutorialEventType.TutorialCustomerOrderDragged);
     }
 

@@ -71,7 +71,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DraggingAnOrderOntoACustomerServesItAndElsewherePutsItBackAlsoAfterAServe()
+        public void DraggingAnOrderOntoACustomerServesItAndARefusedServeOrElsewherePutsItBackAlsoAfterAServe()
         {
             TestGame.Start(TestGame.Save("Orders.json"));
             int taps = 0;
@@ -87,6 +87,11 @@ namespace Game.Tests
                 Assert.Equal(new Vector2(143.8f, 172.3f), GameObject.Find("/" + Servings + "/Item").GetComponent<RectTransform>().sizeDelta);
                 Assert.Equal(1, taps);
                 Assert.Contains(customer.State.Order, OrdersController.Instance.Orders);
+
+                Run("drag " + Servings + " TileMap/Customer_table_2_0");
+                Assert.Equal(soft, PlayerState.Instance.Resources.soft);
+                Assert.NotNull(GameObject.Find("/" + Servings + "/Item/Icon"));
+                Assert.Equal(new Vector2(143.8f, 172.3f), GameObject.Find("/" + Servings + "/Item").GetComponent<RectTransform>().sizeDelta);
 
                 Run("drag " + Servings + " TileMap/Customer_table_1_0");
                 Assert.DoesNotContain(customer.State.Order, OrdersController.Instance.Orders);

@@ -140,6 +140,7 @@ namespace Game.Tests
             Assert.Equal(0, PlayerState.Instance.Resources.hard);
             Assert.True(Oven("oven_1").IsWorking);
             Assert.Equal(2, TestGame.Requests("ProductionStarted").Length);
+            Assert.Empty(TestGame.Problems);
         }
 
         [Fact]

@@ -18,6 +18,7 @@ public class CombinedStashMenu : BaseMenu
     private const string OMK_UPGRADE_COST = "UpgradeCost";
     private const string OMK_UPGRADE_BUTTON = "UpgradeButton";
     private const string SELL_BUTTON = "Sell";
+    private const string ICON = "Icon";
 
     private readonly List<UnityEngine.GameObject> _cells = new List<UnityEngine.GameObject>();
 
@@ -77,7 +78,7 @@ public class CombinedStashMenu : BaseMenu
     }
 
     /// <summary>
-    /// The ingredient stash's capacity, the next level's capacity and cost (none at the last level),
+    /// The ingredient stash's capacity, the next level's capacity and cost by ingredient name (none at the last level),
     /// and the upgrade button, interactable when the next level is unlocked and its cost is met.
     /// </summary>
     private void ShowStashUpgrade()
@@ -87,7 +88,7 @@ public class CombinedStashMenu : BaseMenu
         ResourceDictionary cost = next < 0 ? new ResourceDictionary() : stash.GetUpgradeRequirements();
         _objectMap.Get<Text>(OMK_CAPACITY).text = stash.Capacity.ToString();
         _objectMap.Get<Text>(OMK_CAPACITY_AFTER_UPGRADE).text = next < 0 ? string.Empty : next.ToString();
-        _objectMap.Get<Text>(OMK_UPGRADE_COST).text = string.Join(", ", cost.GetCollectibles().Select(c => c.Value + " x " + c.Key));
+        _objectMap.Get<Text>(OMK_UPGRADE_COST).text = string.Join(", ", cost.GetCollectibles().Select(c => GameProfile.Instance.GetProfile<ProductProfile>(c.Key).Name + " x" + c.Value));
         _objectMap.Get<Button>(OMK_UPGRADE_BUTTON).interactable = stash.CanUpgrade() && stash.UpgradeRequirementsMet();
     }
 
@@ -102,7 +103,7 @@ public class CombinedStashMenu : BaseMenu
 
     /// <summary>
     /// One copy of the page's first (hidden) cell per profile in the stash, named after it and
-    /// showing the count, in place of the cells made before. Tapping a storage cell closes the menu
+    /// showing its icon and the count, in place of the cells made before. Tapping a storage cell closes the menu
     /// and takes one out onto the map, its Sell button sells one; tapping an ingredient cell sells
     /// one; a food cell does nothing. After a sale the tab is shown anew, the upgrade figures too.
     /// </summary>
@@ -124,6 +125,7 @@ public class CombinedStashMenu : BaseMenu
             cell.name = item.Key.ToString();
             cell.SetActive(true);
             cell.GetComponentInChildren<Text>().text = item.Value.ToString();
+            cell.transform.Find(ICON).GetComponent<Image>().sprite = IconMap.Instance.GetProfileIcon(GameProfile.Instance.GetProfile<Profile>(item.Key));
             int profileId = item.Key;
             UnityEngine.Events.UnityAction sellOne = () =>
             {

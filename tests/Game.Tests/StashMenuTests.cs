@@ -14,11 +14,12 @@ namespace Game.Tests
         {
             TestGame.Start(TestGame.Save("Stash.json"));
             Run("tap TileMap/buffet_wood_buffet_1");
-            Assert.Equal("PageFood\n  22001\n    Amount text=\"9\"\n  22002\n    Amount text=\"3\"\n", Run("show " + Stash + "PageFood"));
+            Assert.Equal("PageFood\n  22001\n    Icon sprite=Icons/Products/tomato_soup\n    Amount text=\"9\"\n  22002\n    Icon sprite=Icons/Products/pizza\n    Amount text=\"3\"\n",
+                Run("show " + Stash + "PageFood"));
 
             Run("tap " + Stash + "TabStorage");
             Run("tap " + Stash + "PageStorage/13101/Sell");
-            Assert.Contains("Amount text=\"1\"", Run("show " + Stash + "PageStorage/13101"));
+            Assert.Contains("Icon sprite=Icons/MapObjects/chair_wood\n  Amount text=\"1\"", Run("show " + Stash + "PageStorage/13101"));
             Assert.Equal(1, StorageController.Instance.GetAmount(13101));
             Assert.Empty(TestGame.Problems);
         }
@@ -30,7 +31,7 @@ namespace Game.Tests
             Run("tap TileMap/buffet_wood_buffet_1");
             Run("tap " + Stash + "TabIngredients");
             const string page = Stash + "PageIngredients";
-            Assert.Contains("Capacity text=\"75\"\n  CapacityAfterUpgrade text=\"100\"\n  UpgradeCost text=\"5 x 21001, 2 x 21002\"\n  UpgradeButton interactable=True", Run("show " + page));
+            Assert.Contains("Capacity text=\"75\"\n  CapacityAfterUpgrade text=\"100\"\n  UpgradeCost text=\"Tomato x5, Flour x2\"\n  UpgradeButton interactable=True", Run("show " + page));
             Run("tap " + page + "/21002");
             Assert.Contains("UpgradeButton interactable=False", Run("show " + page));
             StashController.Instance.Add(21002, 1, false);
@@ -38,9 +39,9 @@ namespace Game.Tests
 
             Run("tap " + page + "/UpgradeButton");
             Run("tap " + page + "/UpgradeButton");
-            Assert.Contains("Capacity text=\"100\"\n  CapacityAfterUpgrade text=\"150\"\n  UpgradeCost text=\"20 x 21001, 10 x 21002\"\n  UpgradeButton interactable=False", Run("show " + page));
+            Assert.Contains("Capacity text=\"100\"\n  CapacityAfterUpgrade text=\"150\"\n  UpgradeCost text=\"Tomato x20, Flour x10\"\n  UpgradeButton interactable=False", Run("show " + page));
             Assert.Equal(100, StashController.Instance.Capacity);
-            Assert.Contains("Amount text=\"5\"", Run("show " + page + "/21001"));
+            Assert.Contains("Icon sprite=Icons/Products/tomato\n  Amount text=\"5\"", Run("show " + page + "/21001"));
             Assert.Equal(0, StashController.Instance.GetAmount(21002));
             Assert.Single(TestGame.Requests("StashUpgraded"));
 

@@ -56,11 +56,11 @@ public class TileMap {
 	}
 
 	/// <summary>
-	/// The object whose footprint covers the tile, or null.
+	/// The object whose footprint covers the tile, or null; an object given as except is passed over.
 	/// </summary>
-	public MapObjectController GetObjectOnMapPosition(int x, int y) {
+	public MapObjectController GetObjectOnMapPosition(int x, int y, MapObjectController except = null) {
 		foreach (MapObjectController mapObject in objects) {
-			if (mapObject != null && mapObject.State != null && Covers(mapObject.State, mapObject.State.GetMapSnapPosition(), x, y)) {
+			if (mapObject != null && mapObject != except && mapObject.State != null && Covers(mapObject.State, mapObject.State.GetMapSnapPosition(), x, y)) {
 				return mapObject;
 			}
 		}
@@ -80,10 +80,8 @@ public class TileMap {
 		}
 		for (int x = x0; x < x0 + size.x; x++) {
 			for (int y = y0; y < y0 + size.y; y++) {
-				foreach (MapObjectController other in objects) {
-					if (other != null && other != mapObject && other.State != null && Covers(other.State, other.State.GetMapSnapPosition(), x, y)) {
-						return false;
-					}
+				if (GetObjectOnMapPosition(x, y, mapObject) != null) {
+					return false;
 				}
 			}
 		}

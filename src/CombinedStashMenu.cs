@@ -5,7 +5,6 @@
  * the food page the meals, the ingredients page the ingredients to sell and the stash upgrade.
  */
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.UI;
 
 [PrefabLocation("CombinedStashMenu")]
@@ -88,7 +87,7 @@ public class CombinedStashMenu : BaseMenu
         ResourceDictionary cost = next < 0 ? new ResourceDictionary() : stash.GetUpgradeRequirements();
         _objectMap.Get<Text>(OMK_CAPACITY).text = stash.Capacity.ToString();
         _objectMap.Get<Text>(OMK_CAPACITY_AFTER_UPGRADE).text = next < 0 ? string.Empty : next.ToString();
-        _objectMap.Get<Text>(OMK_UPGRADE_COST).text = string.Join(", ", cost.GetCollectibles().Select(c => GameProfile.Instance.GetProfile<ProductProfile>(c.Key).Name + " x" + c.Value));
+        _objectMap.Get<Text>(OMK_UPGRADE_COST).text = ProductionMenu.IngredientsText(cost.GetCollectibles());
         _objectMap.Get<Button>(OMK_UPGRADE_BUTTON).interactable = stash.CanUpgrade() && stash.UpgradeRequirementsMet();
     }
 

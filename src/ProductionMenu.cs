@@ -7,6 +7,7 @@
  * left, refreshed every second while open; the ones in production can be finished at once for
  * gems priced from the skip-cost profiles.
  */
+using System.Collections.Generic;
 using System.Linq;
 using ELVIVEX;
 using Garvolix;
@@ -37,7 +38,7 @@ public class ProductionMenu : BaseMenu
         foreach (ProductProfile recipe in GameProfile.Instance.GetAllProfiles<ProductProfile>().Where(p => p.ApplianceId == appliance.Profile.ProfileId))
         {
             GameObject cell = AddCell(recipes, recipe, recipe.ProductionTime);
-            SetText(cell, "Ingredients", string.Join(", ", recipe.Ingredients.Select(i => GameProfile.Instance.GetProfile<ProductProfile>(i.Key).Name + " x" + i.Value)));
+            SetText(cell, "Ingredients", IngredientsText(recipe.Ingredients));
             cell.transform.Find("Locked").gameObject.SetActive(recipe.UnlockLevel > PlayerState.Instance.Stats.Level);
             SetText(cell, "Locked", string.Format(LocalizationController.GetText("production_locked"), recipe.UnlockLevel));
             cell.GetComponent<Button>().onClick.AddListener(() => StartProduction(recipe));
@@ -142,6 +143,14 @@ public class ProductionMenu : BaseMenu
         SetText(cell, "Name", LocalizationController.GetText(product.Name));
         SetText(cell, "Time", seconds.PrettyTimeInterval());
         return cell;
+    }
+
+    /// <summary>
+    /// The ingredients by name and amount, e.g. "Tomato x5, Flour x2".
+    /// </summary>
+    public static string IngredientsText(Dictionary<int, int> ingredients)
+    {
+        return string.Join(", ", ingredients.Select(i => GameProfile.Instance.GetProfile<ProductProfile>(i.Key).Name + " x" + i.Value));
     }
 
     private static void SetText(GameObject cell, string child, string text)

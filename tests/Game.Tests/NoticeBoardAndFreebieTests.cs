@@ -120,8 +120,8 @@ namespace Game.Tests
             string uids = string.Join(", ", StorageController.Instance.GetStoredItems<MapObjectState>().Skip(3).Select(s => "\"" + s.Uid + "\""));
             Assert.Equal("FreebieRewardCollected { \"profileId\" : 101001, \"rewards\" : [ " + uids + " ] }", Request("FreebieRewardCollected"));
             shown = Player.Program.Run("show Scene/MenuCanvas/Popups/CombinedStashMenu/PageStorage");
-            Assert.Matches("16001 interactable=True\n.*\n    Amount text=\"3\"", shown);
-            Assert.Matches("13101 interactable=True\n.*\n    Amount text=\"1\"", shown);
+            Assert.Contains("16001 interactable=True\n    Icon sprite=Icons/MapObjects/fdecor_plant\n    Amount text=\"3\"", shown);
+            Assert.Contains("13101 interactable=True\n    Icon sprite=Icons/MapObjects/chair_wood\n    Amount text=\"1\"", shown);
             Assert.False(Popup("FreebiePopup").activeSelf);
             Assert.DoesNotContain("FreebieButton", Player.Program.Run("show Scene/MenuCanvas/HUD"));
             Assert.Empty(TestGame.Problems);

@@ -198,15 +198,14 @@ public class AVM_ItemCell : Cheftown2.SubscribingMonoBehaviour
         if (_profile == null)
         {
             // The quest-reward sprite is used when the unlock source is a quest and the cost is
-            // free; every other case gets the padlock. Cost.IsFree is only evaluated after the
-            // quest check passes.
-            lockedSprite = _skinProfile.OtherUnlock != null && _skinProfile.OtherUnlock.Source == OtherUnlockSource.Quest && _skinProfile.Cost.IsFree
+            // free or null, as RefreshState counts it; every other case gets the padlock.
+            lockedSprite = _skinProfile.OtherUnlock != null && _skinProfile.OtherUnlock.Source == OtherUnlockSource.Quest && (_skinProfile.Cost == null || _skinProfile.Cost.IsFree)
                 ? _spriteMap.Get(SMK_QUESTREWARD)
                 : _spriteMap.Get(SMK_LOCKPAD);
         }
         else
         {
-            lockedSprite = _profile.OtherUnlock != null && _profile.OtherUnlock.Source == OtherUnlockSource.Quest && _profile.Cost.IsFree
+            lockedSprite = _profile.OtherUnlock != null && _profile.OtherUnlock.Source == OtherUnlockSource.Quest && (_profile.Cost == null || _profile.Cost.IsFree)
                 ? _spriteMap.Get(SMK_QUESTREWARD)
                 : _spriteMap.Get(SMK_LOCKPAD);
         }

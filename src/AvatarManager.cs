@@ -189,7 +189,7 @@ public class AvatarManager : SubscribingMonoBehaviour
 			
 			// The started event goes out only once per lock state; the flag stays set, so a later
 			// save load subscribes again without a repeated start event.
-			if (!lockState.QuestlikeStarted)
+			if (lockState != null && !lockState.QuestlikeStarted)
 			{
 				EventManager.EventBus.Publish(new OtherUnlockObjectiveStarted(obj));
 				lockState.QuestlikeStarted = true;
@@ -223,7 +223,7 @@ public class AvatarManager : SubscribingMonoBehaviour
 			
 			_logger.D("SUBSCRIBE {0} for objective update {1} ", skin.ProfileId, obj);
 			
-			if (!lockState.QuestlikeStarted)
+			if (lockState != null && !lockState.QuestlikeStarted)
 			{
 				EventManager.EventBus.Publish(new OtherUnlockObjectiveStarted(obj));
 				lockState.QuestlikeStarted = true;
@@ -257,7 +257,7 @@ public class AvatarManager : SubscribingMonoBehaviour
 			
 			_logger.D("SUBSCRIBE {0} for objective update {1}", dye.ProfileId, obj);
 			
-			if (!lockState.QuestlikeStarted)
+			if (lockState != null && !lockState.QuestlikeStarted)
 			{
 				EventManager.EventBus.Publish(new OtherUnlockObjectiveStarted(obj));
 				lockState.QuestlikeStarted = true;
@@ -332,7 +332,8 @@ public class AvatarManager : SubscribingMonoBehaviour
 	
 	/// <summary>
 	/// Notice boards take priority over the tutorial: if any may appear, the popup waits for
-	/// NoticeBoardClosed and the tutorial check is skipped entirely.
+	/// NoticeBoardClosed, opening then only if the avatar is still needed, and the tutorial check
+	/// is skipped entirely.
 	/// </summary>
 	public void OpenAvatarPopupIfNecessary()
 	{
@@ -341,7 +342,7 @@ public class AvatarManager : SubscribingMonoBehaviour
 			bool notice = NoticeBoardController.Instance.PotentialNoticeBoardsExist;
 			if (notice)
 			{
-				subscribe<NoticeBoardClosed>(EventManager.EventBus.Receive<NoticeBoardClosed>(), (_) => ShowChooseAvatarPopup());
+				subscribe<NoticeBoardClosed>(EventManager.EventBus.Receive<NoticeBoardClosed>(), (_) => { if (ShouldOpenAvatarPopup) ShowChooseAvatarPopup(); });
 				return;
 			}
 			
@@ -457,16 +458,17 @@ public class AvatarManager : SubscribingMonoBehaviour
 	
 	/// <summary>
 	/// Unlike SetAvatar, this does not look up the map object again, so it uses whatever map avatar
-	/// was last found.
+	/// was last found. The player is left with an empty avatar, as a new player has, and the map
+	/// avatar is hidden.
 	/// </summary>
 	public void ClearAvatar()
 	{
 	    _logger.D("CLEAR AVATAR");
-	    PlayerState.Instance.Avatar = null;
+	    PlayerState.Instance.Avatar = new AvatarState();
 
 		if (_avatarOnMap != null)
 		{
-			_avatarOnMap.SetProfile(PlayerState.Instance.Avatar);
+			_avatarOnMap.SetProfile(null);
 			_avatarOnMap.RefreshAppearance();
 		}
 	}

@@ -88,6 +88,16 @@ public class SpineAvatar : SubscribingMonoBehaviour
 		LoadSkeleton();
 	}
 
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+		// The material copies and a combined RenderTexture belong to this avatar alone.
+		if (_materialOverrides[0].mainTexture is RenderTexture)
+			Destroy(_materialOverrides[0].mainTexture);
+		foreach (Material material in _materialOverrides)
+			Destroy(material);
+	}
+
 	private void LoadSkeleton()
 	{
 		// If both components are present, the animator's skeleton wins.
@@ -119,7 +129,8 @@ public class SpineAvatar : SubscribingMonoBehaviour
 	/// <param name="avatarData"></param>
 	public void SetProfile(AvatarState avatarData)
 	{
-		_previousData = _avatarData;
+		// A null profile keeps no previous data, so the flags below read no parts of it.
+		_previousData = avatarData != null ? _avatarData : null;
 		// Stored as a fresh AvatarState.Create copy, so later edits to the caller's object reach
 		// this avatar only through another SetProfile call.
 		_avatarData = avatarData != null ? AvatarState.Create(avatarData) : null;

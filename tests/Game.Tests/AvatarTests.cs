@@ -48,6 +48,7 @@ namespace Game.Tests
             Assert.True(PlayerState.Instance.Resources.HasAvatarPart(81004));
             Assert.Contains("Avatar skin=body_000,head_000,outfit_001,hair_002", Run("show TileMap/storage_AvatarItem_chef"));
             EventManager.EventBus.Publish(new AvatarAppearanceSet("x", PlayerState.Instance.Avatar));
+            EventManager.EventBus.Publish(new NoticeBoardClosed());
             Run("wait 1");
             Assert.Null(Find(Popup));
             Assert.Empty(TestGame.Problems);
@@ -113,8 +114,12 @@ namespace Game.Tests
             var resources = PlayerState.Instance.Resources;
             Assert.Equal(3, AvatarManager.Instance.GetLockState(81005).RemainingCounts[0]);
             OpenMenu("TabOutfit");
+            Assert.Contains("IconLocked sprite=Icons/Locked\n", Run("show " + Item + "[1]"));
             Run("hold " + Item + "[1]");
             Assert.Equal("Complete quest to unlock.", Text(Menu + "/TooltipLocked/Label"));
+            GameProfile.Instance.GetProfile<AvatarPartProfile>(81005).Cost = null;
+            Run("tap " + Menu + "/Tabs/TabHair\nwait 1\ntap " + Menu + "/Tabs/TabOutfit\nwait 1");
+            Assert.Contains("IconLocked sprite=Icons/QuestReward\n", Run("show " + Item + "[1]"));
 
             Run("tap TileMap/storage_AvatarItem_chef\ntap TileMap/fdecor_plant_plant_1\ntap TileMap/fdecor_plant_plant_1");
             Assert.Equal(1, AvatarManager.Instance.GetLockState(81005).RemainingCounts[0]);
@@ -148,6 +153,23 @@ namespace Game.Tests
             Assert.Equal(Color.white, Tint(renderer, "hair_tint"));
             Assert.Equal(Color.white, GameProfile.Instance.GetProfile<AvatarSkinProfile>(82003).Color);
             Assert.Equal("AvatarTexture|Skin82001|outfit_apron|hair_curly|eyes_round|", renderer.CustomMaterialOverride.Values.Single().mainTexture.name);
+
+            AvatarManager.Instance.ClearAvatar();
+            Assert.False(renderer.GetComponent<Renderer>().enabled);
+            Assert.True(AvatarManager.Instance.ShouldOpenAvatarPopup);
+            AvatarManager.Instance.SetAvatar(changed);
+            Assert.True(renderer.GetComponent<Renderer>().enabled);
+            Assert.Equal("hair_003", SlotOf(renderer, "hair_tint").Attachment.Name);
+        }
+
+        [Fact]
+        public void ASaveLoadSubscribesAGatedPartThatHasNoLockStateYet()
+        {
+            TestGame.Start(TestGame.Save("Avatar.json"));
+            AvatarManager.Instance.LockedAvatarComponents = new System.Collections.Generic.Dictionary<int, AvatarComponentLockState>
+                { { 81099, AvatarManager.Instance.CreateLockState(81099, 1) } };
+            EventManager.EventBus.Publish(SavegameLoaded.Instance);
+            Assert.Empty(TestGame.Problems);
         }
     }
 }

@@ -156,7 +156,7 @@ public class ApplianceController : ProductionBuildingController {
 	protected override ProductCollectibleController CreateCollectible(ProductProfile productProfile, Vector3? offset = null)
 	{
 		TutorialController.Instance.UpdateStickyEvent(TutorialEventType.TutorialApplianceInstanted, false);
-		return base.CreateCollectible(productProfile);
+		return base.CreateCollectible(productProfile, offset);
 	}
 		
 	#endregion

@@ -153,13 +153,14 @@ public class DoorController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Entries that have become null close the door; one such entry is removed per frame.
+	/// Entries whose character has been destroyed close the door; one such entry is removed per
+	/// frame. The lookups use the engine's null test, which a destroyed character passes.
 	/// </summary>
 	void Update() {
 
-		if (passingThroughCustomers.Contains (null)) {
+		if (passingThroughCustomers.Exists (c => c == null)) {
 			transform.GetChild(0).GetComponent<Animator> ().SetBool ("open", false);
-			passingThroughCustomers.Remove (null);
+			passingThroughCustomers.Remove (passingThroughCustomers.Find (c => c == null));
 		}
 	}
 

@@ -658,6 +658,9 @@ public static class EventManager {
                 var propsDict = new Dictionary<string, object>();
                 propsDict.Add("Name", EventsEnum.FoodStashFull.ToString());
                 propsDict.Add("FoodStashSize", stashSize);
+                if (OnFoodStashFull != null) {
+                    OnFoodStashFull();
+                }
                 Debug.Log("EventManager: FoodStashFull");
                 break;
 

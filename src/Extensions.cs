@@ -120,7 +120,7 @@ public static class Extensions
 	public static System.Type[] GetMapObjectTypes(this MapObjectProfile mapObjectProfile)
 	{
 		List<System.Type> types = new List<System.Type>();
-		System.Type[] candidate_types = { typeof(MapObjectProfile), typeof(AnimalFarmProfile), typeof(ApplianceProfile), typeof(TableSetProfile), typeof(DecorationProfile), typeof(FactoryProfile), typeof(IngredientPlotProfile), typeof(ObstacleProfile), typeof(ProductionTreeProfile), typeof(StorageElementController) };
+		System.Type[] candidate_types = { typeof(MapObjectProfile), typeof(AnimalFarmProfile), typeof(ApplianceProfile), typeof(TableSetProfile), typeof(DecorationProfile), typeof(FactoryProfile), typeof(IngredientPlotProfile), typeof(ObstacleProfile), typeof(ProductionTreeProfile), typeof(StorageElementProfile) };
 
 		foreach (var type in candidate_types)
 		{
@@ -278,7 +278,7 @@ public static class Extensions
 
 		int sign = (int)Mathf.Sign(difference);
 		// Integer per-frame increment. Counting from 0 to 1000 over 20 frames gives 50 per frame.
-		step = Mathf.CeilToInt(Mathf.Abs(difference / totalSteps));
+		step = Mathf.CeilToInt(Mathf.Abs((float)difference / totalSteps));
 		step = Mathf.Min(Mathf.Abs(step), Mathf.Abs(difference));
 
 		for (int i = 0; i < totalSteps; ++i)

@@ -33,6 +33,10 @@ public class FreebieController : SubscribingBehaviour
 	List<int> _collected;
 
 	bool _ended;
+	/// <summary>
+	/// The armed end-of-window timer; a later Setup and EndEvent cancel it.
+	/// </summary>
+	IDisposable _endTimer;
 
 	public static FreebieController Instance { get { return GameController.Instance.FreebieController; } }
 
@@ -166,7 +170,8 @@ public class FreebieController : SubscribingBehaviour
 			return;
 		}
 
-		Utility.WaitForIt( ( float ) RemainingTime, delegate( long _ )
+		if( _endTimer != null ) _endTimer.Dispose();
+		_endTimer = Utility.WaitForIt( ( float ) RemainingTime, delegate( long _ )
 		{
 			EndEvent();
 		} );
@@ -190,8 +195,10 @@ public class FreebieController : SubscribingBehaviour
 		_logger.D("<END>");
 
 		_ended = true;
-		// With the subscriptions dropped, a later resume no longer re-runs Setup.
+		// With the subscriptions and the timer dropped, a later resume no longer re-runs Setup
+		// and the window's end does not come again.
 		DisposeAll();
+		if( _endTimer != null ) _endTimer.Dispose();
 
 		EventManager.EventBus.Publish( new FreebieEventExpired() );
 	}

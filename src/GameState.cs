@@ -1029,7 +1029,7 @@ public partial class GameState : ELVIVEX.ISaveGame {
 			foreach (int seatId in seats[uid].Keys) {
 				
 				var jsonObj = seats[uid][seatId];
-				var orderObj = jsonObj.GetField("order");
+				var orderObj = jsonObj.GetObjectField("order", JSONObject.Type.NULL);
 
 				int cid = jsonObj.GetIntField ("customerId", -1);
 				int tipBonus = jsonObj.GetIntField ("tipBonus", 0);

@@ -67,6 +67,12 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 	/// </summary>
 	private List<string> _potentialPlayerPrefKeys;
 
+	/// <summary>
+	/// Set once the definitions and event subscriptions exist, so a later save load in the same
+	/// session does not add them again.
+	/// </summary>
+	private bool _isSetUp;
+
 	void Awake()
 	{
 		Init();
@@ -102,8 +108,12 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 
 		// Order matters: definitions must exist before the replayed level event is counted, and
 		// counts must be restored before UpdateState compares them.
-		SetupData();
-		SubscribeEvents();
+		if(!_isSetUp)
+		{
+			SetupData();
+			SubscribeEvents();
+			_isSetUp = true;
+		}
 
 		// Replays the current level as a level-up, so a level-gated marker appears at load without
 		// waiting for the next level.

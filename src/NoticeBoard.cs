@@ -152,9 +152,11 @@ public class NoticeBoard : Profile
 	/// </summary>
 	public IEnumerator DownloadImage(string url, Action<Texture2D> setterCallback)
 	{
-		WWW www = new WWW(url);
-		yield return www;
-		setterCallback(www.texture);
+		using (WWW www = new WWW(url))
+		{
+			yield return www;
+			setterCallback(www.texture);
+		}
 	}
 
 	private Dictionary<string, string> _titleAllLang;

@@ -99,7 +99,9 @@ public class ProgressBar : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
             // The fill is the elapsed fraction. With a duration of 100 and 25 remaining, it starts
             // at 0.75 and tweens to 1 over 26s.
             _image.fillAmount = 1f - (float)(remainingTime / _duration);
-            // The id is _image so that Close and OnApplicationFocus can kill this tween.
+            // The id is _image so that Close, OnApplicationFocus and a later Init can kill this
+            // tween.
+            DOTween.Kill(_image);
             _image.DOFillAmount(1f, (float)remainingTime + 1f).SetId(_image);
         }
         else

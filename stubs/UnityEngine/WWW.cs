@@ -5,7 +5,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         byte[] data = new byte[0];
         Texture2D textureField;
@@ -30,5 +30,7 @@ namespace UnityEngine
         public string text => System.Text.Encoding.UTF8.GetString(data);
         /// <summary>The downloaded image; a blank texture named after the URL, as the art is not decoded.</summary>
         public Texture2D texture => textureField ??= new Texture2D(1, 1) { name = url };
+
+        public void Dispose() { }
     }
 }

@@ -26,7 +26,8 @@ namespace Game.Tests
         public void AvatarItemMarkerShowsAtItsLevelAndTappingTheItemEndsItForGood()
         {
             TestGame.Start(TestGame.Save("GuideIndicators.json"));
-            Assert.Contains("GI_AvatarItem(Clone) sprite=GuideIndicators/AvatarItem", Markers());
+            EventManager.EventBus.Publish(SavegameLoaded.Instance);
+            Assert.Single(Markers().Split('\n'), l => l.Contains("GI_AvatarItem(Clone) sprite=GuideIndicators/AvatarItem"));
 
             Player.Program.Run("tap TileMap/storage_AvatarItem_avatar_1");
             Assert.DoesNotContain("GuideIndicator", Markers());

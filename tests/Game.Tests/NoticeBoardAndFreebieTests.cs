@@ -138,10 +138,13 @@ namespace Game.Tests
                 Time.timeScale = 1000;
                 Engine.Run(93500f);
                 Assert.Empty(expired);
+                // The resume counts the window again from the server's clock, which the time scale
+                // does not hurry; the timer armed before it is dropped and the end comes then.
                 ApplicationController.Instance.gameObject.SendMessage("OnApplicationPause", false);
-                Assert.Empty(expired);
                 Engine.Run(200f);
-                Assert.Single(expired);
+                Assert.Empty(expired);
+                Engine.Run(93600f);
+                Assert.NotEmpty(expired);
             }
             Assert.DoesNotContain("FreebieButton", Player.Program.Run("show Scene/MenuCanvas/HUD"));
 

@@ -68,6 +68,15 @@ namespace Game.Tests
             Run("wait 5", "tap " + Board, "tap " + Menu + "/Sidebar/ButtonGo", "wait 1");
             Assert.Equal(TestGame.MapObject("table_1").transform.position, CameraController.Instance.transform.position);
             Assert.False(Exceptions());
+
+            // A seat on its way with no order field loads like one whose order is null.
+            var save = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(save, System.IO.File.ReadAllText(TestGame.Save("OrdersArriving.json"))
+                .Replace("\"tipBonus\": 0,\n            \"order\": {\n              \"22001\": 1\n            }", "\"tipBonus\": 0"));
+            TestGame.Start(save);
+            Run("wait 5");
+            Assert.NotNull(GameObject.Find("/TileMap/Customer_table_1_0"));
+            Assert.False(Exceptions());
         }
 
         [Fact]

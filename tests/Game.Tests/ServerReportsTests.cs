@@ -61,6 +61,12 @@ namespace Game.Tests
             EventManager.TriggerEvent(EventManager.EventsEnum.WallDecorationSold, new Vector2(3, 0), 0);
             EventManager.TriggerEvent(EventManager.EventsEnum.StashUpgraded);
             EventManager.TriggerEvent(EventManager.EventsEnum.FoodStashUpgraded);
+            int full = 0;
+            EventManager.FoodStashFull onFull = () => full++;
+            EventManager.OnFoodStashFull += onFull;
+            EventManager.TriggerEvent(EventManager.EventsEnum.FoodStashFull, 40);
+            EventManager.OnFoodStashFull -= onFull;
+            Assert.Equal(1, full);
             EventManager.TriggerEvent(EventManager.EventsEnum.ResourcesConverted, new ResourceDictionary(soft: 5), ConversionReason.AvatarAppearanceChange, 7);
 
             Assert.Equal(new[] {

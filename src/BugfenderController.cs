@@ -141,8 +141,8 @@ public class BugfenderController : MonoBehaviour
 	{
 		if(bugfenderAndroid != null)
 		{
-			// The C# double is passed as is to the SDK's setDeviceFloat.
-			bugfenderAndroid.CallStatic("setDeviceFloat", key, value);
+			// Narrowed to the float that the SDK's setDeviceFloat takes.
+			bugfenderAndroid.CallStatic("setDeviceFloat", key, (float)value);
 		}
 	}
 

@@ -51,10 +51,11 @@ public class SuperAwesomeController : IAdsSdkController
   }
 
   /// <summary>
-  /// Registers AdListener as the callback on the video ad type only.
+  /// Registers AdListener as the callback on both ad types.
   /// </summary>
   public void AddListeners()
   {
+    SAInterstitialAd.setCallback(AdListener);
     SAVideoAd.setCallback(AdListener);
   }
 

@@ -111,7 +111,7 @@ namespace ELVIVEX
 
 		public static Request AgeGateConfirmed(bool isActive)
 		{
-			Request request = Request.CreateMessageRequest(RequestType.WSPing);
+			Request request = Request.CreateMessageRequest(RequestType.AgeGate);
 			// Sent as 1 or 0 rather than as a bool.
 			request.Data["ageGate"] = isActive ? 1 : 0;
 			return request;
@@ -481,7 +481,7 @@ namespace ELVIVEX
 		/// </summary>
 		public static Request CreateDeliveryOrderCreated(DeliveryOrder order)
 		{
-			Request request = Request.CreateMessageRequest(RequestType.QuestCompleted);
+			Request request = Request.CreateMessageRequest(RequestType.DeliveryOrderCreated);
 
 			// Suborders data
 			List<object> suborders = new List<object>();

@@ -304,9 +304,6 @@ public class ChairController : MapObjectController {
 
 		//if chair is attached to a table, stop the search (an assumtion when 1 chair to 1 table)
 		if (State.attachedTable != null) {
-			if (!moveOnStart) {
-				SpawnController.Instance.AdjustSpawnRate();
-			}
 			return;
 		}
 

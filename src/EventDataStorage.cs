@@ -37,14 +37,12 @@ public class EventDataStorage
 
     public static string GetAppVersion()
 	{
-		string appVersion = Garvolix.Utility.GetVersion();
-		return appVersion;
+		return Garvolix.Utility.GetVersion();
 	}
 
 	public static string GetGameLanguage()
 	{
-		string language = LocalizationController.currentLangage;
-		return language;
+		return LocalizationController.currentLangage;
 	}
 
 	public static string GetMobileLanguage()
@@ -76,13 +74,12 @@ public class EventDataStorage
 	public static string GetDeviceTimeZone()
 	{
 		// StandardName gives the standard-time name even while daylight saving is in effect.
-		string timeZone = System.TimeZone.CurrentTimeZone.StandardName;
-		return timeZone;
+		return System.TimeZone.CurrentTimeZone.StandardName;
 	}
 
 	public static string GetUDID()
 	{
-		return ((object)Garvolix.Identifier.UDID).ToString();
+		return Garvolix.Identifier.UDID.ToString();
 	}
 
 	public static string GetDeviceTime()
@@ -93,8 +90,7 @@ public class EventDataStorage
 
 	public static string GetIFA()
 	{
-		string ifa = null;
-		ifa = Garvolix.Identifier.IFA;
+		string ifa = Garvolix.Identifier.IFA;
 		// Returns null when the identifier equals either compared value, so callers check for null
 		// only.
 		if(ifa == "00000000-0000-0000-0000-000000000000" || ifa == string.Empty)
@@ -106,15 +102,15 @@ public class EventDataStorage
 
 	public static string GetDeviceUniqueIdentifier()
 	{
-		return ((object)SystemInfo.deviceUniqueIdentifier).ToString();
+		return SystemInfo.deviceUniqueIdentifier.ToString();
 	}
 	
 	public static BuildEnum GetBuild()
 	{
-		var IsNotStore = Garvolix.Utility.GetIsNotStore();
-		Debug.Log("GetIsNotStore "+IsNotStore);
+		var isNotStore = Garvolix.Utility.GetIsNotStore();
+		Debug.Log("GetIsNotStore "+isNotStore);
 		// A true flag reports TestFlight and anything else Store.
-		if(IsNotStore == true)
+		if(isNotStore == true)
 		{
 			return BuildEnum.TestFlight;
 		}
@@ -131,8 +127,7 @@ public class EventDataStorage
 
 	public static bool GetIsDeviceSettingsPushNotificationsEnabled()
 	{
-		bool isDeviceSettingsPushNotificationsEnabled = Garvolix.Utility.GetIsDeviceSettingsPushNotificationsEnabled();
-		return isDeviceSettingsPushNotificationsEnabled;
+		return Garvolix.Utility.GetIsDeviceSettingsPushNotificationsEnabled();
 	}
 
 	#endregion

@@ -311,8 +311,7 @@ public static class Extensions
 
 		steps.Add(endValue);
 
-		Sequence seq = DOSpeechText(textUI, steps.ToArray(), durationPerCharacter); 
-		return seq;
+		return DOSpeechText(textUI, steps.ToArray(), durationPerCharacter);
 	}
 
 	/// <summary>
@@ -640,8 +639,7 @@ public static class Extensions
 	public static string StripRichTextTags(this string originalString)
 	{
 		string pattern = "(\\<color\\=[a-zA-Z0-9#]+\\>)|(\\<\\/color\\>)|(\\<[bB]{1}\\>)|(\\<\\/[bB]{1}>)|(\\<[iI]{1}\\>)|(\\<\\/[iI]{1}>)";
-		string result = Regex.Replace(originalString, pattern, string.Empty);
-		return result;
+		return Regex.Replace(originalString, pattern, string.Empty);
 	}
 
 	/// <summary>
@@ -650,8 +648,7 @@ public static class Extensions
 	public static IEnumerable<T> Shuffle<T>(this IEnumerable<T> source)
 	{
 		var rnd = new System.Random();
-		var result = source.OrderBy(item => rnd.Next());
-		return result;
+		return source.OrderBy(item => rnd.Next());
 	}
 
 	/// <summary>

@@ -133,22 +133,22 @@ public class QuestGuideManager : SubscribingMonoBehaviour
         }
 			
         // The entry from _eventList, not the converted objective, holds the persisted count.
-        var aaa = data.ConvertedEvent;
+        var trackedEvent = data.ConvertedEvent;
 
-        _log.D("Handle event. Current Qty:{0}", aaa.CurrentQuantity);
-        aaa.CurrentQuantity ++;
+        _log.D("Handle event. Current Qty:{0}", trackedEvent.CurrentQuantity);
+        trackedEvent.CurrentQuantity ++;
 
-        _log.D("Handle event. New Qty:{0}", aaa.CurrentQuantity);
+        _log.D("Handle event. New Qty:{0}", trackedEvent.CurrentQuantity);
 
-        SyncEventData(aaa.EventType, aaa.CurrentQuantity, aaa.TargetId, aaa.TargetInfo);
+        SyncEventData(trackedEvent.EventType, trackedEvent.CurrentQuantity, trackedEvent.TargetId, trackedEvent.TargetInfo);
 
         _log.D("Handle event {0}", objective.Type);
 
         // With LessThan 2, the count goes from 0 to 1 and the entry stays, then from 1 to 2 and
         // the entry is removed.
-        if(!aaa.ReqiurementsMet)
+        if(!trackedEvent.ReqiurementsMet)
         {
-            _eventList.Remove(aaa);
+            _eventList.Remove(trackedEvent);
             _log.D("\tRequirement met");
         }
 	}
@@ -245,10 +245,8 @@ public class QuestGuideManager : SubscribingMonoBehaviour
         
         var requiredQty = objective.RequiredCount;
 
-        var retVal = new GuideIndicatorEventData(eventType, requiredQty, TutorialTriggers.QuantifierRelation.Equals, 
+        return new GuideIndicatorEventData(eventType, requiredQty, TutorialTriggers.QuantifierRelation.Equals, 
             targetId, targetInfo);
-
-        return retVal;
     }
         
     /// <summary>

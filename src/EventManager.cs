@@ -123,7 +123,7 @@ public static class EventManager {
     };
 
     public delegate void AreaUnlockStarted(int profileId);
-    public delegate void GameSceneLoadedctivated();
+    public delegate void GameSceneLoaded();
     public delegate void AreaUnlocked(int profileId);
     public delegate void AreaSkipped(int profileId);
     public delegate void ExpandUnlocked(int profileId);

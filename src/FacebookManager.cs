@@ -225,10 +225,10 @@ public static class FacebookManager
 		Observable.Start(() => OnlineGameBridge.Instance.FacebookConnect(fbId, name, email, Friends != null ? Friends.Keys.ToList() : new List<string>()))
 				  .Switch()
 				  .OnErrorRetry((SyncRequestTimeout ex) => {}, TimeSpan.FromSeconds(1))
-				  .Subscribe(wr => {
+				  .Subscribe(response => {
 						// The server's rewarded flag alone decides whether the reward is granted
 						// here; no local state is checked.
-						if (wr.Data.ContainsKey("rewarded") && (bool) wr.Data["rewarded"])
+						if (response.Data.ContainsKey("rewarded") && (bool) response.Data["rewarded"])
 						{
 							// Give connect reward right away
 							GiveConnectReward();
@@ -281,13 +281,13 @@ public static class FacebookManager
 		var canvas = MenuController.Instance.GetCanvas().GetComponent<Canvas>();
 		var size = canvas.GetComponent<RectTransform>().rect.size;
 
-		var requestPopupTemplate = GameController.Instance.objectMap.Get("RewardObject");
+		var rewardTemplate = GameController.Instance.objectMap.Get("RewardObject");
 
 		// Places the reward template at (width/2, height/3) of the canvas size, converted to map
 		// coordinates; e.g. a 1080x1920 canvas gives the point (540, 640).
-		requestPopupTemplate.transform.position = TileMapController.Instance.Map.ScreenToMapPosition(new Vector2(size.x / 2, size.y / 3));
+		rewardTemplate.transform.position = TileMapController.Instance.Map.ScreenToMapPosition(new Vector2(size.x / 2, size.y / 3));
 
-		var rewardManager = new CollectableRewardManager(requestPopupTemplate, reward, true, false, true);
+		var rewardManager = new CollectableRewardManager(rewardTemplate, reward, true, false, true);
 	}
 
 	public static void Logout()

@@ -138,7 +138,7 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.owner == mb);
         }
 
-        /// <summary>Runs every component's Awake after a view is loaded or copied and its fields are set.</summary>
+        /// <summary>Calls OnAfterDeserialize on every component under a view that was loaded or copied, once its fields are set.</summary>
         internal static void AfterLoad(GameObject go)
         {
             foreach (var c in go.transform.SelfAndDescendants().SelectMany(t => t.gameObject.components).ToList())

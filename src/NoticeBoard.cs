@@ -45,12 +45,9 @@ public class NoticeBoard : Profile
 	{
 		get
 		{
-			string text = (!string.IsNullOrEmpty(LocalizationController.currentLangage)) ? LocalizationController.currentLangage.ToLower() : LocalizationController.GetLanguageCode(LocalizationController.LanguageType.English).ToLower();
-			Log.Ds("NoticeBoard", "LangCode:'{0}'", new object[]
-			{
-				text
-			});
-			return text;
+			string langCode = (!string.IsNullOrEmpty(LocalizationController.currentLangage)) ? LocalizationController.currentLangage.ToLower() : LocalizationController.GetLanguageCode(LocalizationController.LanguageType.English).ToLower();
+			Log.Ds("NoticeBoard", "LangCode:'{0}'", langCode);
+			return langCode;
 		}
 	}
 
@@ -88,28 +85,28 @@ public class NoticeBoard : Profile
 	{
 		get
 		{
-			bool flag = false;
-			bool flag2 = false;
+			bool hasVersion = false;
+			bool hasDate = false;
 			// An empty version counts as unset, which matches the empty-string default used in
 			// LoadFromJson, and a date counts only when it is above zero; for example, a version
 			// with date 0.0 gives Version.
 			if (!string.IsNullOrEmpty(this.StartVersion))
 			{
-				flag = true;
+				hasVersion = true;
 			}
 			if (this.StartDate > 0.0)
 			{
-				flag2 = true;
+				hasDate = true;
 			}
-			if (flag && flag2)
+			if (hasVersion && hasDate)
 			{
 				return NoticeBoard.StartTriggerType.VersionAndDate;
 			}
-			if (flag)
+			if (hasVersion)
 			{
 				return NoticeBoard.StartTriggerType.Version;
 			}
-			if (flag2)
+			if (hasDate)
 			{
 				return NoticeBoard.StartTriggerType.Date;
 			}
@@ -119,25 +116,22 @@ public class NoticeBoard : Profile
 
 	public override bool LoadFromJson(JSONObject noticeBoardJson)
 	{
-		Log.Ds("NoticeBoard", "LoadFromJson: '{0}'", new object[]
-		{
-			noticeBoardJson.Print(true)
-		});
+		Log.Ds("NoticeBoard", "LoadFromJson: '{0}'", noticeBoardJson.Print(true));
 		Dictionary<string, string> titles = noticeBoardJson.GetObjectField("title", JSONObject.Type.NULL).ToDictionary();
 		Dictionary<string, string> descriptions = noticeBoardJson.GetObjectField("description", JSONObject.Type.NULL).ToDictionary();
-		string stringField = noticeBoardJson.GetStringField("startVersion", string.Empty);
-		double doubleField = noticeBoardJson.GetDoubleField("startDate", 0.0);
+		string startVersion = noticeBoardJson.GetStringField("startVersion", string.Empty);
+		double startDate = noticeBoardJson.GetDoubleField("startDate", 0.0);
 		ResourceDictionary reward = new ResourceDictionary(noticeBoardJson.GetObjectField("reward", JSONObject.Type.NULL));
 		// If the isActive field is missing, the notice stays active.
-		bool boolField = noticeBoardJson.GetBoolField("isActive", true);
+		bool isActive = noticeBoardJson.GetBoolField("isActive", true);
 		// Sets this object's fields before the base class loads its own data.
-		this.SetData(titles, descriptions, reward, stringField, doubleField, boolField);
+		this.SetData(titles, descriptions, reward, startVersion, startDate, isActive);
 		return base.LoadFromJson(noticeBoardJson);
 	}
 
 	private void SetData(Dictionary<string, string> titles, Dictionary<string, string> descriptions, ResourceDictionary reward, string startVersion = null, double startDate = 0.0, bool isActive = true)
 	{
-		Log.Ds("NoticeBoard", "SetData", new object[0]);
+		Log.Ds("NoticeBoard", "SetData");
 		this._titleAllLang = titles;
 		this._descriptionAllLang = descriptions;
 		this.StartVersion = startVersion;

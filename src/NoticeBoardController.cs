@@ -186,8 +186,8 @@ public class NoticeBoardController : SubscribingBehaviour
 		// The popup object is fetched once and then reused, so later calls only swap in the board.
 		if (_popup == null)
 		{
-			GameObject pgo = MenuController.Instance.GetMenuObject(BaseMenu.GetPrefabPath<NoticeBoardPopup>(), true);
-			_popup = pgo.GetComponent<NoticeBoardPopup>();
+			GameObject popupObject = MenuController.Instance.GetMenuObject(BaseMenu.GetPrefabPath<NoticeBoardPopup>(), true);
+			_popup = popupObject.GetComponent<NoticeBoardPopup>();
 		}
 	
 		_popup.SetBoard(_noticeBoard);
@@ -209,8 +209,8 @@ public class NoticeBoardController : SubscribingBehaviour
 		double adjustedStartDate = timedate + zoneBonus;
 		DateTime adjustedWindowDateTime = Utility.UnixTimeStampToDateTime(adjustedStartDate);
 		// Current date, as provided by servers, corrected by TimeZone
-		double tmc = ELVIVEX.Time.CurrentTimeServer + zoneBonus;
-		DateTime currDateadjusted = Utility.UnixTimeStampToDateTime(tmc);
+		double adjustedCurrentTime = ELVIVEX.Time.CurrentTimeServer + zoneBonus;
+		DateTime currDateadjusted = Utility.UnixTimeStampToDateTime(adjustedCurrentTime);
 
 		// This is a whole-day difference: a start adjusted to the 10th with now adjusted to the
 		// 9th gives -1, and the same day gives 0.

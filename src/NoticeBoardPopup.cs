@@ -61,8 +61,8 @@ public class NoticeBoardPopup : BaseMenu
     private void SetRewards()
     {
         ObjectMap rewardCell = _objectMap.Get<ObjectMap>("RewardCell");
-        Image IconImage = rewardCell.Get<Image>("Icon");
-        Text IconText = rewardCell.Get<Text>("LabelQuantity");
+        Image iconImage = rewardCell.Get<Image>("Icon");
+        Text quantityLabel = rewardCell.Get<Text>("LabelQuantity");
 
         _reward = _noticeBoard.Reward.GetSingleValue();
 
@@ -72,8 +72,8 @@ public class NoticeBoardPopup : BaseMenu
 
         // The icon depends on both the reward type and Value.Second, while the label shows only
         // the quantity.
-        IconImage.sprite = IconMap.Instance.GetRewardIcon(type, _reward.Value.Second);
-        IconText.text = _reward.Value.First.ToString();
+        iconImage.sprite = IconMap.Instance.GetRewardIcon(type, _reward.Value.Second);
+        quantityLabel.text = _reward.Value.First.ToString();
     }
 
 

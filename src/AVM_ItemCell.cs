@@ -164,23 +164,23 @@ public class AVM_ItemCell : Cheftown2.SubscribingMonoBehaviour
 
     private void RefreshThumbnail()
     {
-        Image img = _objectMap.Get<Image>(OMK_ICON_ITEM);
-        Image img_skin = _objectMap.Get<Image>(OMK_ICON_SKIN);
-        bool useItemThumb = true;
+        Image itemIcon = _objectMap.Get<Image>(OMK_ICON_ITEM);
+        Image skinIcon = _objectMap.Get<Image>(OMK_ICON_SKIN);
+        bool wasCached = true;
 
         // Skin cells hide the item icon and colour the swatch in the skin container. Part cells do
         // the reverse and show the cached thumbnail.
         if (_skinProfile != null)
         {
-            img.gameObject.SetActive(false);
+            itemIcon.gameObject.SetActive(false);
             _objectMap.Get(OMK_THUMB_SKIN_CONTAINER).SetActive(true);
-            img_skin.color = _skinProfile.Color;
+            skinIcon.color = _skinProfile.Color;
         }
         else if (_profile != null)
         {
-            img.gameObject.SetActive(true);
+            itemIcon.gameObject.SetActive(true);
             _objectMap.Get(OMK_THUMB_SKIN_CONTAINER).SetActive(false);
-            img.sprite = GetItemIcon(out useItemThumb);
+            itemIcon.sprite = GetItemIcon(out wasCached);
         }
     }
 

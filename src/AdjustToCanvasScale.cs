@@ -32,7 +32,7 @@ public class AdjustToCanvasScale : MonoBehaviour
 
     private float GetScaleFactor()
     {
-        var AdjustedScale = 1.0f;
+        var adjustedScale = 1.0f;
         
         var screenSize = canvasRect.sizeDelta;
 
@@ -44,10 +44,10 @@ public class AdjustToCanvasScale : MonoBehaviour
 
         // Example: canvas 2400x1080, reference 1920x1080 and MatchHeight 0.5 give 0.5*1.25 +
         // 0.5*1.0 = 1.125.
-        AdjustedScale = (1 - MatchHeight) * (screenSize.x / ReferenceResolution.x);
-        AdjustedScale += MatchHeight * (screenSize.y / ReferenceResolution.y);
+        adjustedScale = (1 - MatchHeight) * (screenSize.x / ReferenceResolution.x);
+        adjustedScale += MatchHeight * (screenSize.y / ReferenceResolution.y);
 
-        return AdjustedScale;
+        return adjustedScale;
     }
 
     private void ApplyScaleFactor()

@@ -183,19 +183,19 @@ public class AvatarManager : SubscribingMonoBehaviour
 			var lockState = GetLockState(part.ProfileId);
 			
 			ObjectiveProfile objProf = part.OtherUnlock.Objective;
-			OtherUnlockObjective obj = new OtherUnlockObjective(objProf, part.ProfileId, 0, lockState != null ? objProf.Quantity - lockState.RemainingCounts[0] : 0);
+			OtherUnlockObjective objective = new OtherUnlockObjective(objProf, part.ProfileId, 0, lockState != null ? objProf.Quantity - lockState.RemainingCounts[0] : 0);
 			
-			_logger.D("SUBSCRIBE {0} for objective update {1}", part.ProfileId, obj);
+			_logger.D("SUBSCRIBE {0} for objective update {1}", part.ProfileId, objective);
 			
 			// The started event goes out only once per lock state; the flag stays set, so a later
 			// save load subscribes again without a repeated start event.
 			if (lockState != null && !lockState.QuestlikeStarted)
 			{
-				EventManager.EventBus.Publish(new OtherUnlockObjectiveStarted(obj));
+				EventManager.EventBus.Publish(new OtherUnlockObjectiveStarted(objective));
 				lockState.QuestlikeStarted = true;
 			}
 			
-			_objectiveUpdater.SubscribeObjectiveForUpdate(obj, true);
+			_objectiveUpdater.SubscribeObjectiveForUpdate(objective, true);
 		}
 	}
 	
@@ -219,17 +219,17 @@ public class AvatarManager : SubscribingMonoBehaviour
 			var lockState = GetLockState(skin.ProfileId);
 			
 			ObjectiveProfile objProf = skin.OtherUnlock.Objective;
-			OtherUnlockObjective obj = new OtherUnlockObjective(objProf, skin.ProfileId, 0, lockState != null ? objProf.Quantity - lockState.RemainingCounts[0] : 0);
+			OtherUnlockObjective objective = new OtherUnlockObjective(objProf, skin.ProfileId, 0, lockState != null ? objProf.Quantity - lockState.RemainingCounts[0] : 0);
 			
-			_logger.D("SUBSCRIBE {0} for objective update {1} ", skin.ProfileId, obj);
+			_logger.D("SUBSCRIBE {0} for objective update {1} ", skin.ProfileId, objective);
 			
 			if (lockState != null && !lockState.QuestlikeStarted)
 			{
-				EventManager.EventBus.Publish(new OtherUnlockObjectiveStarted(obj));
+				EventManager.EventBus.Publish(new OtherUnlockObjectiveStarted(objective));
 				lockState.QuestlikeStarted = true;
 			}
 			
-			_objectiveUpdater.SubscribeObjectiveForUpdate(obj, true);
+			_objectiveUpdater.SubscribeObjectiveForUpdate(objective, true);
 		}
 	}
 	
@@ -253,24 +253,24 @@ public class AvatarManager : SubscribingMonoBehaviour
 			var lockState = GetLockState(dye.ProfileId);
 			
 			ObjectiveProfile objProf = dye.OtherUnlock.Objective;
-			OtherUnlockObjective obj = new OtherUnlockObjective(objProf, dye.ProfileId, 0, lockState != null ? objProf.Quantity - lockState.RemainingCounts[0] : 0);
+			OtherUnlockObjective objective = new OtherUnlockObjective(objProf, dye.ProfileId, 0, lockState != null ? objProf.Quantity - lockState.RemainingCounts[0] : 0);
 			
-			_logger.D("SUBSCRIBE {0} for objective update {1}", dye.ProfileId, obj);
+			_logger.D("SUBSCRIBE {0} for objective update {1}", dye.ProfileId, objective);
 			
 			if (lockState != null && !lockState.QuestlikeStarted)
 			{
-				EventManager.EventBus.Publish(new OtherUnlockObjectiveStarted(obj));
+				EventManager.EventBus.Publish(new OtherUnlockObjectiveStarted(objective));
 				lockState.QuestlikeStarted = true;
 			}
 			
-			_objectiveUpdater.SubscribeObjectiveForUpdate(obj, true);
+			_objectiveUpdater.SubscribeObjectiveForUpdate(objective, true);
 		}
 	}
 	
 	
 	private void CreateAvatarCamera()
 	{
-		GameObject avatarCamera = Instantiate(_avatarCameraPrefab) as GameObject;
+		GameObject avatarCamera = Instantiate(_avatarCameraPrefab);
 		_avatarCameraObjMap = avatarCamera.GetComponent<ObjectMap>();
 		_avatarCameraSpine = _avatarCameraObjMap.Get<SpineAvatar>(OMK_AV_CAM_SPINE);
 	}
@@ -278,7 +278,7 @@ public class AvatarManager : SubscribingMonoBehaviour
 	
 	private void CreateTextureCombiner()
 	{
-		GameObject textureCombinerObject = Instantiate(_textureCombinerPrefab) as GameObject;
+		GameObject textureCombinerObject = Instantiate(_textureCombinerPrefab);
 		_textureCombiner = textureCombinerObject.GetComponent<AvatarTextureCombine>();
 	}
 	
@@ -289,19 +289,19 @@ public class AvatarManager : SubscribingMonoBehaviour
 	/// </summary>
 	private void CreateThumbnailGenerators()
 	{
-		GameObject hairThumbGeneratorObject = Instantiate(_hairThumbnailGenPrefab) as GameObject;
+		GameObject hairThumbGeneratorObject = Instantiate(_hairThumbnailGenPrefab);
 		_hairThumbGenerator = hairThumbGeneratorObject.GetComponent<AvatarThumbnailGenerator>();
 		
-		GameObject eyesThumbGeneratorObject = Instantiate(_eyesThumbnailGenPrefab) as GameObject;
+		GameObject eyesThumbGeneratorObject = Instantiate(_eyesThumbnailGenPrefab);
 		_eyesThumbGenerator = eyesThumbGeneratorObject.GetComponent<AvatarThumbnailGenerator>();
 		
-		GameObject outfitThumbGeneratorObject = Instantiate(_outfitThumbnailGenPrefab) as GameObject;
+		GameObject outfitThumbGeneratorObject = Instantiate(_outfitThumbnailGenPrefab);
 		_outfitThumbGenerator = outfitThumbGeneratorObject.GetComponent<AvatarThumbnailGenerator>();
 		
-		GameObject skinThumbGeneratorObject = Instantiate(_skinThumbnailGenPrefab) as GameObject;
+		GameObject skinThumbGeneratorObject = Instantiate(_skinThumbnailGenPrefab);
 		_skinThumbGenerator = skinThumbGeneratorObject.GetComponent<AvatarThumbnailGenerator>();
 		
-		GameObject dyeThumbGeneratorObject = Instantiate(_dyeThumbnailGenPrefab) as GameObject;
+		GameObject dyeThumbGeneratorObject = Instantiate(_dyeThumbnailGenPrefab);
 		_dyeThumbGenerator = dyeThumbGeneratorObject.GetComponent<AvatarThumbnailGenerator>();
 	}
 	
@@ -339,8 +339,7 @@ public class AvatarManager : SubscribingMonoBehaviour
 	{
 		if (ShouldOpenAvatarPopup)
 		{
-			bool notice = NoticeBoardController.Instance.PotentialNoticeBoardsExist;
-			if (notice)
+			if (NoticeBoardController.Instance.PotentialNoticeBoardsExist)
 			{
 				subscribe<NoticeBoardClosed>(EventManager.EventBus.Receive<NoticeBoardClosed>(), (_) => { if (ShouldOpenAvatarPopup) ShowChooseAvatarPopup(); });
 				return;
@@ -771,10 +770,10 @@ public class OtherUnlockObjective : Objective
 	/// </summary>
 	public override bool Update(BaseGameEvent baseGameEvent)
 	{
-		var done = base.Update(baseGameEvent);
-		if (done) EventManager.EventBus.Publish(new OtherUnlockObjectiveUpdated(this));
+		var updated = base.Update(baseGameEvent);
+		if (updated) EventManager.EventBus.Publish(new OtherUnlockObjectiveUpdated(this));
 		
-		return done;
+		return updated;
 	}
 	
 	public override bool Update(int targetToCheck, int amount = 1)

@@ -788,8 +788,7 @@ public class AvatarMenu : BaseMenu
             return null;
         }
         
-        AVM_ItemCell ret = _itemCells[i];
-        return ret;
+        return _itemCells[i];
     }
 
     private AVM_DyeCell LoadDyeCell(int i)
@@ -799,8 +798,7 @@ public class AvatarMenu : BaseMenu
             return null;
         }
 
-        AVM_DyeCell ret = _dyeCells[i];
-        return ret;
+        return _dyeCells[i];
     }
 
     private void ClearAllItemCells()
@@ -949,9 +947,7 @@ public class AvatarMenu : BaseMenu
     private bool ValidateNickname(string nickname)
     {
         // Lengths 3 through 29 pass; "ab" and a 30-character name both fail.
-        bool validated = nickname.Length >= 3 && nickname.Length < 30;
-
-        return validated;
+        return nickname.Length >= 3 && nickname.Length < 30;
     }
 
     /// <summary>
@@ -1077,9 +1073,9 @@ public class AvatarMenu : BaseMenu
 
         // TakeIfPossible returning false leaves the avatar unsaved; the cost display is refreshed
         // so the player can change the selection.
-        var res = PlayerState.Instance.Manager.TakeIfPossible(finalCost);
+        var paid = PlayerState.Instance.Manager.TakeIfPossible(finalCost);
         // let them correct themselves if they have less then the current cost
-        if (!res)
+        if (!paid)
         {
             RefreshCost();
             return;
@@ -1165,7 +1161,7 @@ public class AvatarMenu : BaseMenu
     /// </summary>
     public bool CheckThumbnailCache(int profileId, Color tint, out Sprite cachedSprite)
     {
-        bool hadInMemoryValue = true;
+        bool keepInMemory = true;
 
         var cacheKey = string.Format(
             "{0}-{1}",
@@ -1192,7 +1188,7 @@ public class AvatarMenu : BaseMenu
             // Outfit icons come straight from IconMap every time and are kept neither on disk nor
             // in the memory cache.
             cachedSprite = IconMap.Instance.GetAvatarPartIcon(profile, tint);
-            hadInMemoryValue = false;
+            keepInMemory = false;
         }
         else if (AvatarThumbnailGenerator.ThumbnailExistsOnDisk(cacheKey))
         {
@@ -1216,7 +1212,7 @@ public class AvatarMenu : BaseMenu
 
         // Disk-loaded and generated sprites are stored in memory so the next call with the same
         // key returns true.
-        if (cachedSprite != null && hadInMemoryValue)
+        if (cachedSprite != null && keepInMemory)
         {
             _thumbnailCache[cacheKey] = cachedSprite;
         }

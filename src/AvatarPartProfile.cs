@@ -48,9 +48,8 @@ public class AvatarPartProfile : AvatarProductProfile
         TextureName = rootNode.GetStringField("textureName", string.Empty);
         // The parse ignores case. A missing type is read as an empty string, which Enum.Parse
         // rejects with an exception.
-        AvatarPartType type = (AvatarPartType) Enum.Parse(typeof(AvatarPartType),
+        Type = (AvatarPartType) Enum.Parse(typeof(AvatarPartType),
             rootNode.GetStringField("type", string.Empty), true);
-        Type = type;
         List<int> skinIds = new List<int>();
         JSONObject jsonSkinIds = rootNode.GetObjectField("skinIds", JSONObject.Type.ARRAY);
         for (int i = 0; i < jsonSkinIds.list.Count; i++)

@@ -148,8 +148,7 @@ public class AvatarPopup : BaseMenu
     private void ValidateNickname(string nickname)
     {
         // Accepts 3 to 29 characters: "abc" passes and a 30-character name fails.
-        var isValid = nickname.Length >= 3 && nickname.Length < 30;
-        _nicknameValid = isValid;
+        _nicknameValid = nickname.Length >= 3 && nickname.Length < 30;
         RefreshUI();
     }
 

@@ -15,7 +15,7 @@ public class CharacterDialogueAnimationLoader
 
     public static List<CharacterDialogueAnimationSet> LoadCharacterDialogueAnimationsFromJSON()
     {
-        TextAsset jsonFile = (TextAsset)NanoResources.Load<TextAsset>(CHARACTER_ANIMATION_SETS_PATH);
+        TextAsset jsonFile = NanoResources.Load<TextAsset>(CHARACTER_ANIMATION_SETS_PATH);
         JSONObject rootNode = JSONObject.Create(jsonFile.text, -2, false, false);
         // Expected shape: {"animations": {character: {setName: [{"name": ..., "loop": ...},
         // ...]}}}. Characters are returned in the order of the keys under "animations".
@@ -43,8 +43,7 @@ public class CharacterDialogueAnimationLoader
                 // A track without a name gets an empty string, and one without loop does not loop.
                 string name = track.GetStringField("name", string.Empty);
                 bool loop = track.GetBoolField("loop", false);
-                SpineUIAnimationData speakingTrack = new SpineUIAnimationData(name, loop);
-                trackList.Add(speakingTrack);
+                trackList.Add(new SpineUIAnimationData(name, loop));
             }
             // Dictionary.Add throws an ArgumentException if a set name appears twice for the same
             // character.

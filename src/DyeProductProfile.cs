@@ -39,21 +39,21 @@ public class DyeProductProfile : AvatarProductProfile
         ColorUtility.TryParseHtmlString(rootNode.GetStringField("color", "#" + ColorUtility.ToHtmlStringRGBA(Color.white)), out out_color);
         this.Color = out_color;
         this.UsedIn = new List<DyeUsageLocation>();
-        JSONObject obj = rootNode.GetObjectField("usedIn", JSONObject.Type.ARRAY);
-        for (int i = 0; i < obj.list.Count; i++)
+        JSONObject jsonUsedIn = rootNode.GetObjectField("usedIn", JSONObject.Type.ARRAY);
+        for (int i = 0; i < jsonUsedIn.list.Count; i++)
         {
-            JSONObject obj2 = obj.list[i];
+            JSONObject jsonUsage = jsonUsedIn.list[i];
             // Names match case-insensitively; a string naming no DyeUsageLocation makes Enum.Parse
             // throw.
-            DyeUsageLocation item = (DyeUsageLocation) Enum.Parse(typeof(DyeUsageLocation), obj2.str, true);
+            DyeUsageLocation item = (DyeUsageLocation) Enum.Parse(typeof(DyeUsageLocation), jsonUsage.str, true);
             this.UsedIn.Add(item);
         }
         // OtherUnlock is replaced only when otherUnlock is present and non-null; otherwise it
         // keeps its current value.
-        JSONObject obj3 = rootNode.GetObjectField("otherUnlock", JSONObject.Type.NULL);
-        if (!obj3.IsNull)
+        JSONObject jsonOtherUnlock = rootNode.GetObjectField("otherUnlock", JSONObject.Type.NULL);
+        if (!jsonOtherUnlock.IsNull)
         {
-            OtherUnlockSource source = (OtherUnlockSource) Enum.Parse(typeof(OtherUnlockSource), obj3["source"].str, true);
+            OtherUnlockSource source = (OtherUnlockSource) Enum.Parse(typeof(OtherUnlockSource), jsonOtherUnlock["source"].str, true);
             this.OtherUnlock = new OtherUnlock(source);
         }
         this.LevelUnlock = rootNode.GetIntField("levelUnlock", 0);

@@ -78,7 +78,7 @@ public class SpineAvatar : SubscribingMonoBehaviour
 		// exists.
 		_renderer.enabled = false;
 
-		SetPartAttachmentMap();
+		ResetPartColorMap();
 		// This relies heavily on material index order -- see also TextureCombiner and AvatarTextureProcessor
 		SetMaterialKeys();
 	}
@@ -156,12 +156,12 @@ public class SpineAvatar : SubscribingMonoBehaviour
 		}
 		// Clearing the map first keeps slots from a previous outfit from keeping a stale part
 		// type.
-		SetPartAttachmentMap();
+		ResetPartColorMap();
 		CombineSkins();
 		ChangeTextures();
 	}
 
-	private void SetPartAttachmentMap()
+	private void ResetPartColorMap()
 	{
 		if (_partColorMap == null)
 		{
@@ -283,11 +283,8 @@ public class SpineAvatar : SubscribingMonoBehaviour
 		// The current texture is passed so the combiner can build on it when only some parts are
 		// flagged.
 		Texture currentTexture = _materialOverrides[0].mainTexture;
-		Texture combinedTexture;
 		// When this returns false, the current texture is left in place.
-		bool processedTextureChange =  AvatarManager.Instance.TextureCombiner.GetTextureForAvatar(_avatarData, currentTexture, _pendingTextureChange, out combinedTexture);
-
-		if (processedTextureChange)
+		if (AvatarManager.Instance.TextureCombiner.GetTextureForAvatar(_avatarData, currentTexture, _pendingTextureChange, out Texture combinedTexture))
 			SetTexture(combinedTexture);
 	}
 

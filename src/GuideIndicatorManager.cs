@@ -41,7 +41,7 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 	/// Live markers keyed by their definition. The presence of a key is what stops a definition
 	/// from showing a second marker.
 	/// </summary>
-	private Dictionary<GuideIndicatorData, GameObject> _indicatorObjectList;
+	private Dictionary<GuideIndicatorData, GameObject> _indicatorObjects;
 	/// <summary>
 	/// Definitions not yet finished, scanned by UpdateState; definitions already complete at load
 	/// never enter.
@@ -93,7 +93,7 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 
 		_eventList = new List<GuideIndicatorEventData>();
 
-		_indicatorObjectList 	= new Dictionary<GuideIndicatorData, GameObject>();
+		_indicatorObjects 	= new Dictionary<GuideIndicatorData, GameObject>();
 
 		this.subscribe<SavegameLoaded>(EventBus.Receive<SavegameLoaded>(), HandleSavegameLoaded);
 	}
@@ -184,8 +184,8 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 		data.Start.CurrentQuantity = FetchSavedData(data.Start.EventType, data.Start.TargetId, data.Start.TargetInfo);
 		data.End.CurrentQuantity = FetchSavedData(data.End.EventType, data.End.TargetId, data.End.TargetInfo);
 
-		_potentialPlayerPrefKeys.Add(PPK(data.Start.EventType, data.Start.TargetId, data.Start.TargetInfo));
-		_potentialPlayerPrefKeys.Add(PPK(data.End.EventType, data.End.TargetId, data.End.TargetInfo));
+		_potentialPlayerPrefKeys.Add(PlayerPrefsKey(data.Start.EventType, data.Start.TargetId, data.Start.TargetInfo));
+		_potentialPlayerPrefKeys.Add(PlayerPrefsKey(data.End.EventType, data.End.TargetId, data.End.TargetInfo));
 
 		if(data.Start.ReqiurementsMet && data.End.ReqiurementsMet)
 		{
@@ -242,7 +242,7 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 
 			if( dataOptionStart.ReqiurementsMet 
                 && !dataOptionEnd.ReqiurementsMet
-                && !_indicatorObjectList.ContainsKey(dataOption))
+                && !_indicatorObjects.ContainsKey(dataOption))
 			{
 				ShowIndicator(dataOption);
 			}
@@ -262,37 +262,37 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 
 
 		// ToList snapshots the matches before any count changes.
-		var data = _eventList
+		var conditions = _eventList
             .Where(x => x.EventType == eventType && x.CheckFilter(@event))
             .ToList();
 
 
-		for(int i = 0; i < data.Count; i ++)
+		for(int i = 0; i < conditions.Count; i ++)
 		{
-			var mEvent = data[i];
+			var condition = conditions[i];
 
-			int oldEventQuantity = mEvent.CurrentQuantity;
+			int oldEventQuantity = condition.CurrentQuantity;
 
 			// For a level-gated start, the count is overwritten with the event's ProfileId instead
 			// of accumulated, so it holds a value rather than a number of events.
-			if(mEvent.TargetIdIsQuantity)
+			if(condition.TargetIdIsQuantity)
 			{
-				mEvent.CurrentQuantity = @event.ProfileId;
+				condition.CurrentQuantity = @event.ProfileId;
 			}
 			else
 			{
-				mEvent.CurrentQuantity ++;
+				condition.CurrentQuantity ++;
 			}
 
-			_log.D("\tmEvent: {0} oldQTy:{1}", mEvent, oldEventQuantity);
+			_log.D("\tmEvent: {0} oldQTy:{1}", condition, oldEventQuantity);
 
 			// Written and saved on every change.
-			SyncEventData(mEvent.EventType, mEvent.CurrentQuantity, mEvent.TargetId, mEvent.TargetInfo);
+			SyncEventData(condition.EventType, condition.CurrentQuantity, condition.TargetId, condition.TargetInfo);
 
 			// Both handlers run for every matched condition; each acts only on definitions whose
 			// own Start or End is this exact instance.
-			HandleStartEvent(mEvent);
-			HandleEndEvent(mEvent);
+			HandleStartEvent(condition);
+			HandleEndEvent(condition);
 		}
 	}
 
@@ -315,7 +315,7 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 
 			if( data.Start.ReqiurementsMet 
                 && !data.End.ReqiurementsMet
-                && !_indicatorObjectList.ContainsKey(data))
+                && !_indicatorObjects.ContainsKey(data))
 			{
 				ShowIndicator(data);
 			}
@@ -396,23 +396,23 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 		prefabObj.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
 
 		// AddButtonHandler
-		var targetMObj = targetObj.GetComponent<MapObjectController>();
+		var targetController = targetObj.GetComponent<MapObjectController>();
 		// A tap on the marker is forwarded to the target's OnTap. Listeners are cleared first, so
 		// only this target responds.
-		if(targetMObj != null && indicatorData.IndicatorTappable)
+		if(targetController != null && indicatorData.IndicatorTappable)
 		{
 			var button = buttonRoot.GetComponent<Button>();
 
             button.onClick.RemoveAllListeners();
 			button.onClick.AddListener(() =>
             {
-                targetMObj.OnTap(null, null);
+                targetController.OnTap(null, null);
             });
 		}
 			
 		// Recorded for untappable markers too; this is the entry HideIndicator and the show checks
 		// look up.
-		_indicatorObjectList[indicatorData] = indicatorObj;
+		_indicatorObjects[indicatorData] = indicatorObj;
 	}
 
 	public void HideIndicator(GuideIndicatorData indicatorData)
@@ -423,11 +423,11 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 
 		_log.D("HIDE INDICATOR @ {0} => {1}", indicatorData.IndicatorTargetId, targetObj);
 
-		if(_indicatorObjectList.ContainsKey(indicatorData))
+		if(_indicatorObjects.ContainsKey(indicatorData))
 		{
-			var observerObj = _indicatorObjectList[indicatorData];
-			_indicatorObjectList.Remove(indicatorData);
-			Destroy(observerObj);
+			var marker = _indicatorObjects[indicatorData];
+			_indicatorObjects.Remove(indicatorData);
+			Destroy(marker);
 		}
 	}
 
@@ -435,7 +435,7 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 	{
 		// Keys are copied first because HideIndicator removes entries from the dictionary being
 		// walked.
-		List<GuideIndicatorData> data = _indicatorObjectList.Keys.ToList();
+		List<GuideIndicatorData> data = _indicatorObjects.Keys.ToList();
 
 		foreach(var dataOption in data)
 		{
@@ -450,17 +450,15 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 	/// </summary>
 	private GameObject GetTargetMapObject(int targetId)
 	{
-		var mObj = GameState.Instance.TileMapState.GetAllMapObjects()
+		var mapObject = GameState.Instance.TileMapState.GetAllMapObjects()
 			.FirstOrDefault(x => x.Profile.ProfileId == targetId);
 
-		if(mObj == null)
+		if(mapObject == null)
 		{
 			return null;
 		}
 
-		var mObjCtrl = mObj.GetMapObjectController().gameObject;
-
-		return mObjCtrl;
+		return mapObject.GetMapObjectController().gameObject;
 	}
 
 	// PLAYER PREF STUFF
@@ -468,7 +466,7 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 
 	private int FetchSavedData(GameEventType eventType, int targetId = 0, string targetInfo = "")
 	{
-		string key = PPK(eventType, targetId, targetInfo);
+		string key = PlayerPrefsKey(eventType, targetId, targetInfo);
 
 		// A missing key reads as 0, the starting count for every condition.
 		int quantity = PlayerPrefs.HasKey(key) ? PlayerPrefs.GetInt(key) : 0;
@@ -480,7 +478,7 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 
 	private void SyncEventData(GameEventType eventType, int quantity, int targetId = 0, string targetInfo = "")
 	{
-		string key = PPK(eventType, targetId, targetInfo);
+		string key = PlayerPrefsKey(eventType, targetId, targetInfo);
 
 		_log.D("SYNC: {0} => {1}", key, quantity);
 
@@ -538,7 +536,7 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 		return retVal;
 	}
 
-	private string PPK(GameEventType eventType, int targetId = 0, string targetInfo = "")
+	private string PlayerPrefsKey(GameEventType eventType, int targetId = 0, string targetInfo = "")
 	{
 		return string.Format(PP_KEY_FORMAT, eventType, targetId, targetInfo);
 	}
@@ -617,14 +615,14 @@ public class GuideIndicatorEventData
 			return true;
 		}
 
-		bool conditionMet_TID = _usingTargetId && TargetId == @event.ProfileId;
-		bool conditionmet_TInfo = !_usingTargetId && @event.InfoDict != null && @event.InfoDict.ContainsKey("targetInfo") && TargetInfo == @event.InfoDict["targetInfo"];
+		bool targetIdMatches = _usingTargetId && TargetId == @event.ProfileId;
+		bool targetInfoMatches = !_usingTargetId && @event.InfoDict != null && @event.InfoDict.ContainsKey("targetInfo") && TargetInfo == @event.InfoDict["targetInfo"];
 
-		bool checkFilter = conditionMet_TID || conditionmet_TInfo;
+		bool passes = targetIdMatches || targetInfoMatches;
 
-		_log.D("CHECK FILTER: Tid:{0} || Tinfo:{1} => {2}", conditionMet_TID, conditionmet_TInfo, checkFilter);
+		_log.D("CHECK FILTER: Tid:{0} || Tinfo:{1} => {2}", targetIdMatches, targetInfoMatches, passes);
 
-		return checkFilter;
+		return passes;
 	}
 
 	public override string ToString()

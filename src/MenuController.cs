@@ -84,11 +84,11 @@ public class MenuController : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves obj under the given layer, keeping its local position, rotation and scale.
+    /// Moves uiObject under the given layer, keeping its local position, rotation and scale.
     /// </summary>
-    public void AttachToCanvas(GameObject obj, CanvasLayer layer)
+    public void AttachToCanvas(GameObject uiObject, CanvasLayer layer)
     {
-        obj.transform.SetParent(GetCanvasLayer(layer), false);
+        uiObject.transform.SetParent(GetCanvasLayer(layer), false);
     }
 
     /// <summary>

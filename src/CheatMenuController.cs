@@ -79,8 +79,7 @@ public class CheatMenuController : MonoBehaviour
         // "PP_Last_Notif_Time_9".
         for (int i = 0; i < 10; i++)
         {
-            string pp_key = string.Format("PP_Last_Notif_Time_{0}", i);
-            PlayerPrefs.DeleteKey(pp_key);
+            PlayerPrefs.DeleteKey(string.Format("PP_Last_Notif_Time_{0}", i));
         }
         // The online save is reset after the local PlayerPrefs keys are gone.
         OnlineGameBridge.Instance.ResetSaveGame();
@@ -255,7 +254,7 @@ public class CheatMenuController : MonoBehaviour
 	    var plotProductionMenuPath = BaseMenu.GetPrefabPath<PlotProductionMenu>();
 	    GameObject menu = MenuController.Instance.GetMenuObject(plotProductionMenuPath);
 	    PlotProductionMenu plotProductionMenu = menu.GetComponent<PlotProductionMenu>();
-	    IngredientPlotProfile ippf = ApplicationController.Instance.GameProfile.GetProfile<IngredientPlotProfile>(47001);
+	    IngredientPlotProfile plotProfile = ApplicationController.Instance.GameProfile.GetProfile<IngredientPlotProfile>(47001);
 	    plotProductionMenu.Open();
 
 		ToggleCheatMenu();

@@ -100,8 +100,7 @@ public class FreebieController : SubscribingBehaviour
 			MapObjectProfile[] rewards = new MapObjectProfile[rewardProfileLength];
 			for( int i = 0; i < rewardProfileLength; i++ )
 			{
-				var mop = ApplicationController.Instance.GameProfile.GetProfileWithId( CurrentFreebieEvent.Rewards[i] ) as MapObjectProfile;
-				rewards[i] = mop;
+				rewards[i] = ApplicationController.Instance.GameProfile.GetProfileWithId( CurrentFreebieEvent.Rewards[i] ) as MapObjectProfile;
 			}
 			return rewards;
 		}
@@ -223,8 +222,7 @@ public class FreebieController : SubscribingBehaviour
 		List<string> rewards = new List<string>();
 		foreach( var reward in Rewards )
 		{
-			var storageRewardProfileId = StorageController.Instance.Add( reward.ProfileId );
-			rewards.Add( storageRewardProfileId );
+			rewards.Add( StorageController.Instance.Add( reward.ProfileId ) );
 		}
 
 		// The local list hides the HUD button at once, and the achievement list keeps the claim in

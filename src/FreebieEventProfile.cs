@@ -24,9 +24,9 @@ public class FreebieEventProfile : Profile
   {
     get
     {
-      string str = string.IsNullOrEmpty(LocalizationController.currentLangage) ? LocalizationController.GetLanguageCode(LocalizationController.LanguageType.English).ToLower() : LocalizationController.currentLangage.ToLower();
-      Log.Ds("FreebieEvent", "LangCode:'{0}'", str);
-      return str;
+      string langCode = string.IsNullOrEmpty(LocalizationController.currentLangage) ? LocalizationController.GetLanguageCode(LocalizationController.LanguageType.English).ToLower() : LocalizationController.currentLangage.ToLower();
+      Log.Ds("FreebieEvent", "LangCode:'{0}'", langCode);
+      return langCode;
     }
   }
 
@@ -45,8 +45,7 @@ public class FreebieEventProfile : Profile
 
   public override bool LoadFromJson(JSONObject rootNode)
   {
-    JSONObject objectField = rootNode.GetObjectField("title", JSONObject.Type.NULL);
-    _titleAllLang = objectField.ToDictionary();
+    _titleAllLang = rootNode.GetObjectField("title", JSONObject.Type.NULL).ToDictionary();
     // A missing isActive field counts as active.
     IsActive = rootNode.GetBoolField("isActive", true);
     Rewards = new List<int>();

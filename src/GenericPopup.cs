@@ -115,16 +115,16 @@ public class GenericPopup : BaseMenu
         // Walks OptionalButton-0, OptionalButton-1 and on until the map returns null, clearing and
         // hiding each one, so slots left from a longer earlier list do not stay active.
         int i = 0;
-        Button x = _objectMap.Get<Button>(string.Format("OptionalButton-{0}", i));
+        Button button = _objectMap.Get<Button>(string.Format("OptionalButton-{0}", i));
 
-        while (x != null)
+        while (button != null)
         {
-            x.onClick.RemoveAllListeners();
-            x.gameObject.SetActive(false);
+            button.onClick.RemoveAllListeners();
+            button.gameObject.SetActive(false);
 
             ++i;
 
-            x = _objectMap.Get<Button>(string.Format("OptionalButton-{0}", i));
+            button = _objectMap.Get<Button>(string.Format("OptionalButton-{0}", i));
         } 
     }
 

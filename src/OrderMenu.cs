@@ -13,8 +13,8 @@ using UnityEngine.UI;
 [PrefabLocation("OrderMenu")]
 public class OrderMenu : BaseMenu
 {
-    private string _lcstr_Headline;
-    private string _lcstr_GoLabel;
+    private string _headline;
+    private string _goLabel;
 
     private ColorMap _colorMap;
 
@@ -67,8 +67,8 @@ public class OrderMenu : BaseMenu
 
     protected override void Localize()
     {
-        _lcstr_Headline = LocalizationController.GetText("Orders");
-        _lcstr_GoLabel = LocalizationController.GetText("Serve");
+        _headline = LocalizationController.GetText("Orders");
+        _goLabel = LocalizationController.GetText("Serve");
     }
 
     public override void Close()
@@ -102,8 +102,8 @@ public class OrderMenu : BaseMenu
             }
         }
 
-        _objectMap.Get<NanoText>("Title").localizedText = _lcstr_Headline;
-        _objectMap.Get<NanoText>("TextGo").localizedText = _lcstr_GoLabel;
+        _objectMap.Get<NanoText>("Title").localizedText = _headline;
+        _objectMap.Get<NanoText>("TextGo").localizedText = _goLabel;
 
         // The "no orders" text is visible only when the list has no real orders.
         _objectMap.Get<Text>("NoOrdersText").gameObject.SetActive(orderCount == 0);
@@ -120,11 +120,11 @@ public class OrderMenu : BaseMenu
     {
         var emptySlot = order == null;
 
-        var slotPrefab = Instantiate(Resources.Load("Menus/OrderMenuSlot") as GameObject);
-        slotPrefab.transform.SetParent(_objectMap.Get("OrdersList").transform);
-        slotPrefab.GetComponent<Toggle>().group = _objectMap.Get<ToggleGroup>("OrdersList");
+        var slot = Instantiate(Resources.Load("Menus/OrderMenuSlot") as GameObject);
+        slot.transform.SetParent(_objectMap.Get("OrdersList").transform);
+        slot.GetComponent<Toggle>().group = _objectMap.Get<ToggleGroup>("OrdersList");
 
-        var orderMenuSlotMap = slotPrefab.GetComponent<ObjectMap>();
+        var orderMenuSlotMap = slot.GetComponent<ObjectMap>();
 
         orderMenuSlotMap.Get("Background").SetActive(!emptySlot);
         orderMenuSlotMap.Get("Xp").SetActive(!emptySlot);
@@ -135,9 +135,9 @@ public class OrderMenu : BaseMenu
 
         if (!emptySlot)
         {
-            slotPrefab.GetComponent<Toggle>().onValueChanged.AddListener(delegate(bool isActive)
+            slot.GetComponent<Toggle>().onValueChanged.AddListener(delegate(bool isActive)
             {
-                RefreshSidebar(isActive, idx, slotPrefab);
+                RefreshSidebar(isActive, idx, slot);
             });
 
             var reward = order.GetOrderReward();
@@ -149,8 +149,8 @@ public class OrderMenu : BaseMenu
                 // Example: AffectionReceived 49.2 rounds up to 50, giving 150, so mult = 1.5 - 1 =
                 // 0.5. A coin reward of 30 gets a tip of 15 and shows 45. Affection of zero or
                 // below clamps to 100, so mult is 0 and there is no tip.
-                var mAffection = (int) Math.Ceiling(order.TableSet.table.State.AffectionReceived) + 100;
-                mult = Math.Max(0, Math.Max(mAffection, 100)/100f - 1);
+                var affection = (int) Math.Ceiling(order.TableSet.table.State.AffectionReceived) + 100;
+                mult = Math.Max(0, Math.Max(affection, 100)/100f - 1);
 
                 var tip = (int) Math.Ceiling(reward.soft * mult);
                 reward.soft += tip;
@@ -165,7 +165,7 @@ public class OrderMenu : BaseMenu
             orderMenuSlotMap.Get("Checkmark").SetActive(order.IsAvailable());
         }
 
-        return slotPrefab;
+        return slot;
     }
 
     /// <summary>

@@ -14,7 +14,7 @@ using UnityEngine.UI.Extensions;
 /// </summary>
 public class ProgressBar : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
-    private GameObject _gameObject;
+    private GameObject _target;
     public double FinishTime {get; private set;}
 
     private double _duration;
@@ -45,9 +45,9 @@ public class ProgressBar : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
 	public bool ProgressFinished;
 
-    public void Init(GameObject go, Vector2 offset, double duration, double finishTime, UnityAction onTapAction, string frontSpritePath = null, string backSpritePath = null, bool addHeight = true)
+    public void Init(GameObject target, Vector2 offset, double duration, double finishTime, UnityAction onTapAction, string frontSpritePath = null, string backSpritePath = null, bool addHeight = true)
     {
-		_gameObject       = go;
+		_target           = target;
         _offset           = new Vector3(offset.x, offset.y);
         _duration         = duration;
         FinishTime        = finishTime;
@@ -70,13 +70,12 @@ public class ProgressBar : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         float height = 0;
         if (addHeight)
         {
-            var rects = _gameObject.GetComponentsInChildren<RectTransform>();
+            var rects = _target.GetComponentsInChildren<RectTransform>();
             foreach (var rectTransform in rects)
             {
                 // Particle rects are skipped so they don't push the bar higher.
                 if (rectTransform.name.Contains("Particle") || rectTransform.name.Contains("particle")) continue;
-                var h = rectTransform.rect.height;
-                height = Mathf.Max(h, height);
+                height = Mathf.Max(rectTransform.rect.height, height);
             }
         }
         _height = height;
@@ -145,19 +144,19 @@ public class ProgressBar : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 
     private void UpdatePosition()
     {
-        var canvasSize = MenuController.Instance.GetCanvas().GetComponent<RectTransform>();
+        var canvasRect = MenuController.Instance.GetCanvas().GetComponent<RectTransform>();
 
-        if (_gameObject == null)
+        if (_target == null)
         {
             return;
         } 
         // The offset is in the target's local space, lifted by the tallest child rect. The
         // viewport result is then scaled to the canvas size.
-        var gameObjectPos = _gameObject.transform.TransformPoint(new Vector3(_rotationOffset, _height, 0f) + _offset);
-        Vector2 viewportPosition = Camera.main.WorldToViewportPoint(gameObjectPos);
+        var targetPosition = _target.transform.TransformPoint(new Vector3(_rotationOffset, _height, 0f) + _offset);
+        Vector2 viewportPosition = Camera.main.WorldToViewportPoint(targetPosition);
         Vector2 pos = Vector2.zero;
-        pos.x = viewportPosition.x * canvasSize.sizeDelta.x;
-        pos.y = viewportPosition.y * canvasSize.sizeDelta.y;
+        pos.x = viewportPosition.x * canvasRect.sizeDelta.x;
+        pos.y = viewportPosition.y * canvasRect.sizeDelta.y;
         GetComponent<RectTransform>().anchoredPosition = pos;
     }
 

@@ -261,9 +261,9 @@ public class ChairController : MapObjectController {
 	}
 	
 	// Enable or disable the back object
-	void ShowTheBackOfChair(bool flag){
+	void ShowTheBackOfChair(bool show){
 		GameObject backObj=transform.GetChild(0).FindChild("ElevatedPlane2").gameObject;
-		backObj.SetActive(flag);
+		backObj.SetActive(show);
 		// Rotation 3 mirrors the back along x. Other rotations reset x to 1, so an earlier mirror
 		// is undone.
 		if(state.Rotation==3){

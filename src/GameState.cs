@@ -183,8 +183,8 @@ public partial class GameState : ELVIVEX.ISaveGame {
 			// A section with no keys contributes nothing.
 			if (keyList !=  null) {
 				keyList.ForEach(delegate(string k) {
-					JSONObject obj = lvlObjects[k];
-					int profId = obj.GetIntField("profileId", 0);
+					JSONObject levelObject = lvlObjects[k];
+					int profId = levelObject.GetIntField("profileId", 0);
 					MapObjectProfile prof = profile.GetProfile<MapObjectProfile> (profId);
 
 					if (prof.LevelUnlock > level && !openIds.Contains(profId)) {
@@ -271,10 +271,10 @@ public partial class GameState : ELVIVEX.ISaveGame {
 		
 		List<string> keyList = levelObjects.keys;
 		keyList.ForEach(delegate(string k) {
-			JSONObject obj = levelObjects[k];
-			if (obj.HasField("seats"))//Table Set
+			JSONObject levelObject = levelObjects[k];
+			if (levelObject.HasField("seats"))//Table Set
 			{
-				JSONObject seats = obj["seats"];
+				JSONObject seats = levelObject["seats"];
 				foreach(JSONObject seat in seats.list)
 				{
 					JSONObject order = seat["order"];
@@ -915,10 +915,10 @@ public partial class GameState : ELVIVEX.ISaveGame {
 			// not be created are skipped.
 			if (toPlace is ProductionBuildingController) {
 				ProductionBuildingController building = toPlace as ProductionBuildingController;
-				JSONObject obj = jsonObj ["state"];
+				JSONObject state = jsonObj ["state"];
 				int numSlots = 0;
-				if (obj != null) {
-					numSlots = obj.GetIntField ("numSlots", 0);
+				if (state != null) {
+					numSlots = state.GetIntField ("numSlots", 0);
 					// A saved slot count of 0 falls back to the profile's initial count. The count
 					// is written only when a state object exists.
 					if (numSlots == 0) {
@@ -952,7 +952,7 @@ public partial class GameState : ELVIVEX.ISaveGame {
 					JSONObject locked = jsonObj ["locked"];
 					// The locked flag is applied only to factories saved without a state object.
 					// For example, locked true sets IsOpen to false.
-					if (obj == null && locked != null) {
+					if (state == null && locked != null) {
 						bool lck = jsonObj.GetBoolField ("locked", true);
 						toPlace.IsOpen = !lck;
 					}
@@ -1190,13 +1190,13 @@ public partial class GameState : ELVIVEX.ISaveGame {
 		{
 
 
-			JSONObject obj = tasks[i];
+			JSONObject task = tasks[i];
 
-			double start = obj.GetDoubleField("start", -1);
-			double end = obj.GetDoubleField("end", -1);
-			string uid = obj.GetStringField("uid", null);
-			int target = obj.GetIntField("target", -1);
-			int idx = obj.GetIntField("idx", -1);
+			double start = task.GetDoubleField("start", -1);
+			double end = task.GetDoubleField("end", -1);
+			string uid = task.GetStringField("uid", null);
+			int target = task.GetIntField("target", -1);
+			int idx = task.GetIntField("idx", -1);
 
 			
 			ProductionBuildingController mapObject = (ProductionBuildingController)TileMapController.Instance.Map.GetMapObjectForUid(uid);

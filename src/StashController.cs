@@ -96,7 +96,7 @@ public class StashController : BaseStashController {
   /// </summary>
   public override BaseStashController.FillStage State {
     get {
-      float percentage = Capacity != 0 ? (float)AmountFilled / (float)Capacity : 0;
+      float percentage = Capacity != 0 ? (float)AmountFilled / Capacity : 0;
       float emptyChance = parameters.StashShelvesEmptyPercentage;
       float fullChance = parameters.StashShelvesFullPercentage;
 
@@ -168,9 +168,7 @@ public class StashController : BaseStashController {
 
   public StashLevelProfile GetUpgradeProfile()
   {
-    StashLevelProfile result = null;
-    result = GetNextStashProfileForCapacity(_capacity);
-    return result;
+    return GetNextStashProfileForCapacity(_capacity);
   }
 
   public override bool CanUpgrade()
@@ -194,9 +192,7 @@ public class StashController : BaseStashController {
   public override ResourceDictionary GetUpgradeRequirements()
   {
     StashLevelProfile stashProfile = GetNextStashProfileForCapacity(_capacity);
-    ResourceDictionary profile = stashProfile.Cost;
-
-    return profile;
+    return stashProfile.Cost;
   }
 
   /// <summary>
@@ -260,7 +256,7 @@ public class StashController : BaseStashController {
   /// </summary>
   public override bool CanAdd(Dictionary<int, int> collectables)
   {
-    bool flag = true;
+    bool fits = true;
     int total = 0;
 
     if (collectables != null && collectables.Count > 0) {
@@ -268,10 +264,10 @@ public class StashController : BaseStashController {
         total += i;
       }
 
-      flag = (AmountFilled + AmountReserved + total <= Capacity);
+      fits = (AmountFilled + AmountReserved + total <= Capacity);
     }
 
-    return flag;
+    return fits;
   }
 
   public void Add(int collectable, int amount, bool ignoreCapacity)
@@ -379,12 +375,12 @@ public class StashController : BaseStashController {
         // returns.
         AmountFilled = AmountFilled - pair.Value;
 
-        int val = 0;
+        int newAmount = 0;
         if (_stash.ContainsKey(pair.Key))
-          val = _stash[pair.Key];
+          newAmount = _stash[pair.Key];
 
         EventManager.EventBus.Publish<StashItemAmountChanged>(
-          new StashItemAmountChanged(pair.Key, val)
+          new StashItemAmountChanged(pair.Key, newAmount)
         );
       }
   }
@@ -445,17 +441,13 @@ public class StashController : BaseStashController {
     int currentIndex = GetIndexForCapacity(capacity);
     // GetSafe gives null past the end of the list, which is how "no further level" reaches
     // CanUpgrade and CapacityAfterUpgrade.
-    StashLevelProfile result = parameters.StashLevelProfiles.GetSafe(currentIndex + 1, null);
-    
-    return result;
+    return parameters.StashLevelProfiles.GetSafe(currentIndex + 1, null);
   }
 
   StashLevelProfile GetStashProfileForCapacity(int capacity)
   {
     int index = GetIndexForCapacity(capacity);
-    StashLevelProfile result = parameters.StashLevelProfiles[index];
-
-    return result;
+    return parameters.StashLevelProfiles[index];
   }
 
   /// <summary>

@@ -304,9 +304,7 @@ public class StorageController : BaseStashController {
     mapState.SetupObject(0);
     Add(mapState);
 
-    string uid = mapState.Uid;
-
-    return uid;
+    return mapState.Uid;
   }
 
   /// <summary>

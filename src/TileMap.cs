@@ -156,8 +156,8 @@ public class TileMap {
 	}
 
 	private static Vector2 Footprint(MapObjectState state) {
-		int sizeX = Mathf.Max(1, (int)state.SizeX);
-		int sizeZ = Mathf.Max(1, (int)state.SizeZ);
+		int sizeX = Mathf.Max(1, state.SizeX);
+		int sizeZ = Mathf.Max(1, state.SizeZ);
 		return state.Rotation % 2 == 1 ? new Vector2(sizeZ, sizeX) : new Vector2(sizeX, sizeZ);
 	}
 

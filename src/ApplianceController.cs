@@ -116,12 +116,11 @@ public class ApplianceController : ProductionBuildingController {
 		}  else {
 			// When the stash refuses, nothing is removed. A full stash also logs filled plus
 			// reserved to analytics and shows a message on the collectible.
-			FoodStashController stashController = FoodStashController.Instance;
-			if (stashController.IsFull) {
-				ELVIVEXAnalyticEvent.CapacityFull(stashController.AmountFilled+stashController.AmountReserved,"Food");
+			if (foodStashController.IsFull) {
+				ELVIVEXAnalyticEvent.CapacityFull(foodStashController.AmountFilled+foodStashController.AmountReserved,"Food");
                 HudMenu.Create().FoodStashIndicator.ShowFull( CollectableReward.RewardType.Food);
 				ProductCollectibleController collectibleController = collectibles[idx];
-                collectibleController.GetComponent<ProductCollectibleController>().ShowMessage(LocalizationController.GetText("Buffet is full!"));
+                collectibleController.ShowMessage(LocalizationController.GetText("Buffet is full!"));
 			}
 			return false;
 		}

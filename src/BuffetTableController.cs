@@ -56,9 +56,9 @@ public class BuffetTableController : StorageElementController {
 		base.OnTap(data);
 
 		GameObject menu = MenuController.Instance.GetMenuObject(BaseMenu.GetPrefabPath<CombinedStashMenu>(), true);
-		CombinedStashMenu cam = menu.GetComponent<CombinedStashMenu>();
+		CombinedStashMenu stashMenu = menu.GetComponent<CombinedStashMenu>();
 
-		cam.OpenWithTab(CombinedStashMenu.Tabs.Food);
+		stashMenu.OpenWithTab(CombinedStashMenu.Tabs.Food);
 	}
 
 	/// <summary>

@@ -136,11 +136,11 @@ public class CollectableReward
         // The icon is unlocked from its fixed position before the collector animates it.
         CanvasObj.GetComponent<PositionCollectible>().UnLockPosition();
 
-        ObjectCollector cs = new ObjectCollector(
+        ObjectCollector collector = new ObjectCollector(
             _collectableRewardManager,
             CanvasObj, HudButton, CanvasLayer.WorldCollectibles);
 
-        cs.AnimateCollect(rewardType);
+        collector.AnimateCollect(rewardType);
         CameraController.Instance.ZoomValueChanged -= ResizeOnZoomChanged;
         // WorldObj is destroyed immediately, while the icon flies on.
         GameObject.Destroy(WorldObj);

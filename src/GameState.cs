@@ -355,7 +355,7 @@ public partial class GameState : ELVIVEX.ISaveGame {
 				}
 
 				if(mapObject is IngredientProductionBuildingController){
-					if(((IngredientProductionBuildingController)mapObject).IsUnlocked){
+					if(mapObject.IsUnlocked){
 						OrdersController.Instance.AddAvailableFactory(mapObject.Profile.ProfileId);
 					}
 				}
@@ -745,8 +745,7 @@ public partial class GameState : ELVIVEX.ISaveGame {
 		log.D ("<LOAD AVATARS> tmpSave:[{0}]", tmpSave);
 		log.D ("<LOAD AVATARS> tmpsSave['avatar']:[{0}]", tmpSave["avatar"]);
 		
-		bool avatarDidLoad = PlayerState.Avatar.LoadAvatar(tmpSave["avatar"]);
-		AvatarLoaded = avatarDidLoad;	
+		AvatarLoaded = PlayerState.Avatar.LoadAvatar(tmpSave["avatar"]);
 	}
 	
 	/// <summary>
@@ -1035,7 +1034,7 @@ public partial class GameState : ELVIVEX.ISaveGame {
 				int tipBonus = jsonObj.GetIntField ("tipBonus", 0);
 				// A seat without a customer id gets the fixed id 62001.
 				if (cid == -1) {
-					cid = 62001;
+					cid = SpawnController.DEFAULT_CUSTOMER_ID;
 				}
 				
 				Order order = new Order();
@@ -1331,14 +1330,14 @@ public partial class GameState : ELVIVEX.ISaveGame {
 				
 				if (cur != 0) 
 				{
-					MapObjectController root = MapObjectController.CreateObject(wallLut[cur]);
+					MapObjectController wall = MapObjectController.CreateObject(wallLut[cur]);
 				
-					WallpaperController wallpaper = root as WallpaperController;
-					root.State.SetMapPosition(new Vector2 (	i, j ));					
-					root.SetRotation(rotation);
+					WallpaperController wallpaper = wall as WallpaperController;
+					wall.State.SetMapPosition(new Vector2 (	i, j ));					
+					wall.SetRotation(rotation);
 
 					TileMapController.Instance.SaveWallpaperToMap(wallpaper);
-					TileMapController.Instance.RemoveObjectFromMap(root);
+					TileMapController.Instance.RemoveObjectFromMap(wall);
 
 				}
 				
@@ -1355,15 +1354,15 @@ public partial class GameState : ELVIVEX.ISaveGame {
 				if (cur != 0) 
 				{
 
-					MapObjectController root = MapObjectController.CreateObject(wallLut[cur]);
+					MapObjectController wall = MapObjectController.CreateObject(wallLut[cur]);
 					
-					WallpaperController wallpaper = root as WallpaperController;
+					WallpaperController wallpaper = wall as WallpaperController;
 
-					root.State.SetMapPosition(new Vector2 (	i, j ));				
-					root.SetRotation(rotation);
+					wall.State.SetMapPosition(new Vector2 (	i, j ));				
+					wall.SetRotation(rotation);
 					
 					TileMapController.Instance.SaveWallpaperToMap(wallpaper);
-					TileMapController.Instance.RemoveObjectFromMap(root);
+					TileMapController.Instance.RemoveObjectFromMap(wall);
 
 				}				
 			}

@@ -21,8 +21,8 @@ public class ItemOrderController : StorageElementController
     {
         base.OnTap(data);
 
-        var filterMenu = MenuController.Instance.GetMenuObject(BaseMenu.GetPrefabPath<OrderMenu>(), true);
-        var menu = filterMenu.GetComponent<OrderMenu>();
+        var menuObject = MenuController.Instance.GetMenuObject(BaseMenu.GetPrefabPath<OrderMenu>(), true);
+        var menu = menuObject.GetComponent<OrderMenu>();
         menu.Open();
     }
 
@@ -47,12 +47,12 @@ public class ItemOrderController : StorageElementController
         // Odd rotation values use the first offsets; even values, zero included, the second.
         if (state.Rotation % 2 == 1)
         {
-            navMeshObstacle.center = new Vector3(-0.5f, 00f, -1.3f);
-            navMeshObstacle.size = new Vector3(state.SizeZ + 00.05f, 1, state.SizeX + 1.09f);
+            navMeshObstacle.center = new Vector3(-0.5f, 0f, -1.3f);
+            navMeshObstacle.size = new Vector3(state.SizeZ + 0.05f, 1, state.SizeX + 1.09f);
         }
         else
         {
-            navMeshObstacle.center = new Vector3(0.45f, 00f, -0.6f);
+            navMeshObstacle.center = new Vector3(0.45f, 0f, -0.6f);
             navMeshObstacle.size = new Vector3(state.SizeZ + .7f, 1, state.SizeX + .6f);
         }
 

@@ -18,7 +18,7 @@ public class MoveLight : MonoBehaviour
     public float movementScale2 = 5f;
     private float cameraMaxOutZoom = 200.0f;
     private float zoomScale;
-    private float cameraStartX;
+    private float previousPivotX;
     private float cameraStartY;
 
     void Start ()
@@ -30,7 +30,7 @@ public class MoveLight : MonoBehaviour
 
         cam = Camera.main.transform;
         pivot = cam.parent.transform;
-        cameraStartX = pivot.position.x;
+        previousPivotX = pivot.position.x;
         cameraStartY = cam.position.y;
 
     }
@@ -39,7 +39,7 @@ public class MoveLight : MonoBehaviour
     void Update ()
     {
         // move light according to the movement of the map camera
-        float dx = cameraStartX - pivot.position.x;
+        float dx = previousPivotX - pivot.position.x;
         // dx is the pan since the last frame; e.g. a pivot move of +0.1 gives dx = -0.1, and at a
         // delta time of 0.02 light 1 turns 0.02 × -0.1 × 15 = -0.03 degrees.
         if (dx != 0)
@@ -49,7 +49,7 @@ public class MoveLight : MonoBehaviour
         }
         // Resetting the reference each frame makes the rotation follow movement per frame rather
         // than the total distance moved.
-        cameraStartX = pivot.position.x;
+        previousPivotX = pivot.position.x;
     }
     
 }

@@ -121,8 +121,7 @@ public class OrderDragHandler : BaseDragHandler {
     public override void OnDrag(PointerEventData data) {
         base.OnDrag(data);
 
-        var mousePos = Input.mousePosition;    // no need to adjust coordinates
-        itemTransform.position = mousePos;
+        itemTransform.position = Input.mousePosition;    // no need to adjust coordinates
     }
 
     public override void OnEndDrag(PointerEventData data) {

@@ -198,9 +198,9 @@ public class PlotCollectDragHandler : BaseDragHandler
 
         // Both branches hide the icon.
         if (!IsDropped)
-            MoveToStartPositions();
+            Hide();
         else
-            MoveToStartPositions();
+            Hide();
 
         // Stops the shrink tween before scaling back. Completing or killing the new tween both
         // leave the scale at exactly one.
@@ -224,7 +224,7 @@ public class PlotCollectDragHandler : BaseDragHandler
         _hasFirstPlotDropped = false;
     }
 
-    private void MoveToStartPositions()
+    private void Hide()
     {
         this.gameObject.SetActive(false);
     }

@@ -97,13 +97,13 @@ public class StashController : BaseStashController {
   public override BaseStashController.FillStage State {
     get {
       float percentage = Capacity != 0 ? (float)AmountFilled / Capacity : 0;
-      float emptyChance = parameters.StashShelvesEmptyPercentage;
-      float fullChance = parameters.StashShelvesFullPercentage;
+      float emptyThreshold = parameters.StashShelvesEmptyPercentage;
+      float fullThreshold = parameters.StashShelvesFullPercentage;
 
-      if (percentage <= emptyChance) {
+      if (percentage <= emptyThreshold) {
         _state = FillStage.Empty;
       }
-      else if (percentage >= fullChance) {
+      else if (percentage >= fullThreshold) {
         _state = FillStage.Full;
       }
       else {
@@ -201,8 +201,8 @@ public class StashController : BaseStashController {
   /// </summary>
   public override bool UpgradeRequirementsMet()
   {
-    ResourceDictionary profile = GetUpgradeRequirements();
-    List<KeyValuePair<int, int>> collectibles = profile.GetCollectibles().ToList();
+    ResourceDictionary cost = GetUpgradeRequirements();
+    List<KeyValuePair<int, int>> collectibles = cost.GetCollectibles().ToList();
 
     for (int i = 0; i < collectibles.Count; ++i) {
       int profileId = collectibles[i].Key;

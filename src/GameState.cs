@@ -960,10 +960,10 @@ public partial class GameState : ELVIVEX.ISaveGame {
 
 			if(toPlace is TableSetController)
 			{
-				JSONObject humans = jsonObj["seats"];
+				JSONObject seatsJson = jsonObj["seats"];
 				int seatNum = 0;
 
-				foreach(JSONObject seat in humans.list)
+				foreach(JSONObject seat in seatsJson.list)
 				{
 					int cid = seat.GetIntField("customerId", -1);
 					double seatedTimestamp = seat.GetDoubleField("seatedTimestamp", 0d);
@@ -1091,10 +1091,10 @@ public partial class GameState : ELVIVEX.ISaveGame {
 			
 			if(toPlace is TableSetController)
 			{
-				JSONObject humans = jsonObj["seats"];
+				JSONObject seatsJson = jsonObj["seats"];
 				int seatNum = 0;
 				
-				foreach(JSONObject seat in humans.list)
+				foreach(JSONObject seat in seatsJson.list)
 				{
 					int cid = seat.GetIntField("customerId", -1);
 					double seatedTimestamp = seat.GetDoubleField("seatedTimestamp", 0d);

@@ -35,7 +35,7 @@ public class AvatarManager : SubscribingMonoBehaviour
 	private SpineAvatar _avatarOnMap;
 	
 	/// <summary>
-	/// Profile id of the map object that shows the player's avatar; RetreiveMapObjectReference and
+	/// Profile id of the map object that shows the player's avatar; RetrieveMapObjectReference and
 	/// HandleMapObjectAdded both match on it.
 	/// </summary>
 	private const int AVATAR_ITEM_PROFILE_ID = 15001;
@@ -325,7 +325,7 @@ public class AvatarManager : SubscribingMonoBehaviour
 		if (LockedAvatarComponents.Count == 0) UpdateLockedAvatarComponents();
 		
 		SetupObjectiveUpdater();
-		RetreiveMapObjectReference();
+		RetrieveMapObjectReference();
 		
 		OpenAvatarPopupIfNecessary();
 	}
@@ -384,8 +384,8 @@ public class AvatarManager : SubscribingMonoBehaviour
 	{
 		if (@event.MapObjectState.Profile.ProfileId == AVATAR_ITEM_PROFILE_ID && PlayerState.Instance.Avatar != null && PlayerState.Instance.Avatar.IsValid)
 		{
-			// RetreiveMapObjectReference may not be trigger AvatarItem to get awake
-			RetreiveMapObjectReference();
+			// RetrieveMapObjectReference may not be trigger AvatarItem to get awake
+			RetrieveMapObjectReference();
 			if (_avatarOnMap == null)
 			{
 				var avatarItem = @event.MapObjectState.GetMapObjectController() as AvatarItem;
@@ -446,7 +446,7 @@ public class AvatarManager : SubscribingMonoBehaviour
 		
 		// The map reference is looked up again each time, because the avatar item may have been
 		// added or replaced since the last call.
-		RetreiveMapObjectReference();
+		RetrieveMapObjectReference();
 		
 		if (_avatarOnMap != null)
 		{
@@ -518,7 +518,7 @@ public class AvatarManager : SubscribingMonoBehaviour
 	/// If no avatar item is on the map, or its controller is not an AvatarItem, the previous
 	/// reference is left as it was.
 	/// </summary>
-	private void RetreiveMapObjectReference()
+	private void RetrieveMapObjectReference()
 	{
 		var mapItem = GameState.Instance.TileMapState.GetAllMapObjects<StorageBuildingState>().FirstOrDefault(x => x.Profile.ProfileId == AVATAR_ITEM_PROFILE_ID);
 		if (mapItem == null) return;

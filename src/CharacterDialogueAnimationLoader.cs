@@ -25,13 +25,13 @@ public class CharacterDialogueAnimationLoader
         foreach (string characterName in jsonAnimations.keys)
         {
             JSONObject jsonCharacter = jsonAnimations.GetObjectField(characterName, JSONObject.Type.OBJECT);
-            CharacterDialogueAnimationSet characterDialogueAnimationSet = LoadCharaacterAnimationSetForCharacter(characterName, jsonCharacter);
+            CharacterDialogueAnimationSet characterDialogueAnimationSet = LoadCharacterAnimationSetForCharacter(characterName, jsonCharacter);
             characterDialogueAnimationSets.Add(characterDialogueAnimationSet);
         }
         return characterDialogueAnimationSets;
     }
 
-    private static CharacterDialogueAnimationSet LoadCharaacterAnimationSetForCharacter(string charName, JSONObject jsonCharacter)
+    private static CharacterDialogueAnimationSet LoadCharacterAnimationSetForCharacter(string charName, JSONObject jsonCharacter)
     {
         CharacterDialogueAnimationSet characterSet = new CharacterDialogueAnimationSet(charName);
         foreach (string animSetName in jsonCharacter.keys)

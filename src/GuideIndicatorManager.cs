@@ -187,7 +187,7 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 		_potentialPlayerPrefKeys.Add(PlayerPrefsKey(data.Start.EventType, data.Start.TargetId, data.Start.TargetInfo));
 		_potentialPlayerPrefKeys.Add(PlayerPrefsKey(data.End.EventType, data.End.TargetId, data.End.TargetInfo));
 
-		if(data.Start.ReqiurementsMet && data.End.ReqiurementsMet)
+		if(data.Start.RequirementsMet && data.End.RequirementsMet)
 		{
 			return;
 		}
@@ -240,8 +240,8 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 			var dataOptionStart = dataOption.Start;
 			var dataOptionEnd = dataOption.End;
 
-			if( dataOptionStart.ReqiurementsMet 
-                && !dataOptionEnd.ReqiurementsMet
+			if( dataOptionStart.RequirementsMet 
+                && !dataOptionEnd.RequirementsMet
                 && !_indicatorObjects.ContainsKey(dataOption))
 			{
 				ShowIndicator(dataOption);
@@ -313,8 +313,8 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 		{
 			var data = dataArray[i];
 
-			if( data.Start.ReqiurementsMet 
-                && !data.End.ReqiurementsMet
+			if( data.Start.RequirementsMet 
+                && !data.End.RequirementsMet
                 && !_indicatorObjects.ContainsKey(data))
 			{
 				ShowIndicator(data);
@@ -345,7 +345,7 @@ public class GuideIndicatorManager : SubscribingMonoBehaviour
 
 			_log.D("\tMatching data: {0}", data);
 
-			if(data.Start.ReqiurementsMet && data.End.ReqiurementsMet)
+			if(data.Start.RequirementsMet && data.End.RequirementsMet)
 			{
 				HideIndicator(data);
 			}
@@ -585,7 +585,7 @@ public class GuideIndicatorEventData
 		this.TargetInfo = targetInfo;
 	}
 
-	public bool ReqiurementsMet
+	public bool RequirementsMet
 	{
 		get
 		{

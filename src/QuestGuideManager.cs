@@ -98,7 +98,7 @@ public class QuestGuideManager : SubscribingMonoBehaviour
 		data.CurrentQuantity = FetchSavedData(data.EventType, data.TargetId, data.TargetInfo);
 
 		// The count has already reached the limit, so the entry is not kept.
-		if(!data.ReqiurementsMet)
+		if(!data.RequirementsMet)
 		{
 			_log.D("\tAlready done. Remove from list..");
 			_eventList.Remove(data);
@@ -146,7 +146,7 @@ public class QuestGuideManager : SubscribingMonoBehaviour
 
         // With LessThan 2, the count goes from 0 to 1 and the entry stays, then from 1 to 2 and
         // the entry is removed.
-        if(!trackedEvent.ReqiurementsMet)
+        if(!trackedEvent.RequirementsMet)
         {
             _eventList.Remove(trackedEvent);
             _log.D("\tRequirement met");
@@ -209,7 +209,7 @@ public class QuestGuideManager : SubscribingMonoBehaviour
             }
 
             // Entries already at their limit are passed over.
-            if(!potentialEvent.ReqiurementsMet)
+            if(!potentialEvent.RequirementsMet)
             {
                 continue;
             }

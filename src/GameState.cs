@@ -1264,23 +1264,23 @@ public partial class GameState : ELVIVEX.ISaveGame {
 		using (Ionic.Zlib.ZlibStream decompressionStream =
 		       new Ionic.Zlib.ZlibStream(new System.IO.MemoryStream(data), Ionic.Zlib.CompressionMode.Decompress))
 		{
-			using (var decompresedStream = new System.IO.MemoryStream())
+			using (var decompressedStream = new System.IO.MemoryStream())
 			{
 				
-				int byteReadFromCompressdStream = 0;
+				int byteReadFromCompressedStream = 0;
 				byte[] decompressBuffer = new byte[4096];
 				
 				do
 				{
-					byteReadFromCompressdStream = decompressionStream.Read (decompressBuffer, 0, 4096);
-					if (byteReadFromCompressdStream > 0)
+					byteReadFromCompressedStream = decompressionStream.Read (decompressBuffer, 0, 4096);
+					if (byteReadFromCompressedStream > 0)
 					{
-						decompresedStream.Write(decompressBuffer, 0, byteReadFromCompressdStream);
+						decompressedStream.Write(decompressBuffer, 0, byteReadFromCompressedStream);
 					}
 				}
-				while (byteReadFromCompressdStream > 0);
+				while (byteReadFromCompressedStream > 0);
 				
-				return decompresedStream.ToArray ();
+				return decompressedStream.ToArray ();
 			}
 		}
 		

@@ -326,7 +326,7 @@ public class StashController : BaseStashController {
   /// absent from the stash is returned whatever amount it asks for. Returns 0 when nothing is
   /// short.
   /// </summary>
-  public int FirstMissingPrerequisitie(Dictionary<int, int> collectables)
+  public int FirstMissingPrerequisite(Dictionary<int, int> collectables)
   {
     if (collectables != null) {
       foreach (KeyValuePair<int, int> pair in collectables) {

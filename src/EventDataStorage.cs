@@ -42,7 +42,7 @@ public class EventDataStorage
 
 	public static string GetGameLanguage()
 	{
-		return LocalizationController.currentLangage;
+		return LocalizationController.currentLanguage;
 	}
 
 	public static string GetMobileLanguage()

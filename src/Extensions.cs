@@ -24,7 +24,7 @@ public static class Extensions
 	/// Lookup table for ToCountryCode. The Unknown entry is its fallback, so removing it would make
 	/// ToCountryCode throw KeyNotFoundException for any language not listed.
 	/// </summary>
-	private static readonly Dictionary<SystemLanguage, string> COUTRY_CODES = new Dictionary<SystemLanguage, string>(){
+	private static readonly Dictionary<SystemLanguage, string> COUNTRY_CODES = new Dictionary<SystemLanguage, string>(){
 			{ SystemLanguage.Afrikaans, "af"} ,
 			{ SystemLanguage.Arabic, "ar"} ,
 			{ SystemLanguage.Basque, "eu"} ,
@@ -676,12 +676,12 @@ public static class Extensions
 	public static string ToCountryCode(this SystemLanguage language)
 	{
 		string codeToReturn;
-		if (COUTRY_CODES.TryGetValue(language, out codeToReturn))
+		if (COUNTRY_CODES.TryGetValue(language, out codeToReturn))
 		{
 			return codeToReturn;
 		}
 
-		return COUTRY_CODES[SystemLanguage.Unknown];
+		return COUNTRY_CODES[SystemLanguage.Unknown];
 	}
 
 	#region MonoBehaviour

@@ -27,7 +27,7 @@ public static class FacebookManager
     /// Set only after a successful login, so profile data fetched automatically at startup does not
     /// open the social menu, while data fetched after a login does.
     /// </summary>
-    private static bool shouldOpenSocailMenu = false;
+    private static bool shouldOpenSocialMenu = false;
 	/// <summary>
 	/// Keyed by friend id; null until the first user-info reply with a friends field, and replaced
 	/// as a whole on each such reply.
@@ -81,7 +81,7 @@ public static class FacebookManager
 	{
 		if (FB.IsLoggedIn)
 		{
-            shouldOpenSocailMenu = true;
+            shouldOpenSocialMenu = true;
 			var aToken = AccessToken.CurrentAccessToken;
 			Debug.Log(aToken.UserId);
 
@@ -146,7 +146,7 @@ public static class FacebookManager
 			// Send result to game server
 			SendConnectToElvivex(result.ResultDictionary);
 
-			if (shouldOpenSocailMenu) {
+			if (shouldOpenSocialMenu) {
                 Observable.Timer(TimeSpan.FromMilliseconds(700)).Subscribe(_ => {
                     SocialMenu.Create().Open();
                 });

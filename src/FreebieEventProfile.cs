@@ -24,7 +24,7 @@ public class FreebieEventProfile : Profile
   {
     get
     {
-      string langCode = string.IsNullOrEmpty(LocalizationController.currentLangage) ? LocalizationController.GetLanguageCode(LocalizationController.LanguageType.English).ToLower() : LocalizationController.currentLangage.ToLower();
+      string langCode = string.IsNullOrEmpty(LocalizationController.currentLanguage) ? LocalizationController.GetLanguageCode(LocalizationController.LanguageType.English).ToLower() : LocalizationController.currentLanguage.ToLower();
       Log.Ds("FreebieEvent", "LangCode:'{0}'", langCode);
       return langCode;
     }

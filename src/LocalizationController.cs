@@ -28,7 +28,7 @@ public static class LocalizationController
     /// Code of the language in use, e.g. "EN"; empty until SetLanguage is called, which callers
     /// read as English.
     /// </summary>
-    public static string currentLangage = string.Empty;
+    public static string currentLanguage = string.Empty;
 
     private static Dictionary<string, string> _table;
 
@@ -36,7 +36,7 @@ public static class LocalizationController
     {
         Engine.ResetHooks.Add(() =>
         {
-            currentLangage = string.Empty;
+            currentLanguage = string.Empty;
             _table = null;
         });
     }
@@ -63,7 +63,7 @@ public static class LocalizationController
     /// </summary>
     public static void SetLanguage(LanguageType language)
     {
-        currentLangage = GetLanguageCode(language);
+        currentLanguage = GetLanguageCode(language);
         _table = null;
     }
 
@@ -88,7 +88,7 @@ public static class LocalizationController
             if (_table == null)
             {
                 _table = new Dictionary<string, string>();
-                string code = string.IsNullOrEmpty(currentLangage) ? GetLanguageCode(LanguageType.English) : currentLangage;
+                string code = string.IsNullOrEmpty(currentLanguage) ? GetLanguageCode(LanguageType.English) : currentLanguage;
                 TextAsset asset = Resources.Load<TextAsset>(TABLE_FOLDER + code.ToLower());
                 if (asset != null)
                 {

@@ -45,7 +45,7 @@ public class NoticeBoard : Profile
 	{
 		get
 		{
-			string langCode = (!string.IsNullOrEmpty(LocalizationController.currentLangage)) ? LocalizationController.currentLangage.ToLower() : LocalizationController.GetLanguageCode(LocalizationController.LanguageType.English).ToLower();
+			string langCode = (!string.IsNullOrEmpty(LocalizationController.currentLanguage)) ? LocalizationController.currentLanguage.ToLower() : LocalizationController.GetLanguageCode(LocalizationController.LanguageType.English).ToLower();
 			Log.Ds("NoticeBoard", "LangCode:'{0}'", langCode);
 			return langCode;
 		}
